@@ -1,0 +1,11 @@
+namespace Behave.NewAssets {
+
+/// <summary>
+/// Context is 0, so it is what an unset value reads as.
+/// </summary>
+enum ParameterType {
+	Context,
+	String,
+	Float
+}
+}

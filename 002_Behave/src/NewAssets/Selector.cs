@@ -1,0 +1,14 @@
+using ProtoBuf;
+using Behave.Runtime;
+
+namespace Behave.NewAssets {
+/// <summary>
+/// Adds no stored fields of its own; only its contract name is declared here.
+/// </summary>
+[ProtoContract(Name = @"Selector")]
+internal class Selector : OutputComponent {
+  internal Selector ()
+  {
+  }
+}
+}
