@@ -24,27 +24,27 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
         // id is written even when zero, unlike every other scalar here. A reader therefore always
         // sees field 1 for attribute data.
         var tmp1 = instance.id;   // uint64
-        ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+        ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
         ProtoWriter.WriteUInt64(tmp1, writer);
         var tmp2 = instance.scheduled;   // uint64
         // Zero values are omitted. A reader that gets no field 10 keeps the existing value, which
         // for a fresh object is 0.
         if (tmp2 != default(ulong))
         {
-            ProtoWriter.WriteFieldHeader(10, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer);
             ProtoWriter.WriteUInt64(tmp2, writer);
         }
         var tmp3 = instance.times_used;   // int32
         // Int32 is written as a plain varint, so a negative value costs ten bytes on the wire.
         if (tmp3 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(11, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(11, WireType.Variant, writer);
             ProtoWriter.WriteInt32(tmp3, writer);
         }
         var tmp4 = instance.repeat;   // int32
         if (tmp4 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(12, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(12, WireType.Variant, writer);
             ProtoWriter.WriteInt32(tmp4, writer);
         }
     }
@@ -168,7 +168,7 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
         var tmp7 = instance.id;   // uint64
         if (tmp7 != default(ulong))
         {
-            ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteUInt64(tmp7, writer);
         }
         var tmp8 = instance.ikey;   // string
@@ -183,14 +183,14 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
         // A stack count of 0 is not written. Reading then keeps the current value.
         if (tmp9 != default(uint))
         {
-            ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
             ProtoWriter.WriteUInt32(tmp9, writer);
         }
         var tmp10 = instance.equipped;   // bool
         // Only true is written. false is the absent state.
         if (tmp10 != default(bool))
         {
-            ProtoWriter.WriteFieldHeader(4, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
             ProtoWriter.WriteBoolean(tmp10, writer);
         }
         var tmp11 = instance.attribute_data;   // PBAttributeData[]
@@ -341,7 +341,7 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
         var tmp17 = instance.value;   // int32
         if (tmp17 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(tmp17, writer);
         }
     }
@@ -481,13 +481,13 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
         // written as an empty sub-message.
         if (tmp22 != default(uint))
         {
-            ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteUInt32(tmp22, writer);
         }
         var tmp23 = instance.value;   // int32
         if (tmp23 != default(int))
         {
-            ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(tmp23, writer);
         }
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Behave.Runtime;
-using Behave.Asset;
 using Tree = Behave.Runtime.Tree;
 
 public abstract class BASimpleMover_NewAgentBlueprint1 : MonoBehaviour, Behave.Runtime.IAgent

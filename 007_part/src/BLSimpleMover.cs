@@ -28,7 +28,9 @@ public class BLSimpleMover {
         WaitAtIntersection = 14,
         WaitForAgentToMove = 15,
         WaitForParticipatingAgentToMove = 16,
-        Unknown = 17
+        Unknown = 17,
+        IsCurrentPathRunning = 19,
+        IsNoAgentAhead = 20
     }
 
     public enum RecordType {

@@ -19,7 +19,7 @@ Template: ```Untitled.bt```
 [02] 	ActionNode: ContinueCurrentPathCurveAction [10]
  * 
  * ------------------------------*/
-public partial class BTSimpleMoverT2 : Tree {
+public partial class BTSimpleMoverUntitled : Tree {
 	
 	bool m_DidRegisterDebug = false;
 	bool m_Plugged = true;
@@ -34,7 +34,7 @@ public partial class BTSimpleMoverT2 : Tree {
 	/// Sub-tree holding a single ContinueCurrentPathCurve leaf. Both reference nodes of the root
 	/// tree tick it.
 	/// </summary>
-	internal BTSimpleMoverT2( IAgent agent, ICollection collection, bool reflectAgent ) {
+	internal BTSimpleMoverUntitled( IAgent agent, ICollection collection, bool reflectAgent ) {
 		
 		Core.Init();
 		
@@ -61,7 +61,7 @@ public partial class BTSimpleMoverT2 : Tree {
 		}
 	}
 
-	internal BTSimpleMoverT2( IAgent agent, ICollection collection ) : this( agent, collection, true ) {
+	internal BTSimpleMoverUntitled( IAgent agent, ICollection collection ) : this( agent, collection, true ) {
 	}
 
 	public override Type LibraryActions {
@@ -83,7 +83,7 @@ public partial class BTSimpleMoverT2 : Tree {
 		return Name;
 	}
 
-	~BTSimpleMoverT2() {
+	~BTSimpleMoverUntitled() {
 		Debugging.Unregister( this );
 	}
 

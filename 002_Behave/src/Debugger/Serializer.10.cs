@@ -11,7 +11,7 @@ namespace Behave.Debugger
         /// select the same type here and in Deserialize, or an object is read back as a different
         /// type.
         /// </summary>
-        protected internal override void Serialize(int key, object value, ProtoWriter dest)
+        protected override void Serialize(int key, object value, ProtoWriter dest)
         {
             // Each cast throws InvalidCastException when value is not of the type its key names,
             // so key and object must be paired correctly by the caller.
@@ -232,7 +232,7 @@ namespace Behave.Debugger
         /// Reads into value for the type that key selects. value is null when there is no existing
         /// instance to fill.
         /// </summary>
-        protected internal override object Deserialize(int key, object value, ProtoReader source)
+        protected override object Deserialize(int key, object value, ProtoReader source)
         {
             // Callers must use the returned object rather than value. For enums it is always a new
             // boxed value, and for classes it may be a newly created instance when value was null.

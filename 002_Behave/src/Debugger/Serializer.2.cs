@@ -45,10 +45,11 @@ namespace Behave.Debugger
                         int __field = e.FieldNumber;
                         do
                         {
-                            // Each Connection starts from null, so every entry is a new object.
+                            // Each Connection starts from null and is read by reference, as it is
+                            // written, so a connection met before comes back as the same object.
                             // The key 33 passed here must match the one Write(DecoratorComponent)
                             // uses for Connection.
-                            _oldLcl.Add((Behave.NewAssets.Connection)ProtoBuf.BclHelpers.ReadNetObject(null, e, 33, typeof(Behave.NewAssets.Connection), ProtoBuf.BclHelpers.NetObjectOptions.UseConstructor));
+                            _oldLcl.Add((Behave.NewAssets.Connection)ProtoBuf.BclHelpers.ReadNetObject(null, e, 33, typeof(Behave.NewAssets.Connection), ProtoBuf.BclHelpers.NetObjectOptions.AsReference | ProtoBuf.BclHelpers.NetObjectOptions.UseConstructor));
                         } while (e.TryReadFieldHeader(__field));
                         System.Collections.Generic.List<Behave.NewAssets.Connection> _newLcl;
                         // The list is assigned back only when a new one was created; an existing

@@ -1,0 +1,9 @@
+namespace Behave.NewAssets
+{
+    /// <summary>
+    /// Editor-only state attached to an asset; never serialized.
+    /// </summary>
+    internal interface IEditorData
+    {
+    }
+}
