@@ -65,7 +65,7 @@ public class ActionCollection : Action
 		return contains;
 	}
 	
-	public override void Act (Agent subject)
+	public override void Act (Agent subject = null)
 	{
 		bool metFirstCondition = false;
 		bool conditionReturn = true;

@@ -8,6 +8,6 @@ public class ActionRunGameOverQuitLogic : Action {
     	GameUIWindow_GameOver gameOverWin = GameObject.FindObjectOfType<GameUIWindow_GameOver>();
     	// Does nothing when no game-over window is in the scene.
     	if (gameOverWin != null)
-    		gameOverWin.GameOver_Quit();
+    		gameOverWin.GameOver_Quit(null);
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Collections.Generic;
-using ES2Types;
 
 /// <summary>
 /// Agent - all agent types will inherit from this class

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Behave.Runtime;
-using WELRARELFramework;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -431,7 +430,7 @@ public class AgentHunter : Agent, IAgent, IInfluenceMapPropagator
                 searchPointData[i].visitWeight = 100f;
             }
         }
-        tree = BLHunter.InstantiateTree(BLHunter.TreeType.Hunter, this);
+        tree = BLHunter.InstantiateTree(BLHunter.TreeType.HuntingSet_HuntRunner_new, this);
     }
 
     protected override void LoadGameDataInternal(ES2Reader es2reader)
@@ -1495,7 +1494,7 @@ public class AgentHunter : Agent, IAgent, IInfluenceMapPropagator
         overrideActiveSearchPtLocation = bombPos;
         overrideActiveSearchPtTransform = null;
     }
-    public void FireCrackerEffect(Vector3 firecrackerPosition, float maxTime)
+    public void FireCrackerEffect(Vector3 firecrackerPosition, float maxTime = -1)
     {
         activeSearchPtIx = -1;
         overrideActiveSearchPtEndTime = maxTime < 0 ? -1 : Time.time + maxTime;

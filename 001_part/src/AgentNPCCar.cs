@@ -39,6 +39,12 @@ public class AgentNPCCar : MonoBehaviour, IAgent, ITrafficControllerDelegate
 	public float waitForAgentTimeout;
 	public float noCollisionCheckTimeout;
 
+	// queue key at the traffic controller: the GUID of the travel edge's start node
+	public string intersectionID
+	{
+		get { return currentTravelEdge == null ? string.Empty : currentTravelEdge.owner.GUID; }
+	}
+
 	// animation
 	private Animation _animation;
 
@@ -89,7 +95,7 @@ public class AgentNPCCar : MonoBehaviour, IAgent, ITrafficControllerDelegate
 		
 		// The tree is built last, after the travel edge is set, because its nodes read
 		// currentTravelEdge.
-		tree = BLSimpleMover.InstantiateTree(BLSimpleMover.TreeType.mover, this);
+		tree = BLSimpleMover.InstantiateTree(BLSimpleMover.TreeType.SimpleMover_MoveStopOnCollide_Car, this);
 	}
 
 	///////////////////////////////////////////////////////////////////////////////

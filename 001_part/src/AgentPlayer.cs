@@ -333,7 +333,7 @@ public class AgentPlayer : Agent , PlayerGameCameras.PlayerGameCameraController 
         }
     }
 
-    public void EffectsUnlimitedEnergy(bool enable, float overrideStaminaMaxTime) {
+    public void EffectsUnlimitedEnergy(bool enable, float overrideStaminaMaxTime = 0f) {
         effectsUnlimitedEnergy = enable;
         // Enabling uses a stamina max of 1 through the energy drink path. Disabling restores the
         // given max directly, without sending any dash events.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Behave.Runtime;
-using Pathfinding;
 
 /// <summary>
 /// Fleeing AI character: plans escape routes over the influence map, picks speed by local danger,
@@ -172,7 +171,7 @@ public class AgentRunner : Agent, IAgent, IInfluenceMapPropagator {
 			activeSearchPtIx = searchGraph.PointLookupIx(searchGraph.GetPosition(transform.position).GUID);
 		}
 		Stage.instance.influenceMap.RegisterPropagator(this);
-		tree = BLRunner.InstantiateTree(BLRunner.TreeType.Behavior, this);
+		tree = BLRunner.InstantiateTree(BLRunner.TreeType.RunningSet_RunFromHunter, this);
 	}
 
 	protected override void LoadGameDataInternal(ES2Reader es2reader) {

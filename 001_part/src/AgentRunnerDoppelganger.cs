@@ -1,6 +1,5 @@
 using UnityEngine;
 using Behave.Runtime;
-using Pathfinding;
 
 /// <summary>
 /// Decoy runner: appears as a Runner and emits the same influence, but does not plan, move or

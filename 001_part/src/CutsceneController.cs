@@ -5,7 +5,7 @@ using System.Collections;
 /// Base for cutscenes that take over the player camera and can pause the game, move the camera and
 /// lock input, then undo all of it in Finish.
 /// </summary>
-public class CutsceneController : MonoBehaviour, PlayerGameCameraController {
+public class CutsceneController : MonoBehaviour, PlayerGameCameras.PlayerGameCameraController {
 	public System.Action onComplete;
 	
 	protected bool didBackupTimescale = false;
@@ -71,7 +71,7 @@ public class CutsceneController : MonoBehaviour, PlayerGameCameraController {
 	/// <summary>
 	/// Creates a fresh GameObject carrying only this cutscene component, named after the type.
 	/// </summary>
-	public static T NewCustscene<T> (System.Action onCompleteAction) where T : CutsceneController
+	public static T NewCustscene<T> (System.Action onCompleteAction = null) where T : CutsceneController
 	{
 		GameObject obj = new GameObject(typeof(T).ToString(), typeof(T));
 		T retVal = obj.GetComponent<T>();

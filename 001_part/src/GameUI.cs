@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [AddComponentMenu("Game/SceneControllers/GameUI")]
@@ -415,7 +416,7 @@ public class GameUI : MonoBehaviour
 		keypadPROManager.ShowWindow();
 	}
 	
-	public void ConfigureNPCDialogInterface(IAgentNPCDialogResultTarget newDialogTarget, TutorialEntityDialogPos position, bool deactivateOtherWindows, bool pausesGame)
+	public void ConfigureNPCDialogInterface(IAgentNPCDialogResultTarget newDialogTarget, TutorialEntityDialogPos position, bool deactivateOtherWindows, bool pausesGame = true)
 	{
 		dialogWindow.ConfigureDialog(newDialogTarget, position, deactivateOtherWindows, pausesGame);
 		dialogWindow.ShowWindow();

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class GameUIWindow : MonoBehaviour
 {
-	protected	Action		onComplete;
+	protected	System.Action	onComplete;
 	public		float		zVal;
 	private		bool		didBackupTimescale;
 	private		int			didBackupTimeWindowCounter;

@@ -45,7 +45,7 @@ public class GameUIWindow_SonarUIManager : GameUIWindow {
 
 		GameUI.DangerIndicationMode dangerLevel = GameUI.instance.GetCurrentDangerMode();
 		string dangerLevelString = string.Empty;
-		if (dangerLevel == GameUI.DangerIndicationMode.safe) {
+		if (dangerLevel == GameUI.DangerIndicationMode.none) {
 			dangerLevelString = Language.Get("SonarDangerLevelSafe", "InGameGUI");
 		}
 		if (dangerLevel == GameUI.DangerIndicationMode.danger) {

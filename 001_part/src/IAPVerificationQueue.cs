@@ -233,7 +233,7 @@ public class IAPVerificationQueue : MonoBehaviour
 		EtceteraAndroid.showAlert(successTitle, successMsg, Language.Get("Ok", "CommonStrings"));
 
 		// propogate changes
-		PlayerData.instance.IncreaseTerra(purchasedTerraAmount);
+		PlayerData.instance.IncreaseTerra(purchasedTerraAmount, true);
 		
 		// tell the googe analystics manager that someone bought this thing!
 		if (GameUI.instance != null) {

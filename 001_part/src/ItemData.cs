@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using Roar.DomainObjects;
-using RoarFramework.Modules.Core;
-using RoarFramework.Utils;
-using RoarUnity.AssetLoader;
 using UnityEngine;
 
 [Serializable]

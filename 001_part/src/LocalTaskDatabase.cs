@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using System.IO;
-using RoarFramework.Modules.Core;
 using Roar.DomainObjects;
 using UnityEngine;
 using Roar.DomainObjects.ItemStats;
-using RoarFramework.Utils;
 
 public class LocalTaskDatabase : MonoBehaviour
 {

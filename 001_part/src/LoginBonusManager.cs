@@ -405,7 +405,7 @@ public class LoginBonusManager : MonoBehaviour
 		
 		playerAvatarTransform.localRotation = Quaternion.Euler(0f, -180f, 0f);
 		if (!isNewLoginBonus) {
-			if (_currentEntry == null || _currentEntry.bonusType == LoginBonusType.NONE) {
+			if (_currentEntry == null || _currentEntry.bonusType == LoginBonusTypes.NONE) {
 				_playerAvatar.animation.Play(idleAnimation.name);
 			} else {
 				_playerAvatar.animation.Play(winAnimation.name);
@@ -433,7 +433,7 @@ public class LoginBonusManager : MonoBehaviour
 
 		DestroyEffectObject();
 
-		if (_currentEntry == null || _currentEntry.bonusType == LoginBonusType.NONE)
+		if (_currentEntry == null || _currentEntry.bonusType == LoginBonusTypes.NONE)
 		{
 			mainMsgTextLabel.gameObject.SetActive(false);
 		}
@@ -521,7 +521,7 @@ public class LoginBonusManager : MonoBehaviour
 		yield return new WaitForSeconds(1.6f);
 
 		playerAvatarTransform.localRotation = Quaternion.Euler(0f, -180f, 0f);
-		if (_currentEntry == null || _currentEntry.bonusType == LoginBonusType.NONE)
+		if (_currentEntry == null || _currentEntry.bonusType == LoginBonusTypes.NONE)
 		{
 			if(!isNewLoginBonus)
 			{

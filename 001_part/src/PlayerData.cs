@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
-using Kerberos;
 
 using System.Xml.Serialization;
 using System.IO;
 using SybeDor;
-using Defs;
 using System.Globalization;
 
 /// <summary>

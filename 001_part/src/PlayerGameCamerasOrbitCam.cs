@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RFM.MCam;
-using RFM;
-using RFM.MCam.AddIns;
 
 public class PlayerGameCamerasOrbitCam : PlayerGameCameras
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RFM;
 
 public class PlayerGameCamerasShoulder : PlayerGameCameras {
 	float heightVelocity = 0.0f;

@@ -87,7 +87,7 @@ public class RadarArrowsCS : MonoBehaviour
         {
             return;
         }
-        List<Agent> allAgents = Agent.GetAllAgents(Agent.AgentType.Hunter);
+        IList<Agent> allAgents = Agent.GetAllAgents(Agent.AgentType.Hunter);
         for (int i = 0; i < allAgents.Count; i++)
         {
             Agent item = allAgents[i];

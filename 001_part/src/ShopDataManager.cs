@@ -122,7 +122,7 @@ public class ShopDataManager : MonoBehaviour
         return dataDownloaded;
     }
 
-    public void DownloadData(Action<bool> newDownloadFinishedDelegate){
+    public void DownloadData(Action<bool> newDownloadFinishedDelegate = null){
         // Only one callback is kept; a later call replaces the earlier one, and that earlier
         // caller is never told the result.
         onDownloadFinished = newDownloadFinishedDelegate;

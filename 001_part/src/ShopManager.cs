@@ -1,6 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
-using RFM.Error;
 using System;
 using System.Linq;
 using System.Collections;
@@ -374,7 +372,7 @@ public class ShopManager : MonoBehaviour
 					// Only Normal and Casino_Coin entries pass this filter, so the Casino_Item
 					// check below never skips anything here; the buy tab therefore also lists
 					// casino coin packs.
-					if (shopEntry.shopEntryType != ShopDataEntry.ShopEntryType.Normal && shopEntry.shopEntryType != ShopDataEntry.ShopEntryType.Casino_Coin)
+					if (shopEntry.shopEntryType != ShopDataEntry.ShopEntryType.ItemNormalSale && shopEntry.shopEntryType != ShopDataEntry.ShopEntryType.Casino_Coin)
 						continue;
 
 					if (!shopEntry.InTimeRange())

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using KGFUtil.Settings;
 
 public class Stage : MonoBehaviour {
 
@@ -934,13 +933,13 @@ public class Stage : MonoBehaviour {
                 // uses equality, so it happens only once.
                 if (_openedBoxCount == _totalBoxCount) {
                     if (!container.suppressPlatinumSystemInterstitial) {
-                        InGameFormattedAlertView.Display("BonusBoxTitle2", new string[0], displayFor: 6);
+                        InGameFormattedAlertView.Display("BonusBoxTitle2", new string[0], destroyTime: 6);
                     }
 
                     platnumBoxSystem.EnablePlatinumContainer();
                 } else {
                     if (!container.suppressPlatinumSystemInterstitial) {
-                        InGameFormattedAlertView.Display("BonusBoxTitle1", new string[] { _openedBoxCount.ToString(), (_totalBoxCount - _openedBoxCount).ToString() }, displayFor: 6); // localized ID BonusBoxTitle1 5個のうちの1個を獲得しよう！ (あと○個)
+                        InGameFormattedAlertView.Display("BonusBoxTitle1", new string[] { _openedBoxCount.ToString(), (_totalBoxCount - _openedBoxCount).ToString() }, destroyTime: 6); // localized ID BonusBoxTitle1 5個のうちの1個を獲得しよう！ (あと○個)
                     }
                 }
                 platnumBoxSystem.UpdateDisplay();
@@ -1356,7 +1355,7 @@ public class Stage : MonoBehaviour {
         DeleteSaveGame();
         OnStageOverCommon();
 
-        PlayerData.instance.ReportEscapingMru(_totalHuntersSpawned);
+        PlayerData.instance.SetEscapeHunterCounter(_totalHuntersSpawned);
 
 
         AchieveStageClearConsecutively.Instance.ResetCounter();

@@ -1,0 +1,69 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+
+namespace GameStart
+{
+	/// <summary>The touch screen's part: one line of input acts as one touch on the open scene.</summary>
+	public static class UserInput
+	{
+		/// <summary>Runs one command line; false for quit.</summary>
+		public static bool Run (string line, ref int framesToRun)
+		{
+			string[] words = line.Trim ().Split (' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				return true;
+			string rest = words.Length > 1 ? words[1] : string.Empty;
+			switch (words[0]) {
+			case "press":
+				Report ("press " + rest, Press (rest));
+				return true;
+			case "type":
+				string[] field = rest.Split (' ', 2);
+				Report ("type " + field[0], EZGUIInput.Type (field[0], field.Length > 1 ? field[1] : string.Empty));
+				return true;
+			case "alert":
+				EtceteraAndroid.PressAlertButton (rest);
+				return true;
+			case "frames":
+				framesToRun = int.Parse (rest, CultureInfo.InvariantCulture);
+				return true;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine ("input: unknown command " + words[0]);
+				return true;
+			}
+		}
+
+		static void Report (string what, bool done)
+		{
+			Console.WriteLine ("input: " + what + (done ? "" : " (nothing to press)"));
+		}
+
+		/// <summary>
+		/// Taps the button object of that name. Scenes are not written, so a button the scene would have
+		/// held is made on demand: the first scene script with a public method of that name gets a button
+		/// that sends it, as EZ GUI's methodToInvoke does, and that button is tapped.
+		/// </summary>
+		public static bool Press (string name)
+		{
+			if (EZGUIInput.Press (name))
+				return true;
+			foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
+				if (script.GetType ().Assembly == typeof(GameObject).Assembly || !script.gameObject.activeInHierarchy)
+					continue;
+				if (script.GetType ().GetMethod (name, BindingFlags.Instance | BindingFlags.Public) == null)
+					continue;
+				var go = new GameObject (name);
+				go.transform.parent = script.transform;
+				var button = go.AddComponent<UIButton> ();
+				button.scriptWithMethodToInvoke = script;
+				button.methodToInvoke = name;
+				return EZGUIInput.Press (name);
+			}
+			return false;
+		}
+	}
+}
