@@ -11,10 +11,17 @@ namespace GameStart
 	/// its own. Scenes themselves are not written: a serialized field that the scene would have wired (a
 	/// component, a GameObject) gets a blank placeholder object holding that component, lists and arrays
 	/// start empty and strings empty, as the engine's serializer leaves them, so that the screen opens.
+	/// Arrays the scene fills are given by size in ArraySizes.
 	/// </summary>
 	public static class SceneBuilder
 	{
 		const int MaxDepth = 2;
+
+		/// <summary>
+		/// Arrays that the scene fills with a given number of objects, keyed "Type.field"; any other
+		/// array starts empty.
+		/// </summary>
+		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int> ();
 
 		public static System.Action Controllers (params Type[] controllers)
 		{
@@ -53,11 +60,21 @@ namespace GameStart
 					object value = field.GetValue (target);
 					if (value is UnityEngine.Object obj ? obj != null : value != null)
 						continue;
-					object filled = Placeholder (field.FieldType, field.Name, parent, depth);
+					object filled = field.FieldType.IsArray && ArraySizes.TryGetValue (t.Name + "." + field.Name, out int size)
+						? FilledArray (field.FieldType.GetElementType (), field.Name, size, parent, depth)
+						: Placeholder (field.FieldType, field.Name, parent, depth);
 					if (filled != null)
 						field.SetValue (target, filled);
 				}
 			}
+		}
+
+		static Array FilledArray (Type element, string name, int size, Transform parent, int depth)
+		{
+			Array array = Array.CreateInstance (element, size);
+			for (int i = 0; i < size; i++)
+				array.SetValue (Placeholder (element, name + i, parent, depth), i);
+			return array;
 		}
 
 		static object Placeholder (Type type, string name, Transform parent, int depth)
@@ -69,7 +86,8 @@ namespace GameStart
 			if (type.IsGenericType && type.GetGenericTypeDefinition () == typeof(List<>))
 				return Activator.CreateInstance (type);
 			if (type == typeof(GameObject)) {
-				var go = new GameObject (name);
+				// A scene object that a script holds by its GameObject is something shown: it has a renderer.
+				var go = new GameObject (name, typeof(MeshRenderer));
 				go.transform.parent = parent;
 				return go;
 			}

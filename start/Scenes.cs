@@ -41,6 +41,7 @@ namespace GameStart
 
 		public static void RegisterAll ()
 		{
+			SceneBuilder.ArraySizes["CharacterMakingManager.panels"] = 6;
 			foreach (var (name, controllers) in Table)
 				EngineLoop.RegisterScene (name, SceneBuilder.Controllers (controllers));
 		}

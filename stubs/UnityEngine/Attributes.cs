@@ -7,18 +7,15 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
-		public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
-		public string componentMenu { get; }
-		public int componentOrder { get; }
+		public AddComponentMenu(string menuName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
+		internal readonly Type m_Type0;
+		internal readonly Type m_Type1;
+		internal readonly Type m_Type2;
 
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
@@ -29,9 +26,6 @@ namespace UnityEngine
 			m_Type2 = requiredComponent3;
 		}
 	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-	public sealed class DisallowMultipleComponent : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute { }

@@ -143,11 +143,11 @@ namespace UnityEngine
 				}
 
 				foreach (MonoBehaviour mb in behaviours.ToArray())
-					if (Updatable(mb)) CallCached(mb, ref mb.cachedFixedUpdate, "FixedUpdate");
+					if (Updatable(mb)) CallCached(mb, ref mb.cachedFixedUpdate);
 				ResumeCoroutines(CoroutineWait.FixedUpdate);
 
 				foreach (MonoBehaviour mb in behaviours.ToArray())
-					if (Updatable(mb)) CallCached(mb, ref mb.cachedUpdate, "Update");
+					if (Updatable(mb)) CallCached(mb, ref mb.cachedUpdate);
 
 				RunInvokes();
 				ResumeCoroutines(CoroutineWait.NextFrame);
@@ -161,7 +161,7 @@ namespace UnityEngine
 				}
 
 				foreach (MonoBehaviour mb in behaviours.ToArray())
-					if (Updatable(mb)) CallCached(mb, ref mb.cachedLateUpdate, "LateUpdate");
+					if (Updatable(mb)) CallCached(mb, ref mb.cachedLateUpdate);
 
 				ResumeCoroutines(CoroutineWait.EndOfFrame);
 				RunDestroyQueue();
@@ -237,7 +237,7 @@ namespace UnityEngine
 		}
 
 		// Active scene objects (GameObject or Object asked) or components on them of the asked type.
-		internal static IEnumerable<Object> FindLiveObjects(Type type, bool firstOnly)
+		internal static IEnumerable<Object> FindLiveObjects(Type type)
 		{
 			foreach (GameObject go in LiveObjects())
 			{
@@ -253,7 +253,6 @@ namespace UnityEngine
 			if (c is IEngineTick) ticking.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) return;
-			mb.addedFrame = Time.frameCount;
 			behaviours.Add(mb);
 			RefreshBehaviour(mb);
 		}
@@ -303,7 +302,6 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object obj, float t)
 		{
-			if (t <= 0f) obj.destroyQueued = true;
 			destroyQueue.Add(new PendingDestroy { target = obj, due = t <= 0f ? float.NegativeInfinity : Time.time + t });
 		}
 
@@ -353,11 +351,9 @@ namespace UnityEngine
 				}
 				c.destroyed = true;
 				if (c.gameObject != null) c.gameObject.RemoveComponent(c);
-				c.OnEngineDestroy();
 				return;
 			}
 			obj.destroyed = true;
-			obj.OnEngineDestroy();
 		}
 
 		static void DestroyGameObject(GameObject root)
@@ -389,7 +385,6 @@ namespace UnityEngine
 						CancelInvokes(mb, null);
 					}
 					c.destroyed = true;
-					c.OnEngineDestroy();
 				}
 				go.destroyed = true;
 			}
@@ -440,10 +435,13 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static Type FindType(string name)
+		// A type by full name, else by short name, among the loaded assemblies; one deriving from kind first.
+		internal static Type FindType(string name, Type kind)
 		{
 			Type found;
-			if (typeCache.TryGetValue(name, out found)) return found;
+			string key = kind.FullName + "|" + name;
+			if (typeCache.TryGetValue(key, out found)) return found;
+			int best = 0;
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type[] types;
@@ -451,11 +449,16 @@ namespace UnityEngine
 				catch (ReflectionTypeLoadException e) { types = e.Types; }
 				foreach (Type t in types)
 				{
-					if (t == null) continue;
-					if (t.FullName == name || (t.Name == name && found == null)) found = t;
+					if (t == null || (t.FullName != name && t.Name != name)) continue;
+					int score = (kind.IsAssignableFrom(t) ? 2 : 0) + (t.FullName == name ? 1 : 0);
+					if (score > best)
+					{
+						best = score;
+						found = t;
+					}
 				}
 			}
-			if (found != null) typeCache[name] = found;
+			if (found != null) typeCache[key] = found;
 			return found;
 		}
 
@@ -478,7 +481,7 @@ namespace UnityEngine
 			if (result is IEnumerator routine && !mb.destroyed) StartCoroutine(mb, routine, message);
 		}
 
-		static void CallCached(MonoBehaviour mb, ref Action cached, string message)
+		static void CallCached(MonoBehaviour mb, ref Action cached)
 		{
 			if (!mb.messagesCached)
 			{
@@ -508,7 +511,7 @@ namespace UnityEngine
 
 		// Finds a method by name on the script (any visibility) and calls it with value when it takes one
 		// parameter. False when there is no such method.
-		internal static bool TryInvoke(MonoBehaviour mb, string methodName, object value, bool hasValue, out object result, bool throwAsReport)
+		internal static bool TryInvoke(MonoBehaviour mb, string methodName, object value, bool hasValue, out object result)
 		{
 			result = null;
 			MethodInfo chosen = null;
@@ -554,7 +557,7 @@ namespace UnityEngine
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null || mb.destroyed) continue;
 				object ignored;
-				if (TryInvoke(mb, methodName, value, value != null, out ignored, true)) received = true;
+				if (TryInvoke(mb, methodName, value, value != null, out ignored)) received = true;
 			}
 			return received;
 		}
@@ -673,7 +676,7 @@ namespace UnityEngine
 						due = phase == CoroutineWait.NextFrame && co.yieldFrame < frame && Time.time >= co.resumeTime;
 						break;
 					case CoroutineWait.Www:
-						due = phase == CoroutineWait.NextFrame && ((WWW)co.waitTarget).isDone;
+						due = phase == CoroutineWait.NextFrame && co.yieldFrame < frame && ((WWW)co.waitTarget).isDone;
 						break;
 					case CoroutineWait.Coroutine:
 						due = phase == CoroutineWait.NextFrame && (co.waitTarget == null || ((Coroutine)co.waitTarget).finished);
@@ -730,7 +733,7 @@ namespace UnityEngine
 				if (inv.rate > 0f) inv.due += inv.rate;
 				else inv.cancelled = true;
 				object ignored;
-				if (!TryInvoke(inv.target, inv.method, null, false, out ignored, true))
+				if (!TryInvoke(inv.target, inv.method, null, false, out ignored))
 				{
 					Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
 					inv.cancelled = true;

@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		internal bool dontDestroyOnLoad;
 		internal bool isTemplate;
-		internal int sceneLoadId;
 
 		public GameObject() : this("New Game Object") { }
 
@@ -114,12 +113,10 @@ namespace UnityEngine
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (req != null && GetComponent(req) == null) AddComponent(req);
 			}
-			if (componentType.GetCustomAttributes(typeof(DisallowMultipleComponent), true).Length > 0 && GetComponent(componentType) != null)
-				return GetComponent(componentType);
 			return AddComponentRaw(componentType);
 		}
 
-		// Adds without the RequireComponent / DisallowMultipleComponent rules (Instantiate copies the list as is).
+		// Adds without the RequireComponent rule (Instantiate copies the component list as it is).
 		internal Component AddComponentRaw(Type componentType)
 		{
 			Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -136,7 +133,7 @@ namespace UnityEngine
 
 		public Component AddComponent(string className)
 		{
-			return AddComponent(EngineLoop.FindType(className));
+			return AddComponent(EngineLoop.FindType(className, typeof(Component)));
 		}
 
 		public Component GetComponent(Type type)
@@ -154,11 +151,13 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(string type)
+		// The arrays of GetComponents(Type) and GetComponentsInChildren(Type) have the asked element type,
+		// so "as T[]" works on them as in Unity.
+		static Component[] TypedArray(Type type, List<Component> found)
 		{
-			foreach (Component c in components)
-				if (!c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
+			Component[] result = typeof(Component).IsAssignableFrom(type) ? (Component[])Array.CreateInstance(type, found.Count) : new Component[found.Count];
+			found.CopyTo(result);
+			return result;
 		}
 
 		public Component[] GetComponents(Type type)
@@ -166,21 +165,15 @@ namespace UnityEngine
 			List<Component> found = new List<Component>();
 			foreach (Component c in components)
 				if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
-			return found.ToArray();
+			return TypedArray(type, found);
 		}
 
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
-			GetComponents(found);
-			return found.ToArray();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
 			foreach (Component c in components)
-				if (c is T t && !c.destroyed) results.Add(t);
+				if (c is T t && !c.destroyed) found.Add(t);
+			return found.ToArray();
 		}
 
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
@@ -215,7 +208,7 @@ namespace UnityEngine
 		{
 			List<Component> found = new List<Component>();
 			CollectInChildren(type, includeInactive, found);
-			return found.ToArray();
+			return TypedArray(type, found);
 		}
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

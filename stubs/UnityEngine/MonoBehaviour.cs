@@ -11,13 +11,8 @@ namespace UnityEngine
 		internal bool awoken;
 		internal bool started;
 		internal bool enableCalled;
-		internal int addedFrame;
 		internal Action cachedUpdate, cachedLateUpdate, cachedFixedUpdate;
 		internal bool messagesCached;
-
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message) { Debug.Log(message); }
 
 		// ---- coroutines ----
 
@@ -27,14 +22,12 @@ namespace UnityEngine
 			return EngineLoop.StartCoroutine(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			object result;
-			if (!EngineLoop.TryInvoke(this, methodName, value, value != null, out result, true))
+			if (!EngineLoop.TryInvoke(this, methodName, value, value != null, out result))
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
@@ -45,8 +38,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.methodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
 		// ---- invoke ----

@@ -17,18 +17,13 @@ namespace UnityEngine
 	{
 		NoObstacleAvoidance = 0,
 		LowQualityObstacleAvoidance = 1,
-		MedQualityObstacleAvoidance = 2,
-		GoodQualityObstacleAvoidance = 3,
 		HighQualityObstacleAvoidance = 4
 	}
 
 	public struct NavMeshHit
 	{
-		public Vector3 position { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public int mask { get; set; }
-		public bool hit { get; set; }
+		public Vector3 position { get; internal set; }
+		public float distance { get; internal set; }
 	}
 
 	public static class NavMesh
@@ -38,14 +33,14 @@ namespace UnityEngine
 		// The ground is walkable everywhere: the nearest point is the point itself.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+			hit = new NavMeshHit { position = sourcePosition, distance = 0f };
 			return true;
 		}
 
 		// Nothing blocks a straight line: false, with hit at the end point.
-		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
+		internal static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
 		{
-			hit = new NavMeshHit { position = targetPosition, normal = Vector3.zero, distance = Vector3.Distance(sourcePosition, targetPosition), mask = areaMask, hit = false };
+			hit = new NavMeshHit { position = targetPosition, distance = Vector3.Distance(sourcePosition, targetPosition) };
 			return false;
 		}
 	}
@@ -59,29 +54,19 @@ namespace UnityEngine
 		[NonSerialized] Vector3 m_desiredVelocity;
 
 		public float speed { get; set; } = 3.5f;
-		public float angularSpeed { get; set; } = 120f;
-		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
-		public bool autoBraking { get; set; } = true;
 		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public float baseOffset { get; set; }
 		public int walkableMask { get; set; } = -1;
-		public int areaMask { get { return walkableMask; } set { walkableMask = value; } }
 		public bool updatePosition { get; set; } = true;
 		public bool updateRotation { get; set; } = true;
 		public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
-		public int avoidancePriority { get; set; } = 50;
 
 		public bool pathPending { get { return false; } }
 		public bool isPathStale { get { return false; } }
-		public bool isOnNavMesh { get { return true; } }
 		public bool hasPath { get { return m_hasPath; } }
 		public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
 		public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; } }
 		public Vector3 desiredVelocity { get { return m_desiredVelocity; } }
-		public Vector3 nextPosition { get { return transform.position; } set { transform.position = value; } }
-		public Vector3 steeringTarget { get { return m_hasPath ? m_destination : transform.position; } }
 
 		public Vector3 destination
 		{
@@ -108,9 +93,7 @@ namespace UnityEngine
 			m_desiredVelocity = Vector3.zero;
 		}
 
-		public void Stop() { Stop(false); }
-
-		public void Stop(bool stopUpdates)
+		public void Stop()
 		{
 			m_stopped = true;
 			m_velocity = Vector3.zero;
@@ -118,7 +101,6 @@ namespace UnityEngine
 
 		public void Resume() { m_stopped = false; }
 
-		public bool isStopped { get { return m_stopped; } set { m_stopped = value; } }
 
 		// Moves the object at once to the point and drops the path.
 		public bool Warp(Vector3 newPosition)
@@ -163,11 +145,5 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class NavMeshObstacle : Behaviour
-	{
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public bool carving { get; set; }
-		public Vector3 velocity { get; set; }
-	}
+	public sealed class NavMeshObstacle : Behaviour { }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 		int instanceId;
 		string m_name = "";
 		internal bool destroyed;
-		internal bool destroyQueued;
 		internal bool destroying;
 
 		public Object()
@@ -63,29 +62,13 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			return Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
+			return Cloner.Clone(original, false, Vector3.zero, Quaternion.identity);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			return Cloner.Clone(original, null, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			return Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Instantiate((Object)original);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation);
+			return Cloner.Clone(original, true, position, rotation);
 		}
 
 		// ---- Destroy ----
@@ -116,14 +99,11 @@ namespace UnityEngine
 			go.transform.root.gameObject.dontDestroyOnLoad = true;
 		}
 
-		// Called when the engine destroys this object (after OnDestroy for behaviours).
-		internal virtual void OnEngineDestroy() { }
-
 		// ---- Find ----
 
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (Object o in EngineLoop.FindLiveObjects(type, true))
+			foreach (Object o in EngineLoop.FindLiveObjects(type))
 				return o;
 			return null;
 		}
@@ -133,18 +113,19 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
+		// The array's element type is the asked type, so "as T[]" works on it as in Unity.
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			List<Object> found = new List<Object>();
-			foreach (Object o in EngineLoop.FindLiveObjects(type, false))
-				found.Add(o);
-			return found.ToArray();
+			List<Object> found = new List<Object>(EngineLoop.FindLiveObjects(type));
+			Object[] result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> found = new List<T>();
-			foreach (Object o in EngineLoop.FindLiveObjects(typeof(T), false))
+			foreach (Object o in EngineLoop.FindLiveObjects(typeof(T)))
 				found.Add((T)o);
 			return found.ToArray();
 		}
@@ -155,7 +136,6 @@ namespace UnityEngine
 			Object copy = (Object)MemberwiseClone();
 			copy.instanceId = nextInstanceId++;
 			copy.destroyed = false;
-			copy.destroyQueued = false;
 			copy.destroying = false;
 			copy.name = name + "(Clone)";
 			return copy;
@@ -167,7 +147,7 @@ namespace UnityEngine
 	// the copied hierarchy pointed at their copies. Awake/OnEnable run once the whole copy is built.
 	static class Cloner
 	{
-		public static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+		public static Object Clone(Object original, bool placed, Vector3 position, Quaternion rotation)
 		{
 			GameObject sourceGo = original as GameObject;
 			Component sourceComponent = original as Component;
@@ -191,7 +171,6 @@ namespace UnityEngine
 					}
 				}
 				Transform t = copy.transform;
-				if (parent != null) t.SetParent(parent, false);
 				if (placed)
 				{
 					t.position = position;
@@ -301,7 +280,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerializedField(f)) continue;
-					f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, 0));
+					f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
 				}
 			}
 		}
@@ -320,10 +299,10 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
 			if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t) || t.IsGenericType) return false;
 			if (t.Namespace == "UnityEngine" && t.IsValueType) return true;
-			return t.IsSerializable;
+			return t.IsSerializable && t != typeof(object) && (t.Namespace == null || !t.Namespace.StartsWith("System", StringComparison.Ordinal));
 		}
 
-		static object CopyValue(object value, Type declared, Dictionary<Object, Object> map, int depth)
+		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
 		{
 			if (value == null) return null;
 			if (value is Object uo)
@@ -338,15 +317,14 @@ namespace UnityEngine
 			{
 				Array na = Array.CreateInstance(t.GetElementType(), arr.Length);
 				for (int i = 0; i < arr.Length; i++)
-					na.SetValue(CopyValue(arr.GetValue(i), t.GetElementType(), map, depth + 1), i);
+					na.SetValue(CopyValue(arr.GetValue(i), map, depth + 1), i);
 				return na;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				IList src = (IList)value;
 				IList nl = (IList)Activator.CreateInstance(t);
-				Type et = t.GetGenericArguments()[0];
-				foreach (object item in src) nl.Add(CopyValue(item, et, map, depth + 1));
+				foreach (object item in src) nl.Add(CopyValue(item, map, depth + 1));
 				return nl;
 			}
 			if (t.IsValueType) return value;
@@ -370,8 +348,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerializedField(f)) continue;
-					object v = CopyValue(f.GetValue(src), f.FieldType, map, depth + 1);
-					f.SetValue(dst, v);
+					f.SetValue(dst, CopyValue(f.GetValue(src), map, depth + 1));
 				}
 			}
 		}

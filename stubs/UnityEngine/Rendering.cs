@@ -12,7 +12,7 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 		internal float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public bool orthographic { get; set; }
+		internal bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float depth { get; set; } = -1f;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
@@ -29,7 +29,14 @@ namespace UnityEngine
 		public int pixelWidth { get { return Mathf.RoundToInt(rect.width * Screen.width); } }
 		public int pixelHeight { get { return Mathf.RoundToInt(rect.height * Screen.height); } }
 
-		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
+		float m_aspect = -1f;
+
+		// Width over height: the viewport's unless set.
+		public float aspect
+		{
+			get { return m_aspect > 0f ? m_aspect : (pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight); }
+			set { m_aspect = value; }
+		}
 
 		// The first enabled camera tagged "MainCamera" on an active object.
 		public static Camera main
@@ -46,7 +53,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Half extents of the view at distance 1 (perspective) or the absolute half extents (orthographic).
+		// Half extents of the view at that distance (perspective), or at any distance (orthographic).
 		Vector2 HalfExtents(float distance)
 		{
 			if (orthographic) return new Vector2(orthographicSize * aspect, orthographicSize);
@@ -190,9 +197,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+		Shader shader;
+		Color m_color = Color.white;
 
 		public Material(Shader shader)
 		{
@@ -204,63 +210,34 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			name = source.name;
-			renderQueue = source.renderQueue;
+			m_color = source.m_color;
 			foreach (KeyValuePair<string, Texture> p in source.textures) textures[p.Key] = p.Value;
 			foreach (KeyValuePair<string, Vector2> p in source.offsets) offsets[p.Key] = p.Value;
-			foreach (KeyValuePair<string, Vector2> p in source.scales) scales[p.Key] = p.Value;
-			foreach (KeyValuePair<string, Color> p in source.colors) colors[p.Key] = p.Value;
-			foreach (KeyValuePair<string, float> p in source.floats) floats[p.Key] = p.Value;
 		}
 
-		internal Material() : this((Shader)null) { }
-
-		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = -1;
-
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
-		public Texture GetTexture(string propertyName)
+		public Texture mainTexture
 		{
-			Texture t;
-			return textures.TryGetValue(propertyName, out t) ? t : null;
+			get
+			{
+				Texture t;
+				return textures.TryGetValue("_MainTex", out t) ? t : null;
+			}
+			set { textures["_MainTex"] = value; }
 		}
-		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
 
-		public Vector2 GetTextureOffset(string propertyName)
+		public Vector2 mainTextureOffset
 		{
-			Vector2 v;
-			return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
+			get
+			{
+				Vector2 v;
+				return offsets.TryGetValue("_MainTex", out v) ? v : Vector2.zero;
+			}
+			set { offsets["_MainTex"] = value; }
 		}
+
+		public Color color { get { return m_color; } set { m_color = value; } }
+
 		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
-
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			return scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
-		}
-		public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
-
-		public Color GetColor(string propertyName)
-		{
-			Color c;
-			return colors.TryGetValue(propertyName, out c) ? c : Color.white;
-		}
-		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			return floats.TryGetValue(propertyName, out f) ? f : 0f;
-		}
-		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-
-		public bool HasProperty(string propertyName)
-		{
-			return textures.ContainsKey(propertyName) || colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName);
-		}
 
 		internal override Object CloneAsset()
 		{
@@ -272,52 +249,22 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-		public int anisoLevel { get; set; } = 1;
+		public int width { get; internal set; }
+		public int height { get; internal set; }
 	}
 
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-
-	public enum TextureFormat
-	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
-		DXT1 = 10,
-		DXT5 = 12,
-		RGBA4444 = 13,
-		BGRA32 = 14
-	}
-
-	// A texture: its size and the encoded image bytes it was loaded from (no pixels are decoded).
+	// A texture: its size, and the encoded image bytes it was loaded from (no pixels are decoded).
 	public sealed class Texture2D : Texture
 	{
-		byte[] encoded;
-
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
-			this.format = format;
-			mipmapCount = mipmap ? 1 : 0;
 		}
-
-		public TextureFormat format { get; private set; }
-		public int mipmapCount { get; private set; }
 
 		// Reads the image size from PNG or JPEG data; false (and an 8x8 texture, as Unity shows) otherwise.
 		public bool LoadImage(byte[] data)
 		{
-			encoded = data;
 			int w, h;
 			if (data != null && ImageSize.TryRead(data, out w, out h))
 			{
@@ -329,12 +276,6 @@ namespace UnityEngine
 			height = 8;
 			return false;
 		}
-
-		public byte[] EncodeToPNG() { return encoded; }
-
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		internal static Texture2D Blank(string name)
 		{
@@ -379,9 +320,9 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; internal set; }
-		public Rect rect { get; internal set; }
-		public float pixelsPerUnit { get; internal set; } = 100f;
+		internal Texture2D texture;
+		internal Rect rect;
+		internal float pixelsPerUnit = 100f;
 
 		// Local bounds in world units, centred on the pivot (centre).
 		public Bounds bounds
@@ -389,27 +330,16 @@ namespace UnityEngine
 			get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); }
 		}
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return Create(texture, rect, pivot, 100f);
-		}
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		internal static Sprite Create(Texture2D texture, string name)
 		{
 			Sprite s = new Sprite();
 			s.texture = texture;
-			s.rect = rect;
-			s.pixelsPerUnit = pixelsPerUnit;
-			s.name = texture == null ? "" : texture.name;
-			return s;
-		}
-
-		internal static Sprite Blank(string name)
-		{
-			Sprite s = Create(Texture2D.Blank(name), new Rect(0f, 0f, 8f, 8f), new Vector2(0.5f, 0.5f));
+			s.rect = new Rect(0f, 0f, texture.width, texture.height);
 			s.name = name ?? "";
 			return s;
 		}
+
+		internal static Sprite Blank(string name) { return Create(Texture2D.Blank(name), name); }
 	}
 
 	public struct BoneWeight
@@ -420,16 +350,8 @@ namespace UnityEngine
 
 	public struct CombineInstance
 	{
-		Matrix4x4 m_transform;
-		bool m_hasTransform;
-
 		public Mesh mesh { get; set; }
 		public int subMeshIndex { get; set; }
-		public Matrix4x4 transform
-		{
-			get { return m_hasTransform ? m_transform : Matrix4x4.identity; }
-			set { m_transform = value; m_hasTransform = true; }
-		}
 	}
 
 	// Mesh data as arrays (getters return copies, as in Unity) with sub-meshes of triangle indices.
@@ -439,26 +361,22 @@ namespace UnityEngine
 		Vector3[] m_normals = new Vector3[0];
 		Vector4[] m_tangents = new Vector4[0];
 		Vector2[] m_uv = new Vector2[0];
-		Color[] m_colors = new Color[0];
 		BoneWeight[] m_boneWeights = new BoneWeight[0];
 		Matrix4x4[] m_bindposes = new Matrix4x4[0];
 		List<int[]> m_subMeshes = new List<int[]> { new int[0] };
 
 		public Mesh() { name = ""; }
 
-		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = Copy(value); RecalculateBounds(); } }
+		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = Copy(value); } }
 		public Vector3[] normals { get { return (Vector3[])m_normals.Clone(); } set { m_normals = Copy(value); } }
 		public Vector4[] tangents { get { return (Vector4[])m_tangents.Clone(); } set { m_tangents = Copy(value); } }
 		public Vector2[] uv { get { return (Vector2[])m_uv.Clone(); } set { m_uv = Copy(value); } }
-		public Color[] colors { get { return (Color[])m_colors.Clone(); } set { m_colors = Copy(value); } }
 		public BoneWeight[] boneWeights { get { return (BoneWeight[])m_boneWeights.Clone(); } set { m_boneWeights = Copy(value); } }
 		public Matrix4x4[] bindposes { get { return (Matrix4x4[])m_bindposes.Clone(); } set { m_bindposes = Copy(value); } }
-		public int vertexCount { get { return m_vertices.Length; } }
-		public Bounds bounds { get; set; }
 
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 
-		// All sub-meshes' triangles; setting makes one sub-mesh.
+		// All sub-meshes' triangles; setting makes one sub-mesh (indices must be below the vertex count).
 		public int[] triangles
 		{
 			get
@@ -490,45 +408,9 @@ namespace UnityEngine
 			}
 		}
 
-		public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			subMeshCount = Mathf.Max(subMeshCount, submesh + 1);
-			m_subMeshes[submesh] = Copy(triangles);
-		}
-
-		public void Clear()
-		{
-			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
-			m_tangents = new Vector4[0];
-			m_uv = new Vector2[0];
-			m_colors = new Color[0];
-			m_boneWeights = new BoneWeight[0];
-			m_subMeshes = new List<int[]> { new int[0] };
-			bounds = new Bounds();
-		}
-
-		public void RecalculateBounds()
-		{
-			if (m_vertices.Length == 0)
-			{
-				bounds = new Bounds();
-				return;
-			}
-			Bounds b = new Bounds(m_vertices[0], Vector3.zero);
-			foreach (Vector3 v in m_vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-
-		public void RecalculateNormals() { }
-
-		public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
-
-		// Appends each instance's vertex data and the triangles of its sub-mesh (moved by its transform when
-		// useMatrices); one sub-mesh in all when mergeSubMeshes, else one per instance.
+		// Appends each instance's vertex data and the triangles of its sub-mesh: one sub-mesh in all when
+		// mergeSubMeshes, else one per instance. No instance transforms are kept here, so useMatrices has no
+		// effect (every instance is taken as placed at the origin).
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
 			List<Vector3> verts = new List<Vector3>();
@@ -543,15 +425,9 @@ namespace UnityEngine
 				Mesh m = ci.mesh;
 				if (m == null) continue;
 				int offset = verts.Count;
-				Matrix4x4 mat = ci.transform;
-				foreach (Vector3 v in m.m_vertices) verts.Add(useMatrices ? mat.MultiplyPoint3x4(v) : v);
-				foreach (Vector3 n in m.m_normals) norms.Add(useMatrices ? mat.MultiplyVector(n).normalized : n);
-				foreach (Vector4 t in m.m_tangents)
-				{
-					if (!useMatrices) { tans.Add(t); continue; }
-					Vector3 d = mat.MultiplyVector(new Vector3(t.x, t.y, t.z)).normalized;
-					tans.Add(new Vector4(d.x, d.y, d.z, t.w));
-				}
+				verts.AddRange(m.m_vertices);
+				norms.AddRange(m.m_normals);
+				tans.AddRange(m.m_tangents);
 				uvs.AddRange(m.m_uv);
 				weights.AddRange(m.m_boneWeights);
 				int[] src = ci.subMeshIndex >= 0 && ci.subMeshIndex < m.m_subMeshes.Count ? m.m_subMeshes[ci.subMeshIndex] : new int[0];
@@ -566,7 +442,6 @@ namespace UnityEngine
 			m_uv = uvs.ToArray();
 			m_boneWeights = weights.ToArray();
 			m_subMeshes = mergeSubMeshes ? new List<int[]> { merged.ToArray() } : (subs.Count > 0 ? subs : new List<int[]> { new int[0] });
-			RecalculateBounds();
 		}
 
 		internal override Object CloneAsset()
@@ -577,12 +452,10 @@ namespace UnityEngine
 			copy.m_normals = (Vector3[])m_normals.Clone();
 			copy.m_tangents = (Vector4[])m_tangents.Clone();
 			copy.m_uv = (Vector2[])m_uv.Clone();
-			copy.m_colors = (Color[])m_colors.Clone();
 			copy.m_boneWeights = (BoneWeight[])m_boneWeights.Clone();
 			copy.m_bindposes = (Matrix4x4[])m_bindposes.Clone();
 			copy.m_subMeshes = new List<int[]>();
 			foreach (int[] s in m_subMeshes) copy.m_subMeshes.Add((int[])s.Clone());
-			copy.bounds = bounds;
 			return copy;
 		}
 	}
@@ -592,7 +465,6 @@ namespace UnityEngine
 		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 		public LightShadows shadows { get; set; } = LightShadows.None;
 	}
 
@@ -611,30 +483,23 @@ namespace UnityEngine
 		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
 		public static float haloStrength { get; set; } = 0.5f;
 		public static float flareStrength { get; set; } = 1f;
-		public static Material skybox { get; set; }
 	}
 
 	public static class QualitySettings
 	{
-		public static int currentLevel { get; private set; } = 3;
-		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { currentLevel = index; }
-		public static int GetQualityLevel() { return currentLevel; }
+		static int level = 3;
+		public static void SetQualityLevel(int index) { level = index; }
 	}
 
-	// The screen size of the simulated device (settable for tests).
+	// The screen of the simulated device (960 x 640).
 	public static class Screen
 	{
-		public static int width { get; set; } = 960;
-		public static int height { get; set; } = 640;
-		public static float dpi { get { return 326f; } }
-		public static int sleepTimeout { get; set; }
+		public static int width { get { return 960; } }
+		public static int height { get { return 640; } }
 	}
 
 	public static class Graphics
 	{
-		public static void DrawTexture(Rect screenRect, Texture texture) { }
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
 		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Color color) { }
 		public static void DrawTexture(Rect screenRect, Texture texture, Rect sourceRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Material mat) { }
 	}

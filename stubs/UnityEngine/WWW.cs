@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's WWW and WWWForm (UnityEngine), written for this project: HTTP GET and POST
 // over HttpClient (started at once, finished in the background; `yield return www` waits for isDone), file://
-// URLs read from disk, and hosts the code names mapped to this machine by StandInSettings.MapUrl.
+// URLs read from disk, and hosts the code names mapped to this machine by StandInSettings.MapUrl (no other
+// host is reached).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,10 +19,9 @@ namespace UnityEngine
 		volatile bool m_isDone;
 		byte[] m_bytes = new byte[0];
 		string m_error;
-		Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
 		Texture2D m_texture;
 		AssetBundle m_bundle;
-		bool m_disposed;
+		string url;
 
 		public WWW(string url) { Start(url, null, null); }
 
@@ -31,21 +31,9 @@ namespace UnityEngine
 			Start(url, form.data, form.headers);
 		}
 
-		public WWW(string url, byte[] postData) { Start(url, postData, null); }
-
 		public WWW(string url, byte[] postData, Hashtable headers) { Start(url, postData, headers); }
 
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-		{
-			Hashtable h = new Hashtable();
-			if (headers != null) foreach (KeyValuePair<string, string> p in headers) h[p.Key] = p.Value;
-			Start(url, postData, h);
-		}
-
-		public string url { get; private set; }
 		public bool isDone { get { return m_isDone; } }
-		public float progress { get { return m_isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return m_isDone ? 1f : 0f; } }
 
 		// Null on success; the transport failure or "<status> <reason>" for HTTP status 400 and above.
 		public string error { get { return m_isDone ? m_error : null; } }
@@ -63,9 +51,9 @@ namespace UnityEngine
 			}
 		}
 
-		public Dictionary<string, string> responseHeaders { get { return m_isDone ? m_responseHeaders : new Dictionary<string, string>(); } }
-
 		// The downloaded image as a texture of its size (no pixels are decoded).
+		public Texture2D textureNonReadable { get { return texture; } }
+
 		public Texture2D texture
 		{
 			get
@@ -74,15 +62,10 @@ namespace UnityEngine
 				{
 					m_texture = new Texture2D(2, 2);
 					m_texture.LoadImage(bytes);
-					m_texture.name = "";
 				}
 				return m_texture;
 			}
 		}
-
-		public Texture2D textureNonReadable { get { return texture; } }
-
-		public void LoadImageIntoTexture(Texture2D tex) { if (tex != null) tex.LoadImage(bytes); }
 
 		// A bundle over the downloaded file (file:// URL) or over the bytes; null when nothing arrived.
 		public AssetBundle assetBundle
@@ -99,11 +82,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void Dispose() { m_disposed = true; }
+		// Nothing to free: the request has its own lifetime.
+		public void Dispose() { }
 
-		public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
-
-		public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace("+", " ")); }
+		internal static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
 
 		static string LocalPath(string u)
 		{
@@ -140,6 +122,13 @@ namespace UnityEngine
 				Fail(e.Message);
 				return;
 			}
+			// Only this machine is reached: any other host fails as unreachable.
+			if (!request.RequestUri.IsLoopback)
+			{
+				request.Dispose();
+				Fail("Cannot resolve destination host");
+				return;
+			}
 			string contentType = null;
 			if (headers != null)
 			{
@@ -165,13 +154,7 @@ namespace UnityEngine
 			{
 				using (HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false))
 				{
-					byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					Dictionary<string, string> hs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					hs["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					m_bytes = body;
-					m_responseHeaders = hs;
+					m_bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					if ((int)response.StatusCode >= 400) m_error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
 			}
@@ -224,21 +207,17 @@ namespace UnityEngine
 			boundary = "stand-in-" + Guid.NewGuid().ToString("N");
 		}
 
-		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
-
-		public void AddField(string fieldName, string value, Encoding e)
+		public void AddField(string fieldName, string value)
 		{
 			names.Add(fieldName);
-			values.Add(e.GetBytes(value ?? ""));
+			values.Add(Encoding.UTF8.GetBytes(value ?? ""));
 			fileNames.Add(null);
-			types.Add("text/plain; charset=\"" + e.WebName + "\"");
+			types.Add("text/plain; charset=\"utf-8\"");
 		}
 
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 
 		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
 		{
