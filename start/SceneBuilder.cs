@@ -23,22 +23,89 @@ namespace GameStart
 		/// </summary>
 		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int> ();
 
+		/// <summary>
+		/// Controllers whose placeholders go more levels deep than MaxDepth (a window's own parts), keyed
+		/// by type name.
+		/// </summary>
+		public static readonly Dictionary<string, int> ExtraDepth = new Dictionary<string, int> ();
+
+		/// <summary>
+		/// Fields that the scene wires to a prefab, keyed "Type.field": the Resources path of that prefab.
+		/// </summary>
+		public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> ();
+
+		/// <summary>
+		/// Scene objects laid out as a prefab (a uGUI widget whose images the code measures, say), keyed
+		/// "Type.field": the Resources path. The field gets a live copy of that prefab, placed under its owner.
+		/// </summary>
+		public static readonly Dictionary<string, string> SceneObjects = new Dictionary<string, string> ();
+
+		// The controllers of the scene being built: a field of one of their types (a list cell's link back to
+		// the screen, say) refers to the scene's own controller, not to a second placeholder one.
+		static readonly List<Component> s_Controllers = new List<Component> ();
+		static Type[] s_ControllerTypes = Type.EmptyTypes;
+
 		public static System.Action Controllers (params Type[] controllers)
 		{
 			return () => {
+				s_Controllers.Clear ();
+				s_ControllerTypes = controllers;
 				foreach (Type type in controllers)
 					Add (type);
+				s_ControllerTypes = Type.EmptyTypes;
 			};
 		}
 
 		public static Component Add (Type type)
 		{
-			var go = new GameObject (type.Name);
+			return Add (type, type.Name, true);
+		}
+
+		static Component Add (Type type, string name, bool active)
+		{
+			var go = new GameObject (name);
 			go.SetActive (false);
 			Component component = go.AddComponent (type);
-			Wire (component, go.transform, 0);
-			go.SetActive (true);
+			s_Controllers.Add (component);
+			Wire (component, go.transform, -ExtraDepth.GetValueOrDefault (type.Name));
+			go.SetActive (active);
 			return component;
+		}
+
+		/// <summary>
+		/// A stage level: its StageManager, and one Stage object, named after the stage, for each stage
+		/// the catalogue places in that level. What a level holds beyond that (spawns, triggers, missions)
+		/// is scene content, which is not written: a test may build some as content, called with the level's
+		/// stages (inactive, as the scene holds them) before the StageManager wakes.
+		/// </summary>
+		public static System.Action Level (string levelName, Action<Stage[]> content = null)
+		{
+			return () => {
+				// The level's common cameras (the view before the player spawns, the hunters' release), found
+				// by tag: StageManager hands them to each stage that has none of its own.
+				TaggedCamera ("StagePreSpawnCamera");
+				TaggedCamera ("StageStartHunterCamera");
+				var stages = new List<Stage> ();
+				foreach (StageData data in StagesDatabase.Instance.Stages)
+					if (data.unityLevelName == levelName) {
+						var stage = (Stage)Add (typeof(Stage), data.stageObjectName, false);
+						stage.stageStartPreSpawnCamera = stage.stageStartHunterCutsceneCamera = null;
+						stages.Add (stage);
+					}
+				content?.Invoke (stages.ToArray ());
+				var manager = new GameObject (typeof(StageManager).Name);
+				manager.SetActive (false);
+				var stageManager = manager.AddComponent<StageManager> ();
+				stageManager.stageGameObjects = stages.ToArray ();
+				Wire (stageManager, manager.transform, 0);
+				manager.SetActive (true);
+			};
+		}
+
+		static void TaggedCamera (string tag)
+		{
+			var go = new GameObject (tag, typeof(Camera));
+			go.tag = tag;
 		}
 
 		static bool IsSerialized (FieldInfo field)
@@ -57,16 +124,30 @@ namespace GameStart
 				foreach (FieldInfo field in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (!IsSerialized (field))
 						continue;
+					// An object reference hidden from the inspector is the scripts' own to set, not the scene's.
+					if (field.IsDefined (typeof(HideInInspector), true) && typeof(UnityEngine.Object).IsAssignableFrom (field.FieldType))
+						continue;
 					object value = field.GetValue (target);
 					if (value is UnityEngine.Object obj ? obj != null : value != null)
 						continue;
-					object filled = field.FieldType.IsArray && ArraySizes.TryGetValue (t.Name + "." + field.Name, out int size)
+					object filled = Prefabs.TryGetValue (t.Name + "." + field.Name, out string prefab)
+						? Resources.Load (prefab, field.FieldType)
+						: SceneObjects.TryGetValue (t.Name + "." + field.Name, out string laidOut)
+						? SceneObject (laidOut, field.FieldType, parent)
+						: field.FieldType.IsArray && ArraySizes.TryGetValue (t.Name + "." + field.Name, out int size)
 						? FilledArray (field.FieldType.GetElementType (), field.Name, size, parent, depth)
 						: Placeholder (field.FieldType, field.Name, parent, depth);
 					if (filled != null)
 						field.SetValue (target, filled);
 				}
 			}
+		}
+
+		static object SceneObject (string prefab, Type type, Transform parent)
+		{
+			var go = (GameObject)UnityEngine.Object.Instantiate (Resources.Load (prefab, typeof(GameObject)));
+			go.transform.parent = parent;
+			return type == typeof(GameObject) ? go : go.GetComponent (type);
 		}
 
 		static Array FilledArray (Type element, string name, int size, Transform parent, int depth)
@@ -92,6 +173,8 @@ namespace GameStart
 				return go;
 			}
 			if (typeof(Component).IsAssignableFrom (type)) {
+				if (Array.IndexOf (s_ControllerTypes, type) >= 0)
+					return s_Controllers.Find (c => c.GetType () == type);
 				if (type.IsAbstract || depth >= MaxDepth)
 					return null;
 				var go = new GameObject (name);

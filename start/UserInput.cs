@@ -23,6 +23,16 @@ namespace GameStart
 				string[] field = rest.Split (' ', 2);
 				Report ("type " + field[0], EZGUIInput.Type (field[0], field.Length > 1 ? field[1] : string.Empty));
 				return true;
+			case "hold":
+				string[] drag = rest.Split (' ', StringSplitOptions.RemoveEmptyEntries);
+				float dx = 0, dy = 0;
+				bool parsed = drag.Length == 3 && float.TryParse (drag[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+					&& float.TryParse (drag[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy);
+				Report ("hold " + rest, parsed && EZGUIInput.Hold (drag[0], new Vector2 (dx, dy)));
+				return true;
+			case "release":
+				Report ("release " + rest, EZGUIInput.Release (rest));
+				return true;
 			case "alert":
 				EtceteraAndroid.PressAlertButton (rest);
 				return true;
@@ -44,8 +54,9 @@ namespace GameStart
 
 		/// <summary>
 		/// Taps the button object of that name. Scenes are not written, so a button the scene would have
-		/// held is made on demand: the first scene script with a public method of that name gets a button
-		/// that sends it, as EZ GUI's methodToInvoke does, and that button is tapped.
+		/// held is made on demand: the first scene script with a method of that name (public or not: the
+		/// message reaches both) gets a button that sends it, as EZ GUI's methodToInvoke does, and that
+		/// button is tapped.
 		/// </summary>
 		public static bool Press (string name)
 		{
@@ -54,7 +65,7 @@ namespace GameStart
 			foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
 				if (script.GetType ().Assembly == typeof(GameObject).Assembly || !script.gameObject.activeInHierarchy)
 					continue;
-				if (script.GetType ().GetMethod (name, BindingFlags.Instance | BindingFlags.Public) == null)
+				if (script.GetType ().GetMethod (name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
 					continue;
 				var go = new GameObject (name);
 				go.transform.parent = script.transform;

@@ -113,6 +113,11 @@ public sealed class GameHarness : IDisposable
 	/// </summary>
 	static void ResetGameStatics ()
 	{
+		// The plug-ins' static events (billing, alerts, SNS) lose the game's subscribers, as in a new process.
+		foreach (Type type in typeof(GameObject).Assembly.GetTypes ())
+			foreach (FieldInfo field in type.GetFields (BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (typeof(Delegate).IsAssignableFrom (field.FieldType) && !field.IsInitOnly && !field.IsLiteral && type.Namespace != "UnityEngine")
+					field.SetValue (null, null);
 		Assembly game = typeof(PlayerData).Assembly;
 		if (s_StaticsAtLaunch == null) {
 			s_StaticsAtLaunch = new Dictionary<FieldInfo, (object, bool)> ();

@@ -1,50 +1,15 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // PlayerData's save and load through the Easy Save 2 replacement (stubs/ES2): a save is read back by a new
 // instance after a restart, and a save in the older plain PlayerPrefs layout is migrated by PlayerData's own code.
-// A "restart" copies the data folder to a new one and points the stand-in there, so nothing is kept in memory.
-public class PlayerDataSaveTests : IDisposable
+public class PlayerDataSaveTests
 {
-	readonly string oldDataPath;
-	readonly string root;
-
-	public PlayerDataSaveTests ()
-	{
-		oldDataPath = StandInSettings.DataPath;
-		root = Path.Combine (Path.GetTempPath (), "playerdata-save-" + Guid.NewGuid ().ToString ("N"));
-		StandInSettings.DataPath = Path.Combine (root, "run0");
-		Directory.CreateDirectory (StandInSettings.DataPath);
-		PlayerData.ClearPlayerData ();
-	}
-
-	public void Dispose ()
-	{
-		PlayerData.ClearPlayerData ();
-		StandInSettings.DataPath = oldDataPath;
-		if (Directory.Exists (root))
-			Directory.Delete (root, true);
-	}
-
-	void Restart ()
-	{
-		string from = StandInSettings.DataPath;
-		string to = Path.Combine (root, "run" + Directory.GetDirectories (root).Length);
-		Directory.CreateDirectory (to);
-		foreach (string file in Directory.GetFiles (from, "*", SearchOption.AllDirectories)) {
-			string target = Path.Combine (to, Path.GetRelativePath (from, file));
-			Directory.CreateDirectory (Path.GetDirectoryName (target));
-			File.Copy (file, target);
-		}
-		StandInSettings.DataPath = to;
-		PlayerData.ClearPlayerData ();
-	}
-
 	[Fact]
 	public void SavedDataIsReadBackByANewInstanceAfterARestart ()
 	{
+		using var game = new GameHarness ();
 		PlayerData first = PlayerData.instance;
 		Assert.False (first.characterMade);
 
@@ -61,7 +26,7 @@ public class PlayerDataSaveTests : IDisposable
 		using (ES2Reader reader = ES2Reader.Create ("PlayerData", plain))
 			Assert.ThrowsAny<Exception> (() => reader.TagExists ("name"));
 
-		Restart ();
+		game.Restart ();
 
 		PlayerData second = PlayerData.instance;
 		Assert.NotSame (first, second);
@@ -79,6 +44,7 @@ public class PlayerDataSaveTests : IDisposable
 	[Fact]
 	public void PlainPlayerPrefsSaveIsMigrated ()
 	{
+		using var game = new GameHarness ();
 		DateTime lastAward = new DateTime (2015, 6, 1, 9, 30, 0);
 		PlayerPrefs.SetString ("name", "Oldtimer");
 		PlayerPrefs.SetString ("doneTutorial", "True");
@@ -90,13 +56,14 @@ public class PlayerDataSaveTests : IDisposable
 		PlayerPrefs.SetInt ("coins", 7);
 		PlayerPrefs.SetInt ("stamina", 2);
 		PlayerPrefs.SetInt ("stealth", 4);
+		PlayerPrefs.SetInt ("currentLevel", 3);
 		PlayerPrefs.SetString ("fullRecoveryLifeDate", new DateTime (1, 1, 1, 1, 1, 1).ToBinary ().ToString ());
 		PlayerPrefs.SetString ("doneTutorialDateTime", new DateTime (2015, 5, 1).ToBinary ().ToString ());
 		PlayerPrefs.SetString ("lastDailyAwardDateTime", lastAward.ToBinary ().ToString ());
 		PlayerPrefs.SetString ("maxDateTimeSeen", lastAward.ToBinary ().ToString ());
 		PlayerPrefs.Save ();
 
-		Restart ();
+		game.Restart ();
 
 		PlayerData old = PlayerData.instance;
 		Assert.False (PlayerPrefs.HasKey ("Encryption"));
@@ -111,7 +78,7 @@ public class PlayerDataSaveTests : IDisposable
 		Assert.False (PlayerPrefs.HasKey ("exp"));
 		Assert.False (PlayerPrefs.HasKey ("doneTutorial"));
 
-		Restart ();
+		game.Restart ();
 
 		PlayerData migrated = PlayerData.instance;
 		Assert.NotSame (old, migrated);
@@ -126,9 +93,8 @@ public class PlayerDataSaveTests : IDisposable
 		Assert.Equal (7, migrated.coin);
 		Assert.Equal (2, migrated.stamina);
 		Assert.Equal (4, migrated.stealth);
+		Assert.Equal (3, migrated.currentLevel);
 		Assert.Equal (new DateTime (2015, 5, 1), migrated.doneTutorialDateTime);
-		// saveTampering is not checked here: PlayerData's reader compares doneTutorialDateTime with the
-		// copy in its ccs116 blob before it loads that field, so any tutorial date other than the
-		// field's default marks the data as tampered (the blob's value is kept).
+		Assert.False (migrated.saveTampering);
 	}
 }

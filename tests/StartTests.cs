@@ -22,4 +22,20 @@ public class StartTests
 		Assert.NotNull (GameHarness.Find<CharacterMakingManager> ());
 		game.AssertNoExceptions ();
 	}
+
+	[Fact]
+	public void EverySceneOfTheTableOpens ()
+	{
+		using var game = new GameHarness ();
+		foreach (var (name, _) in Scenes.Table) {
+			// GameUI is only ever loaded over a stage level: StageRunTests opens it with every level.
+			if (name == "GameUI")
+				continue;
+			game.Restart ();
+			game.Open (name);
+			game.RunFrames (20);
+			Assert.Equal (name, Application.loadedLevelName);
+			Assert.True (EngineLoop.exceptions.Count == 0, name + ":\n" + string.Join ("\n\n", EngineLoop.exceptions));
+		}
+	}
 }

@@ -169,20 +169,22 @@ public class EntityGraph_InfluenceMap : EntityGraph {
 		}
 
 		var runners = Agent.GetAllAgents(Agent.AgentType.Runner);
-		foreach (AgentRunner runner in runners) {
+		foreach (Agent runner in runners) {
 
 			if (runner.IsDead) {
 				continue;
 			}
 
-			var pt = runner.influenceMapPosition;
-			var lastPt = runner.lastInfluenceMapPosition;
+			// The doppelganger decoy is listed as a runner too: it has a position but no last one.
+			var propagator = (IInfluenceMapPropagator)runner;
+			var pt = propagator.influenceMapPosition;
+			var lastPt = runner is AgentRunner ? ((AgentRunner)runner).lastInfluenceMapPosition : null;
 			if (pt != null) {
-				SetInfluence(pt, runner.influenceMapValue);
+				SetInfluence(pt, propagator.influenceMapValue);
 			}
 
 			if (lastPt != null) {
-				SetInfluence(lastPt, runner.influenceMapValue);
+				SetInfluence(lastPt, propagator.influenceMapValue);
 			}
 		}
 

@@ -57,6 +57,10 @@ public class EntityTriggerAtFixedTime : EntityTrigger
         if (!on)
             return;
 
+		// Fires once: a trigger that is done stays idle.
+		if(_eventTriggered)
+			return;
+
 		if(!Stage.instance.IsTimerActive())
 		{
 			return;

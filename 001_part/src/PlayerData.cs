@@ -2344,6 +2344,33 @@ public class PlayerData
             int _sugorokuTotalCoin      =                   reader.GetInt      ("sugorokuTotalCoin", 0);
             bool _isFirstSugorokuGame   = bool.Parse        (reader.GetString   ("isFirstSugorokuGame", "True"));
 
+            this._currentLevel = reader.GetInt("currentLevel", 0);
+
+            // A missing or empty date becomes the sentinel 0001-01-01 01:01:01 rather than failing
+            // to parse.
+            if (!reader.HasKey("fullRecoveryLifeDate") || string.IsNullOrEmpty(reader.GetString("fullRecoveryLifeDate", string.Empty)))
+            {
+                _fullRecoveryLifeDateTime = new DateTime(1, 1, 1, 1, 1, 1);
+            }
+            else
+            {
+                _fullRecoveryLifeDateTime           =   DateTime.FromBinary(long.Parse(reader.GetString ("fullRecoveryLifeDate", string.Empty)));
+            }
+
+            if (!reader.HasKey("doneTutorialDateTime") || string.IsNullOrEmpty(reader.GetString("doneTutorialDateTime", string.Empty)))
+            {
+                this._doneTutorialDateTime = new DateTime(1, 1, 1, 1, 1, 1);
+            }
+            else
+            {
+                this._doneTutorialDateTime          =   DateTime.FromBinary(long.Parse(reader.GetString ("doneTutorialDateTime", string.Empty)));
+            }
+
+            if (reader.HasKey("totalDailyLoginAtDoneTutorial"))
+            {
+                this._totalDailyLoginAtDoneTutorial =   reader.GetInt   ("totalDailyLoginAtDoneTutorial", 0);
+            }
+
             // ccs116 holds a base64 copy of the critical fields, written on every save. When
             // present, it is the reference. Each field that differs from its plain copy marks
             // tampering and takes the blob's value. An empty value means no check is made.
@@ -2393,8 +2420,6 @@ public class PlayerData
                     this._saveTampering = true;
                     _isFirstSugorokuGame = bpis.isFirstSugorokuGame;
                 }
-                // The level is compared with the in-memory _currentLevel, which this reader does
-                // not load from its own key, and the blob value wins on mismatch.
                 if (bpis.currentLevel != _currentLevel)
                 {
                     this._saveTampering = true;
@@ -2483,31 +2508,6 @@ public class PlayerData
             this._sugorokuCleared       = _sugorokuCleared;
             this._sugorokuTotalCoin     = _sugorokuTotalCoin;
             this._isFirstSugorokuGame   = _isFirstSugorokuGame;
-
-            // A missing or empty date becomes the sentinel 0001-01-01 01:01:01 rather than failing
-            // to parse.
-            if (!reader.HasKey("fullRecoveryLifeDate") || string.IsNullOrEmpty(reader.GetString("fullRecoveryLifeDate", string.Empty)))
-            {
-                _fullRecoveryLifeDateTime = new DateTime(1, 1, 1, 1, 1, 1);
-            }
-            else
-            {
-                _fullRecoveryLifeDateTime           =   DateTime.FromBinary(long.Parse(reader.GetString ("fullRecoveryLifeDate", string.Empty)));
-            }
-
-            if (!reader.HasKey("doneTutorialDateTime") || string.IsNullOrEmpty(reader.GetString("doneTutorialDateTime", string.Empty)))
-            {
-                this._doneTutorialDateTime = new DateTime(1, 1, 1, 1, 1, 1);
-            }
-            else
-            {
-                this._doneTutorialDateTime          =   DateTime.FromBinary(long.Parse(reader.GetString ("doneTutorialDateTime", string.Empty)));
-            }
-
-            if (reader.HasKey("totalDailyLoginAtDoneTutorial"))
-            {
-                this._totalDailyLoginAtDoneTutorial =   reader.GetInt   ("totalDailyLoginAtDoneTutorial", 0);
-            }
 
             if (reader.HasKey("characterEquipment"))
             {

@@ -25,6 +25,10 @@ public abstract class SpriteRoot : MonoBehaviour
 
 	protected virtual void Awake()
 	{
+		// A sprite is drawn by a MeshRenderer with the sprite's material, added when the object has none.
+		Renderer r = GetComponent<Renderer>() ?? gameObject.AddComponent<MeshRenderer>();
+		if (r.sharedMaterial == null)
+			r.sharedMaterial = new Material((Shader)null);
 		if (hideAtStart)
 			Hide(true);
 	}

@@ -1,8 +1,10 @@
 // Stand-in for the KGF orbit camera component KGFOrbitCam with its settings types cDataRoot and
 // cDataInputDamping (global namespace), written for this project: plain state that the game's camera rigs set and
 // read back (root, look-at target, up-vector source, left/right and up/down rotation, zoom). While the component
-// is enabled, the current rotation and zoom take their target values each frame (LateUpdate); the stand-in does
-// not place the camera around its root. Values a scene would set in the inspector start at fixed defaults:
+// is enabled, the current rotation and zoom take their target values each frame (LateUpdate) and the camera (this
+// object) is placed around its root (a root other than itself): zoom units away, turned left/right about the
+// vertical and tilted up/down, facing the look-at target if one is set and enabled, else the root. Values a scene
+// would set in the inspector start at fixed defaults:
 // up/down start 20 degrees, up to 10 below and 40 above it; zoom 6, between 2 and 10.
 using UnityEngine;
 
@@ -47,6 +49,14 @@ public class KGFOrbitCam : MonoBehaviour
 		rotationLeftRight = targetRotationLeftRight;
 		rotationUpDown = targetRotationUpDown;
 		currentZoom = targetZoom;
+		GameObject root = itsRoot.itsRoot;
+		if (root == null || root == gameObject)
+			return;
+		Vector3 center = root.transform.position;
+		transform.position = center + Quaternion.Euler(rotationUpDown, rotationLeftRight, 0f) * new Vector3(0f, 0f, -currentZoom);
+		Vector3 look = (lookatEnabled && lookatTarget != null ? lookatTarget.transform.position : center) - transform.position;
+		if (look.sqrMagnitude > 1E-08f)
+			transform.rotation = Quaternion.LookRotation(look);
 	}
 
 	public void SetRoot(GameObject root) { itsRoot.itsRoot = root; }

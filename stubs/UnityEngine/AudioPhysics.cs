@@ -1,7 +1,10 @@
 // Stand-in for the Unity engine's audio, physics and particle types (UnityEngine), written for this project:
 // AudioSource keeps its play state (a non-looping sound stops at the end of its clip; clips without a file
-// have length 0); colliders are plain state and physics queries hit nothing; ParticleSystem keeps its state.
+// have length 0); colliders are boxes (BoxCollider center/size, any other collider the unit box of its
+// object) that send the trigger messages when they overlap a trigger; physics queries hit nothing;
+// ParticleSystem keeps its state.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -96,9 +99,63 @@ namespace UnityEngine
 		public float distance { get; internal set; }
 	}
 
-	// No colliders are simulated: every query misses.
+	// Raycasts miss. Each frame after FixedUpdate, every pair of enabled colliders on two active objects, one
+	// of them a trigger, whose world boxes overlap gets OnTriggerEnter (first frame), OnTriggerStay (later
+	// frames) and OnTriggerExit (when they part), sent to both objects' scripts with the other collider. A
+	// collider that is disabled, deactivated or destroyed leaves its pairs without a message.
 	public static class Physics
 	{
+		static Dictionary<(int, int), (Collider, Collider)> touching = new Dictionary<(int, int), (Collider, Collider)>();
+
+		internal static void SimulateTriggers()
+		{
+			var colliders = new List<Collider>();
+			foreach (Object o in EngineLoop.FindLiveObjects(typeof(Collider)))
+				if (((Collider)o).enabled) colliders.Add((Collider)o);
+			var now = new Dictionary<(int, int), (Collider, Collider)>();
+			var boxes = new Bounds[colliders.Count];
+			for (int i = 0; i < colliders.Count; i++) boxes[i] = WorldBox(colliders[i]);
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i], b = colliders[j];
+					if ((a.isTrigger || b.isTrigger) && !ReferenceEquals(a.gameObject, b.gameObject) && Overlap(boxes[i], boxes[j]))
+						now[(a.GetHashCode(), b.GetHashCode())] = (a, b);
+				}
+			var before = touching;
+			touching = now;
+			var live = new HashSet<int>();
+			foreach (Collider c in colliders) live.Add(c.GetHashCode());
+			foreach (var pair in before)
+				if (!now.ContainsKey(pair.Key) && live.Contains(pair.Key.Item1) && live.Contains(pair.Key.Item2))
+					Send(pair.Value, "OnTriggerExit");
+			foreach (var pair in now)
+				Send(pair.Value, before.ContainsKey(pair.Key) ? "OnTriggerStay" : "OnTriggerEnter");
+		}
+
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y
+				&& a.min.z <= b.max.z && b.min.z <= a.max.z;
+		}
+
+		static void Send((Collider a, Collider b) pair, string message)
+		{
+			if (!pair.a.destroyed && !pair.b.destroyed) EngineLoop.DeliverMessage(pair.a.gameObject, message, pair.b);
+			if (!pair.a.destroyed && !pair.b.destroyed) EngineLoop.DeliverMessage(pair.b.gameObject, message, pair.a);
+		}
+
+		static Bounds WorldBox(Collider c)
+		{
+			var box = c as BoxCollider;
+			Vector3 center = box != null ? box.center : Vector3.zero, size = box != null ? box.size : Vector3.one;
+			Bounds world = new Bounds(c.transform.TransformPoint(center), Vector3.zero);
+			for (int k = 0; k < 8; k++)
+				world.Encapsulate(c.transform.TransformPoint(center + Vector3.Scale(size * 0.5f,
+					new Vector3((k & 1) == 0 ? -1 : 1, (k & 2) == 0 ? -1 : 1, (k & 4) == 0 ? -1 : 1))));
+			return world;
+		}
+
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's player loop (UnityEngine), written for this project (not Unity API): it
 // keeps the live objects and scripts, runs one frame per RunFrame call in Unity's order (Start, FixedUpdate,
-// Update, Invoke timers, coroutines, LateUpdate, end of frame, Destroy queue), loads scenes through builders
-// that the start program registers, and logs script exceptions without stopping. Single-threaded: everything
-// runs on the caller's thread; only Post may be called from other threads.
+// trigger messages, Update, Invoke timers, coroutines, LateUpdate, end of frame, Destroy queue), loads scenes
+// through builders that the start program registers, and logs script exceptions without stopping.
+// Single-threaded: everything runs on the caller's thread; only Post may be called from other threads.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -144,6 +144,7 @@ namespace UnityEngine
 
 				foreach (MonoBehaviour mb in behaviours.ToArray())
 					if (Updatable(mb)) CallCached(mb, ref mb.cachedFixedUpdate);
+				Physics.SimulateTriggers();
 				ResumeCoroutines(CoroutineWait.FixedUpdate);
 
 				foreach (MonoBehaviour mb in behaviours.ToArray())

@@ -79,10 +79,12 @@ namespace UnityEngine
 			get { return m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f; }
 		}
 
+		// A new destination also ends a Stop (as in Unity 4, where the scripts never call Resume).
 		public bool SetDestination(Vector3 target)
 		{
 			m_destination = target;
 			m_hasPath = true;
+			m_stopped = false;
 			return true;
 		}
 

@@ -1,0 +1,62 @@
+using UnityEngine;
+using Xunit;
+
+// Job 22: MyPage's play button, the casino select panel over the Sugoroku stage table (the CSV master tables
+// in Resources GameLand/Sugoroku), the bet and the start of the board game. The board game's own scene code
+// is not in the sources: the Sugoroku scene holds only its controller.
+public class CasinoTests
+{
+	static void OpenCasinoSelectPanel (GameHarness game)
+	{
+		game.Press ("PlayButtonTap");
+		Assert.True (CasinoEntranceManager.instance.landingPanel.activeSelf);
+		game.Press ("ShowCasinoSelectPanel");
+		Assert.True (CasinoEntranceManager.instance.casinoSelectPanel.activeSelf);
+	}
+
+	[Fact]
+	public void TheBetIsPaidInCasinoCoinsAndTheBoardGameOpens ()
+	{
+		using var game = new GameHarness ();
+		StageSelectTests.NewPlayerOnMyPage (game);
+		PlayerData.instance.IncreaseCoin (300);
+		OpenCasinoSelectPanel (game);
+		// A new player stands on the first round of the table, with its first-clear bonus.
+		Assert.Equal (1, SugorokuGameData.instance.mapData.no);
+		Assert.Equal (100, SugorokuGameData.instance.mapData.firstClearBonus);
+
+		game.Press ("SugorokuStart");
+
+		Assert.True (game.RunUntil (() => Application.loadedLevelName == "Sugoroku"));
+		Assert.Equal (200, PlayerData.instance.coin);
+		Assert.Equal (100, SugorokuGameData.instance.coin);
+		Assert.Equal ("SugorokuRandom", SugorokuGameData.instance.casinoName + SugorokuGameData.instance.stageName);
+		game.AssertNoExceptions ();
+	}
+
+	[Fact]
+	public void WithoutEnoughCoinsTheBetIsRefusedAndTheRoundsPastTheClearedOneStayLocked ()
+	{
+		using var game = new GameHarness ();
+		StageSelectTests.NewPlayerOnMyPage (game);
+		PlayerData.instance.sugorokuCleared = 9;
+		int coins = PlayerData.instance.coin;
+		Assert.True (coins < 100);
+		OpenCasinoSelectPanel (game);
+		var select = GameHarness.Find<SugorokuSelectManager> ();
+		// Holding the next button steps many rounds: rounds 1 to 10 are open after nine clears. The table
+		// lists round 10 on map 2 (200 squares, a hunter per 100).
+		select.NextStage (20);
+		Assert.Equal (10, SugorokuGameData.instance.mapData.no);
+		Assert.Equal (200, SugorokuGameData.instance.mapData.mapSize);
+		Assert.Equal (2, SugorokuGameData.instance.mapData.hunter);
+
+		game.Press ("SugorokuStart");
+		game.RunFrames (5);
+
+		Assert.Equal ("MyPage", Application.loadedLevelName);
+		Assert.Equal (coins, PlayerData.instance.coin);
+		Assert.True (select.coinErrorPanel.activeSelf);
+		game.AssertNoExceptions ();
+	}
+}
