@@ -269,4 +269,76 @@ public class StageRunTests
 		Assert.True (PlayerData.instance.luna > luna);
 		Assert.Equal (PlayerData.instance.trypoints, stage.GetTryPoints () + PlayerData.instance.GetStageClearData (StagesDatabase.Instance.GetEntity ("Shibuya1Stage_01")).tryPointsGained);
 	}
+
+	[Fact]
+	public void TheServersTickerLinesRunOnTheHUDAndItsChatLinesShowInTheLinkedBubble ()
+	{
+		using var game = new GameHarness ();
+		Stage stage = StageHarness.Open (game);
+		// A bubble the level links to the server's chat lines (E24), where the player walks later.
+		var bubble = new GameObject ("ChatBubble").AddComponent<WorldChatBubble> ();
+		bubble.gameObject.SetActive (false);
+		bubble.bubbleText = new GameObject ("Text").AddComponent<SpriteText> ();
+		bubble.bubbleText.transform.parent = bubble.transform;
+		var chat = StageHarness.Build<EntityTriggerServerLinkedChatBubble> (new Vector3 (0, 0, 10), c => {
+			var box = c.gameObject.AddComponent<BoxCollider> ();
+			box.isTrigger = true;
+			box.size = new Vector3 (4, 2, 4);
+			c.chatBubblePrefab = bubble;
+		});
+		StageHarness.SpawnPlayer (game);
+
+		// A minute after the stage starts, the ticker runs a line of the server's list (E23) that is in date.
+		SpriteText ticker = GameUI.instance.hud.hudTicker.tickerText;
+		string[] lines = { "The ranking event is on!", "New clothes in the shop.", "Log in every day for a bonus." };
+		Assert.True (game.RunUntil (() => lines.Any (l => ticker.Text == "[#ffffff]" + l), 30 * 90), ticker.Text);
+		Assert.True (Time.realtimeSinceStartup > 60);
+
+		// The player at the bubble: the chat lines are fetched on first use, then one of them is shown.
+		stage.playerAgent.navAgent.Warp (new Vector3 (0, 0, 10));
+		Assert.True (game.RunUntil (() => chat.GetComponentInChildren<WorldChatBubble> () != null, 100));
+		WorldChatBubble shown = chat.GetComponentInChildren<WorldChatBubble> ();
+		Assert.Contains (shown.bubbleText.Text, new[] { "Watch out for the hunters!", "Find a place to hide.", "Don't forget the mission." });
+		stage.playerAgent.navAgent.Warp (Vector3.zero);
+		game.RunFrames (2);
+		Assert.False (shown.gameObject.activeSelf);
+		game.AssertNoExceptions ();
+	}
+
+	[Fact]
+	public void ANonMissionShowsItsInterstitialAtItsTimeAndRunsItsActions ()
+	{
+		using var game = new GameHarness ();
+		Stage stage = StageHarness.Open (game);
+		var counter = StageHarness.Build<EntityNumberCounter> (Vector3.zero);
+		ActionCollection onStart = StageHarness.Build<ActionCollection> (Vector3.zero);
+		StageHarness.Build<ActionIncreaseNumberCounter> (Vector3.zero, a => a.numberCounter = counter, onStart.transform);
+		StageHarness.Build<EntityNonMission> (Vector3.zero, n => {
+			n.secondsUntilStart = 30;
+			n.missionTitle = NonMissionTypes.missionShibuyaStage3;
+			n.onMissionStart = onStart;
+		});
+		StageHarness.SpawnPlayer (game);
+		GameUIWindow_NonMissionInterstitialManager interstitial = GameUI.instance.nonMissionInterstitialManager;
+		Assert.True (game.RunUntil (() => GameUI.instance.currentWindow == interstitial, 30 * 40));
+		Assert.InRange (Time.time, 30f, 31f);
+		Assert.Equal (1, counter.count);
+		Assert.Equal ("missionShibuyaStage3_en", interstitial.missionInterstitialSprite.renderer.sharedMaterial.mainTexture.name);
+		Assert.Equal (0f, Time.timeScale);
+		Assert.Null (stage.GetActiveMission ());
+
+		// Its continue button closes it and the run goes on.
+		var button = new GameObject ("NonMissionContinueButton").AddComponent<UIButton> ();
+		button.transform.parent = interstitial.transform;
+		button.scriptWithMethodToInvoke = interstitial;
+		button.methodToInvoke = "Continue";
+		game.RunFrames (5);
+		game.Press ("NonMissionContinueButton");
+		game.RunFrames (2);
+		Assert.Same (GameUI.instance.hud, GameUI.instance.currentWindow);
+		Assert.Equal (1f, Time.timeScale);
+		StageHarness.RunSeconds (30, 1f);
+		Assert.Equal (1, counter.count);
+		game.AssertNoExceptions ();
+	}
 }
