@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -83,6 +82,7 @@ namespace GameStart
 			return () => {
 				// The level's common cameras (the view before the player spawns, the hunters' release), found
 				// by tag: StageManager hands them to each stage that has none of its own.
+				s_Controllers.Clear ();
 				TaggedCamera ("StagePreSpawnCamera");
 				TaggedCamera ("StageStartHunterCamera");
 				var stages = new List<Stage> ();
@@ -130,11 +130,12 @@ namespace GameStart
 					object value = field.GetValue (target);
 					if (value is UnityEngine.Object obj ? obj != null : value != null)
 						continue;
-					object filled = Prefabs.TryGetValue (t.Name + "." + field.Name, out string prefab)
+					string key = t.Name + "." + field.Name;
+					object filled = Prefabs.TryGetValue (key, out string prefab)
 						? Resources.Load (prefab, field.FieldType)
-						: SceneObjects.TryGetValue (t.Name + "." + field.Name, out string laidOut)
+						: SceneObjects.TryGetValue (key, out string laidOut)
 						? SceneObject (laidOut, field.FieldType, parent)
-						: field.FieldType.IsArray && ArraySizes.TryGetValue (t.Name + "." + field.Name, out int size)
+						: field.FieldType.IsArray && ArraySizes.TryGetValue (key, out int size)
 						? FilledArray (field.FieldType.GetElementType (), field.Name, size, parent, depth)
 						: Placeholder (field.FieldType, field.Name, parent, depth);
 					if (filled != null)

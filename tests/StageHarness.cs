@@ -122,6 +122,13 @@ public static class StageHarness
 		return map;
 	}
 
+	/// <summary>Puts the player at a place at once and runs two frames there.</summary>
+	public static void MoveTo (GameHarness game, AgentPlayer player, Vector3 to)
+	{
+		player.navAgent.Warp (to);
+		game.RunFrames (2);
+	}
+
 	/// <summary>Runs game time on by seconds, in frames of step seconds.</summary>
 	public static void RunSeconds (float seconds, float step = 0.25f)
 	{

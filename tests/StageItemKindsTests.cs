@@ -28,12 +28,6 @@ public class StageItemKindsTests
 		Assert.True (game.RunUntil (() => !GameUI.instance.blockInputs, 900));
 	}
 
-	static void MoveTo (GameHarness game, AgentPlayer player, Vector3 to)
-	{
-		player.navAgent.Warp (to);
-		game.RunFrames (2);
-	}
-
 	[Fact]
 	public void ItemsFromThePanelOpenTheSonarFreezeDrawAndConfuseTheHunters ()
 	{
@@ -78,16 +72,16 @@ public class StageItemKindsTests
 		game.Press ("WeaponButtonHold");
 		Vector3 bang = GameHarness.Find<EntityFirecrackerEffect> ().transform.position;
 		Assert.Equal (player.transform.position + player.transform.forward, bang);
-		MoveTo (game, player, Away);
+		StageHarness.MoveTo (game, player, Away);
 		Assert.True (game.RunUntil (() => Vector3.Distance (hunter.transform.position, bang) < 2, 30 * 20));
 		hunter.gameObject.SetActive (false);
 
 		// Oil and smoke, left where the player stood, confuse the hunter that comes into them.
 		foreach (string key in new[] { "item009oilcan", "item011smokebomb" }) {
-			MoveTo (game, player, new Vector3 (25, 0, 25));
+			StageHarness.MoveTo (game, player, new Vector3 (25, 0, 25));
 			game.Press ("weaponScrollList_" + key);
 			game.Press ("WeaponButtonHold");
-			MoveTo (game, player, Away);
+			StageHarness.MoveTo (game, player, Away);
 			hunter = StageAgentsTests.Hunter (new Vector3 (26, 0, 25));
 			Assert.False (hunter.questionMark.activeSelf);
 			Assert.True (game.RunUntil (() => hunter.questionMark.activeSelf, 60), key);
@@ -124,7 +118,7 @@ public class StageItemKindsTests
 		// The remote firecracker: a tap places the charge (a second tap at once does nothing), a later tap sets it
 		// off from afar, and a far hunter runs to it.
 		hunter = StageAgentsTests.Hunter (new Vector3 (0, 0, 40));
-		MoveTo (game, player, new Vector3 (25, 0, 25));
+		StageHarness.MoveTo (game, player, new Vector3 (25, 0, 25));
 		equip ("remotefirecracker");
 		game.Press ("WeaponButtonHold");
 		GameObject charge = GameObject.Find ("RemoteFirecrackerBeforeDentonate(Clone)");
@@ -132,7 +126,7 @@ public class StageItemKindsTests
 		Assert.Equal ((int)WeaponButtonIcon.RemoteFirecrackerDetonate, GameUI.instance.hud.weaponButtonIcon.CurAnimIndex);
 		game.Press ("WeaponButtonHold");
 		Assert.NotNull (player.currentWeaponInHand);
-		MoveTo (game, player, Away);
+		StageHarness.MoveTo (game, player, Away);
 		StageHarness.RunSeconds (5);
 		game.Press ("WeaponButtonHold");
 		game.RunFrames (1);
@@ -142,7 +136,7 @@ public class StageItemKindsTests
 		hunter.gameObject.SetActive (false);
 
 		// The doppelganger leaves a decoy where the player stands.
-		MoveTo (game, player, new Vector3 (25, 0, 5));
+		StageHarness.MoveTo (game, player, new Vector3 (25, 0, 5));
 		equip ("doppelganger");
 		game.Press ("WeaponButtonHold");
 		Assert.Equal (new Vector3 (25, 0, 5), GameHarness.Find<AgentRunnerDoppelganger> ().transform.position);
@@ -163,7 +157,7 @@ public class StageItemKindsTests
 			c.gameObject.AddComponent<BoxCollider> ().isTrigger = true;
 			c.contents = new[] { missionItem, clothing };
 		});
-		MoveTo (game, player, new Vector3 (35, 0, 5));
+		StageHarness.MoveTo (game, player, new Vector3 (35, 0, 5));
 		Assert.True (game.RunUntil (() => GameHarness.Find<InGameGotItemAlertView> () != null, 90));
 		Assert.Equal ("Mission item", GameHarness.Find<InGameGotItemAlertView> ().itemNameLabel.Text);
 		Assert.Equal (0f, Time.timeScale);

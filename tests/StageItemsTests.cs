@@ -17,12 +17,6 @@ public class StageItemsTests
 		return container;
 	}
 
-	static void Walk (GameHarness game, AgentPlayer player, Vector3 to)
-	{
-		player.navAgent.Warp (to);
-		game.RunFrames (2);
-	}
-
 	[Fact]
 	public void OpeningEveryBoxBringsThePlatinumBoxAndItsTryPointBonus ()
 	{
@@ -38,25 +32,25 @@ public class StageItemsTests
 		StageHarness.RunSeconds (20, 1f);
 		int tryPoints = stage.GetTryPoints ();
 
-		Walk (game, player, new Vector3 (10, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (10, 0, 0));
 		Assert.True (first.used);
 		Assert.Equal ("x1", GameUI.instance.hud.boxCountBronze.Text);
 		Assert.False (platinum.gameObject.activeSelf);
-		Walk (game, player, new Vector3 (20, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (20, 0, 0));
 		Assert.True (second.used);
 		Assert.Equal ("x1", GameUI.instance.hud.boxCountSilver.Text);
 		// The last member box brings the platinum box out, and the bonus for all boxes opened.
 		Assert.True (platinum.gameObject.activeSelf);
 		Assert.Contains (Object.FindObjectsOfType<InGameFormattedAlertView> (), v => v.sprite.renderer.material.mainTexture.name == "BonusBoxTitle2EN");
 		Assert.Equal (Mathf.FloorToInt (stage.GetCurrentTotalMoneyReward () / 100 * 1.2f), stage.GetTryPoints ());
-		Walk (game, player, new Vector3 (30, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (30, 0, 0));
 		Assert.True (platinum.used);
 		Assert.Equal ("x1", GameUI.instance.hud.boxCountPlat.Text);
 		Assert.True (stage.GetTryPoints () > tryPoints);
 
 		// A box opens once.
-		Walk (game, player, new Vector3 (0, 0, 0));
-		Walk (game, player, new Vector3 (10, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (0, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (10, 0, 0));
 		Assert.Equal ("x1", GameUI.instance.hud.boxCountBronze.Text);
 		game.AssertNoExceptions ();
 	}
@@ -77,12 +71,12 @@ public class StageItemsTests
 
 		// Money is paid as it is picked up.
 		float money = stage.GetCurrentTotalMoneyReward ();
-		Walk (game, player, new Vector3 (5, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (5, 0, 0));
 		Assert.InRange (stage.GetCurrentTotalMoneyReward () - money, 500, 500 + 2 * stage.moneyAwardPerSecond);
 
 		// The energy drink and the arrow go to the item panel; the drink, equipped from it, is used with the item button.
-		Walk (game, player, new Vector3 (10, 0, 0));
-		Walk (game, player, new Vector3 (15, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (10, 0, 0));
+		StageHarness.MoveTo (game, player, new Vector3 (15, 0, 0));
 		Assert.Equal (1, stage.GetNumberOfAcquiredItemByIKey ("item001energyneo"));
 		Assert.Equal (1, stage.GetNumberOfAcquiredItemByIKey ("item016arrowlarge"));
 		game.Press ("weaponScrollList_item001energyneo");

@@ -63,6 +63,17 @@ static class ControlText
 		go.transform.SetParent(owner.transform, false);
 		return go.GetComponent<SpriteText>();
 	}
+
+	// Sets a control's text and shows it on its label, making the label once there is text to show.
+	internal static string Show(Component owner, ref SpriteText spriteText, string text)
+	{
+		text = text ?? "";
+		if (spriteText == null && text.Length > 0)
+			spriteText = Make(owner);
+		if (spriteText != null)
+			spriteText.Text = text;
+		return text;
+	}
 }
 
 // A control that is not a sprite itself (list item containers).
@@ -76,14 +87,7 @@ public abstract class ControlBase : MonoBehaviour, IUIObject
 	public virtual string Text
 	{
 		get { return text; }
-		set
-		{
-			text = value ?? "";
-			if (spriteText == null && text.Length > 0)
-				spriteText = ControlText.Make(this);
-			if (spriteText != null)
-				spriteText.Text = text;
-		}
+		set { text = ControlText.Show(this, ref spriteText, value); }
 	}
 }
 
@@ -113,14 +117,7 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 	public virtual string Text
 	{
 		get { return text; }
-		set
-		{
-			text = value ?? "";
-			if (spriteText == null && text.Length > 0)
-				spriteText = ControlText.Make(this);
-			if (spriteText != null)
-				spriteText.Text = text;
-		}
+		set { text = ControlText.Show(this, ref spriteText, value); }
 	}
 
 	public object Data

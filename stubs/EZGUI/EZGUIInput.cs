@@ -13,10 +13,9 @@ public static class EZGUIInput
 	// when there is none (no such object, or its control is disabled or hidden, or input is blocked).
 	public static bool Press(string objectName)
 	{
-		foreach (AutoSpriteControlBase control in Object.FindObjectsOfType<AutoSpriteControlBase>())
+		AutoSpriteControlBase control = Control<AutoSpriteControlBase>(objectName);
+		if (control != null)
 		{
-			if (control.gameObject.name != objectName || !control.TakesInput())
-				continue;
 			control.SimulateTap();
 			return true;
 		}
@@ -34,14 +33,11 @@ public static class EZGUIInput
 	// there is none.
 	public static bool Type(string objectName, string text)
 	{
-		foreach (UITextField field in Object.FindObjectsOfType<UITextField>())
-		{
-			if (field.gameObject.name != objectName || !field.TakesInput())
-				continue;
-			field.TypeText(text);
-			return true;
-		}
-		return false;
+		UITextField field = Control<UITextField>(objectName);
+		if (field == null)
+			return false;
+		field.TypeText(text);
+		return true;
 	}
 
 	static readonly Vector3 FingerDown = new Vector3(100f, 100f, 0f);
@@ -49,19 +45,25 @@ public static class EZGUIInput
 	// Puts a finger down on the control and drags it by offset; false when there is no such control.
 	public static bool Hold(string objectName, Vector2 offset)
 	{
-		foreach (AutoSpriteControlBase control in Object.FindObjectsOfType<AutoSpriteControlBase>())
-		{
-			if (control.gameObject.name != objectName || !control.TakesInput())
-				continue;
-			Release(objectName);
-			Send(control, POINTER_INFO.INPUT_EVENT.PRESS, FingerDown, true);
-			Send(control, POINTER_INFO.INPUT_EVENT.DRAG, FingerDown, true);
-			Vector3 at = FingerDown + new Vector3(offset.x, offset.y, 0f);
-			Send(control, POINTER_INFO.INPUT_EVENT.DRAG, at, true);
-			HeldFingers.Get().held[control] = at;
-			return true;
-		}
-		return false;
+		AutoSpriteControlBase control = Control<AutoSpriteControlBase>(objectName);
+		if (control == null)
+			return false;
+		Release(objectName);
+		Send(control, POINTER_INFO.INPUT_EVENT.PRESS, FingerDown, true);
+		Send(control, POINTER_INFO.INPUT_EVENT.DRAG, FingerDown, true);
+		Vector3 at = FingerDown + new Vector3(offset.x, offset.y, 0f);
+		Send(control, POINTER_INFO.INPUT_EVENT.DRAG, at, true);
+		HeldFingers.Get().held[control] = at;
+		return true;
+	}
+
+	// The first control of type T on an active object named objectName that takes input; null when none.
+	static T Control<T>(string objectName) where T : AutoSpriteControlBase
+	{
+		foreach (T control in Object.FindObjectsOfType<T>())
+			if (control.gameObject.name == objectName && control.TakesInput())
+				return control;
+		return null;
 	}
 
 	// Lifts the finger held on the control of that name; false when none is held there.
