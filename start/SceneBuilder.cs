@@ -29,7 +29,8 @@ namespace GameStart
 		public static readonly Dictionary<string, int> ExtraDepth = new Dictionary<string, int> ();
 
 		/// <summary>
-		/// Fields that the scene wires to a prefab, keyed "Type.field": the Resources path of that prefab.
+		/// Fields that the scene wires to a prefab or asset, keyed "Type.field": its Resources path (an array
+		/// field gets that one prefab).
 		/// </summary>
 		public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string> ();
 
@@ -132,7 +133,7 @@ namespace GameStart
 						continue;
 					string key = t.Name + "." + field.Name;
 					object filled = Prefabs.TryGetValue (key, out string prefab)
-						? Resources.Load (prefab, field.FieldType)
+						? (field.FieldType.IsArray ? PrefabArray (prefab, field.FieldType.GetElementType ()) : Resources.Load (prefab, field.FieldType))
 						: SceneObjects.TryGetValue (key, out string laidOut)
 						? SceneObject (laidOut, field.FieldType, parent)
 						: field.FieldType.IsArray && ArraySizes.TryGetValue (key, out int size)
@@ -149,6 +150,13 @@ namespace GameStart
 			var go = (GameObject)UnityEngine.Object.Instantiate (Resources.Load (prefab, typeof(GameObject)));
 			go.transform.parent = parent;
 			return type == typeof(GameObject) ? go : go.GetComponent (type);
+		}
+
+		static Array PrefabArray (string prefab, Type element)
+		{
+			Array array = Array.CreateInstance (element, 1);
+			array.SetValue (Resources.Load (prefab, element), 0);
+			return array;
 		}
 
 		static Array FilledArray (Type element, string name, int size, Transform parent, int depth)

@@ -60,6 +60,7 @@ namespace GameStart
 			SceneBuilder.ArraySizes["GameUIWindow_HUD.tutorialPanels"] = Enum.GetValues (typeof(TutorialPanel)).Length;
 			SceneBuilder.Prefabs["GameUIWindow_SonarUIManager.runnerDotPrefab"] = SceneBuilder.Prefabs["GameUIWindow_SonarUIManager.hunterDotInRangePrefab"] = "GUI/SonarDot";
 			SceneBuilder.Prefabs["MyPageManager.characterPrefab"] = "Menu/MenuCharacter";
+			SceneBuilder.Prefabs["MyPageManager.eventBannerDefaultMaterial"] = "Menu/EventBanner";
 			SceneBuilder.Prefabs["LoginBonusManager.bonusCellViewPrefab"] = "Menu/LoginBonusCell";
 			SceneBuilder.ArraySizes["LoginBonusManager.bonusEntryPosTransforms"] = 7;
 			SceneBuilder.Prefabs["LoginBonusManager.walkAnimation"] = "Animations/walk";
@@ -72,7 +73,7 @@ namespace GameStart
 			SceneBuilder.Prefabs["ShopManager.listRowPrefab_Sell"] = "Menu/ShopSellRow";
 			SceneBuilder.ArraySizes["ShopPopup.buttons"] = 2;
 			for (int rarity = 1; rarity <= 5; rarity++)
-				SceneBuilder.ArraySizes["GashaponManager.terraFXPrefabRarity" + rarity] = 1;
+				SceneBuilder.Prefabs["GashaponManager.terraFXPrefabRarity" + rarity] = "SpecialFX/GashaponEffect";
 			// MyPage's ranking page: the blue tabs show the normal boards, the orange ones the challenge boards.
 			SceneBuilder.SceneObjects["RankingGUIManager.blueTab1RankingManager"] = "Menu/RankingNormalBoard";
 			SceneBuilder.SceneObjects["RankingGUIManager.blueTab2RankingManager"] = "Menu/RankingNormalEventBoard";

@@ -22,11 +22,13 @@ public class AccountTests
 		return account;
 	}
 
-	// Opens the screen's question list and taps the row of question id.
+	// Opens the screen's question list, which holds the eight questions, and taps the row of question id.
 	static void PickQuestion (GameHarness game, int id)
 	{
 		game.Press ("Dropdown");
-		Object.FindObjectsOfType<UIButton> ().First (b => (string)b.data == id.ToString ()).gameObject.name = "Question" + id;
+		UIButton[] rows = CharacterMakingTests.ListRows ();
+		Assert.Equal (8, rows.Length);
+		rows.First (b => (string)b.data == id.ToString ()).gameObject.name = "Question" + id;
 		game.Press ("Question" + id);
 	}
 

@@ -17,10 +17,27 @@ public class CharacterMakingTests
 		}
 	}
 
+	/// <summary>The buttons of the rows in the open dropdown list.</summary>
+	public static UIButton[] ListRows ()
+	{
+		UIScrollList list = Object.FindObjectsOfType<UIScrollList> ().Single (l => l.Count > 0);
+		return Enumerable.Range (0, list.Count).Select (i => list.GetItem (i).gameObject.GetComponent<UIButton> ()).ToArray ();
+	}
+
 	[Fact]
 	public void ANewPlayerMakesACharacterAndReachesTheTutorialStage ()
 	{
 		using var game = new GameHarness ();
+		Language.SetCurrentLanguage (LanguageCode.JA);
+		try {
+			MakeCharacter (game);
+		} finally {
+			Language.SetCurrentLanguage (LanguageCode.EN);
+		}
+	}
+
+	static void MakeCharacter (GameHarness game)
+	{
 		// two taps skip the intro text, then the operator calls
 		game.Open ("CharacterCreation");
 		game.Press ("Panel0Done");
@@ -30,6 +47,12 @@ public class CharacterMakingTests
 
 		game.Type ("panel4TextField", "Hana");
 		game.Press ("panel4FemaleBtn");
+		// In Japanese the player picks a prefecture from the list of 47.
+		game.Press ("Dropdown");
+		UIButton[] rows = ListRows ();
+		Assert.Equal (47, rows.Length);
+		rows[12].gameObject.name = "Prefecture12";
+		game.Press ("Prefecture12");
 		game.Press ("Panel4Done");
 		Assert.Equal ("Hana", GameHarness.Find<CharacterMakingManager> ().panel5NameLbl.Text);
 		game.Press ("Panel5Done");
@@ -41,7 +64,7 @@ public class CharacterMakingTests
 		Assert.True (game.RunUntil (() => Application.loadedLevelName == "Shibuya1Tutorial"));
 		Assert.Equal ("Stage_01", Game.instance.activeStageName);
 		PlayerData player = PlayerData.instance;
-		Assert.Equal (("Hana", false, true), (player.characterName, player.characterIsMale, player.tutorialInProgress));
+		Assert.Equal (("Hana", false, true, PlayerData.PREFECTURE_LIST[12]), (player.characterName, player.characterIsMale, player.tutorialInProgress, player.prefecture));
 		// the account made for the player (E1, E2) and the female starter pack of the task catalogue, worn
 		Assert.StartsWith ("Hana", game.Server.State.Accounts.Single ().Name);
 		Assert.Equal (game.Server.State.Accounts.Single ().UserId, player.db_User_id);

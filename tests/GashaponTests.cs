@@ -46,14 +46,19 @@ public class GashaponTests
 		game.RunFrames (2);
 		Assert.Equal (presents + 1, pd.equipment.presentBoxes.Count);
 
-		// Silver: a prepaid draw is used before Terra.
+		// Silver, twice: a prepaid draw is used before Terra; each shows its prize.
 		game.Press ("Tab03");
-		game.Press ("PlayGashaponTapped");
-		game.RunFrames (2);
-		game.Press ("DialogButton1");
-		Assert.True (game.RunUntil (() => pd.equipment.presentBoxes.Count == presents + 2, 30 * 30));
-		Assert.Equal (2, pd.terraGashaponPrepaidAmount);
-		Assert.Equal ("TerraRafflePresent", pd.equipment.presentBoxes.Last ().presentReason);
+		for (int draw = 1; draw <= 2; draw++) {
+			game.Press ("PlayGashaponTapped");
+			game.RunFrames (2);
+			game.Press ("DialogButton1");
+			Assert.True (game.RunUntil (() => pd.equipment.presentBoxes.Count == presents + 1 + draw, 30 * 30));
+			Assert.Equal (3 - draw, pd.terraGashaponPrepaidAmount);
+			Assert.Equal ("TerraRafflePresent", pd.equipment.presentBoxes.Last ().presentReason);
+			Assert.True (game.RunUntil (() => gashapon.winningPopup.IsDoingDialog (), 30 * 30));
+			game.Press ("DialogButton0");
+			game.RunFrames (2);
+		}
 		game.AssertNoExceptions ();
 	}
 }

@@ -1,8 +1,11 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17 and 18 of issue 11: MyPage's news list by tab and its ticker; the ranking boards.
+// Jobs 17 and 18 of issue 11: MyPage's news list by tab, an entry's link and the event banner, and its
+// ticker; the ranking boards.
 public class NewsRankingTests
 {
 	[Fact]
@@ -24,6 +27,21 @@ public class NewsRankingTests
 		game.RunFrames (2);
 		Assert.Equal (new[] { "Ranking event" }, Titles ());
 		Assert.True (PlayerPrefs.HasKey ("LastNewsSeenInTab3"));
+		// The event's Details button opens its page, then syncs the admin commands.
+		TextWriter console = Console.Out;
+		var log = new StringWriter ();
+		Console.SetOut (log);
+		int requests = game.Server.State.Requests.Count;
+		try {
+			game.Press ("UrlButton");
+			game.RunFrames (45);
+		} finally {
+			Console.SetOut (console);
+		}
+		Assert.Contains ("web view: http://events.example/sp/event/event_1.html?lang=en&lang=en&userid=Hana", log.ToString ());
+		Assert.True (game.RunUntil (() => game.Server.State.Requests.Skip (requests).Any (r => r.Path.Contains ("admin_cmd_queue"))));
+		// The event banner shows the downloaded image.
+		Assert.True (MyPageManager.instance.eventBanner.activeSelf);
 		game.Press ("NewsTab4");
 		game.RunFrames (2);
 		Assert.Equal (4, Titles ().Length);
