@@ -93,7 +93,7 @@ public class StageItemKindsTests
 	}
 
 	[Fact]
-	public void ItemsALevelScriptEquipsNetADecoyAndARemoteChargeAndBoxItemsAreKept ()
+	public void ItemsThatNetDecoyAndChargeShowInThePanelAndWorkAndBoxItemsAreKept ()
 	{
 		using var game = new GameHarness ();
 		StageHarness.LaunchToMyPage (game);
@@ -101,11 +101,13 @@ public class StageItemKindsTests
 		AgentPlayer player = StageHarness.SpawnPlayer (game, new Vector3 (25, 0, 5));
 		PickUp (game, player, "netgun", "remotefirecracker", "doppelganger");
 		WaitForTheHuntersRelease (game);
-		System.Action<string> equip = key => StageHarness.Build<ActionAutoEquipItem> (Vector3.zero, a => a.ikey = key).Act (player);
+		// All three show in the item panel.
+		foreach (string key in new[] { "netgun", "remotefirecracker", "doppelganger" })
+			Assert.NotNull (GameUI.instance.hud.ScrollToItemInWeaponList (key));
 
-		// The net gun nets the hunter in sight ahead with its one shot.
+		// The net gun, from the panel, nets the hunter in sight ahead with its one shot.
 		AgentHunter hunter = StageAgentsTests.Hunter (player.transform.position + new Vector3 (0, 0, 5));
-		equip ("netgun");
+		game.Press ("weaponScrollList_netgun");
 		Assert.True (player.transform.Find ("obj_netGun").gameObject.activeSelf);
 		game.Press ("WeaponButtonHold");
 		Assert.True (hunter.IsNetted);
@@ -119,7 +121,7 @@ public class StageItemKindsTests
 		// off from afar, and a far hunter runs to it.
 		hunter = StageAgentsTests.Hunter (new Vector3 (0, 0, 40));
 		StageHarness.MoveTo (game, player, new Vector3 (25, 0, 25));
-		equip ("remotefirecracker");
+		game.Press ("weaponScrollList_remotefirecracker");
 		game.Press ("WeaponButtonHold");
 		GameObject charge = GameObject.Find ("RemoteFirecrackerBeforeDentonate(Clone)");
 		Assert.Equal (new Vector3 (25, 0, 25), charge.transform.position);
@@ -135,9 +137,9 @@ public class StageItemKindsTests
 		Assert.True (game.RunUntil (() => Vector3.Distance (hunter.transform.position, new Vector3 (25, 0, 25)) < 2, 30 * 20));
 		hunter.gameObject.SetActive (false);
 
-		// The doppelganger leaves a decoy where the player stands.
+		// The doppelganger, equipped by a level script, leaves a decoy where the player stands.
 		StageHarness.MoveTo (game, player, new Vector3 (25, 0, 5));
-		equip ("doppelganger");
+		StageHarness.Build<ActionAutoEquipItem> (Vector3.zero, a => a.ikey = "doppelganger").Act (player);
 		game.Press ("WeaponButtonHold");
 		Assert.Equal (new Vector3 (25, 0, 5), GameHarness.Find<AgentRunnerDoppelganger> ().transform.position);
 		Assert.Null (player.currentWeaponInHand);
