@@ -28,7 +28,9 @@ namespace GameStart
 			("LoginBonus", new[] { typeof(LoginBonusManager) }),
 			("DokiDokiGame", new[] { typeof(DokiDokiGameManager) }),
 			("Sugoroku", new[] { typeof(SugorokuManager) }),
-			("TestMenu", new[] { typeof(ScnDiveTestController) }),
+			// The debug build's first scene (the start's --scene option) and the Sugoroku test menu it opens.
+			("ScnDiveTest", new[] { typeof(ScnDiveTestController) }),
+			("TestMenu", new[] { typeof(TestGUI) }),
 			// Scenes loaded additively over MyPage (IAdditiveSceneManager screens) and over a stage.
 			("StageSelect", new[] { typeof(WorldSelectManager) }),
 			("ChallengeStageSelect", new[] { typeof(ChallengeWorldSelectManager) }),

@@ -15,6 +15,8 @@ namespace GameStart
 			if (words.Length == 0)
 				return true;
 			string rest = words.Length > 1 ? words[1] : string.Empty;
+			// A finger can't touch twice in one frame: at least a frame runs after each line.
+			framesToRun = Math.Max (framesToRun, 1);
 			switch (words[0]) {
 			case "press":
 				Report ("press " + rest, Press (rest));
@@ -54,27 +56,37 @@ namespace GameStart
 
 		/// <summary>
 		/// Taps the button object of that name. Scenes are not written, so a button the scene would have
-		/// held is made on demand: the first scene script with a method of that name (public or not: the
-		/// message reaches both) gets a button that sends it, as EZ GUI's methodToInvoke does, and that
-		/// button is tapped.
+		/// held is made on demand: the first scene script with a method of that name that a button's
+		/// message can call (no parameter, or one for the sender; public or not: the message reaches both)
+		/// gets a button that sends it, as EZ GUI's methodToInvoke does, and that button is tapped. "NAME
+		/// VALUE" is a button that calls the script's one-parameter method NAME with VALUE (a bet step); a
+		/// label the last GUI pass drew as a button is pressed in the next pass.
 		/// </summary>
 		public static bool Press (string name)
 		{
 			if (EZGUIInput.Press (name))
 				return true;
+			string[] call = name.Split (' ', 2);
 			foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
 				if (script.GetType ().Assembly == typeof(GameObject).Assembly || !script.gameObject.activeInHierarchy)
 					continue;
-				if (script.GetType ().GetMethod (name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
-					continue;
-				var go = new GameObject (name);
-				go.transform.parent = script.transform;
-				var button = go.AddComponent<UIButton> ();
-				button.scriptWithMethodToInvoke = script;
-				button.methodToInvoke = name;
-				return EZGUIInput.Press (name);
+				foreach (MethodInfo method in script.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+					ParameterInfo[] parameters = method.GetParameters ();
+					if (method.Name == name && (parameters.Length == 0 || parameters.Length == 1 && parameters[0].ParameterType.IsAssignableFrom (typeof(UIButton)))) {
+						var go = new GameObject (name);
+						go.transform.parent = script.transform;
+						var button = go.AddComponent<UIButton> ();
+						button.scriptWithMethodToInvoke = script;
+						button.methodToInvoke = name;
+						return EZGUIInput.Press (name);
+					}
+					if (call.Length == 2 && method.Name == call[0] && parameters.Length == 1 && parameters[0].ParameterType.IsPrimitive) {
+						script.SendMessage (call[0], Convert.ChangeType (call[1], parameters[0].ParameterType, CultureInfo.InvariantCulture));
+						return true;
+					}
+				}
 			}
-			return false;
+			return GUI.Press (name);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// E31 (jobs.md): the clothing bundles. My Page dresses the player's character through ItemDatabase.Load:
+// The clothing bundles (assets.example/playerParts_Android/). My Page dresses the player's character through ItemDatabase.Load:
 // a part not among the Resources is fetched from the assets host (HEAD, then ranged GET over BestHTTP)
 // into persistentDataPath/PlayerParts, then read with WWW("file://" + cache).
 public class ClothesBundleTests

@@ -15,16 +15,18 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// Runs the game as the start does, for one test: a fresh server stand-in on a free port, a fresh data
-/// folder (PlayerPrefs, saves), the start's scene table, and the frame loop. Restart() emulates quitting
-/// and launching the program again on the same data.
+/// Runs the game as the start does, for one test: a fresh server stand-in on a free port keeping its state
+/// in the test's temp folder, a fresh data folder (PlayerPrefs, saves), the start's scene table, and the
+/// frame loop. Restart() emulates quitting and launching the program again on the same data; with
+/// RestartServer() first, the server is launched again on its state file too.
 /// </summary>
 public sealed class GameHarness : IDisposable
 {
 	static Dictionary<FieldInfo, (object value, bool emptyCollection)> s_StaticsAtLaunch;
 
-	public readonly GameServer Server;
+	public GameServer Server { get; private set; }
 	public readonly string DataPath;
+	readonly string m_Folder;
 
 	static readonly string s_Root = Path.GetDirectoryName (Path.GetDirectoryName (SourceFile ()));
 
@@ -33,12 +35,19 @@ public sealed class GameHarness : IDisposable
 	public GameHarness ()
 	{
 		StandInSettings.ResourcesPath = Path.Combine (s_Root, "001_part", "Resources");
-		DataPath = Path.Combine (Path.GetTempPath (), "game-test-" + Guid.NewGuid ().ToString ("N"));
+		m_Folder = Path.Combine (Path.GetTempPath (), "game-test-" + Guid.NewGuid ().ToString ("N"));
+		DataPath = Path.Combine (m_Folder, "data");
 		Directory.CreateDirectory (DataPath);
 		StandInSettings.DataPath = DataPath;
-		Server = GameServer.Start ("http://127.0.0.1:0", Path.Combine (s_Root, "stubs", "Server", "data"));
-		StandInSettings.ServerUrl = Server.Url;
+		RestartServer ();
 		Restart ();
+	}
+
+	public void RestartServer ()
+	{
+		Server?.Dispose ();
+		Server = GameServer.Start ("http://127.0.0.1:0", Path.Combine (s_Root, "stubs", "Server", "data"), Path.Combine (m_Folder, "gameserver.json"));
+		StandInSettings.ServerUrl = Server.Url;
 	}
 
 	/// <summary>Quits the game and launches it again: every object and every static of the game goes back to its launch state; the data folder and the server stay.</summary>
@@ -102,7 +111,7 @@ public sealed class GameHarness : IDisposable
 		EngineLoop.Reset ();
 		Server.Dispose ();
 		try {
-			Directory.Delete (DataPath, true);
+			Directory.Delete (m_Folder, true);
 		} catch (IOException) {
 		}
 	}

@@ -85,6 +85,15 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void ChangePasswordOpensFromSettings ()
+	{
+		using var game = new GameHarness ();
+		OpenSettings (game);
+		game.Press ("ChangePassword");
+		Assert.True (game.RunUntil (() => Application.loadedLevelName == "ChangePassword"));
+	}
+
+	[Fact]
 	public void AnalyticsAndSnsCallsReachTheirStandIns ()
 	{
 		TextWriter console = Console.Out;

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using GameStart;
 using UnityEngine;
@@ -21,6 +23,27 @@ public class StartTests
 		Assert.True (game.RunUntil (() => Application.loadedLevelName == "CharacterCreation"));
 		Assert.NotNull (GameHarness.Find<CharacterMakingManager> ());
 		game.AssertNoExceptions ();
+	}
+
+	// The debug build's test menus, run by the start with its input piped in and no frames asked between lines.
+	[Fact]
+	public void TheStartsTestMenuButtonsReachTheirScenesAndValues ()
+	{
+		using var game = new GameHarness ();
+		TextReader input = Console.In;
+		try {
+			Console.SetIn (new StringReader ("press > MyPage\nquit\n"));
+			Program.Main (new[] { "--scene", "ScnDiveTest", "--fps", "0", "--frames", "100" });
+			Assert.Equal ("MyPage", Application.loadedLevelName);
+
+			game.Restart ();
+			Console.SetIn (new StringReader ("press > sugoroku\npress 100枚追加\npress START\nquit\n"));
+			Program.Main (new[] { "--scene", "ScnDiveTest", "--fps", "0", "--frames", "100" });
+		} finally {
+			Console.SetIn (input);
+		}
+		Assert.Equal ("Sugoroku", Application.loadedLevelName);
+		Assert.Equal (100, PlayerData.instance.coin);
 	}
 
 	[Fact]

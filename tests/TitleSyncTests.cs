@@ -26,10 +26,14 @@ public class TitleSyncTests
 	static bool Synced (GameHarness game) => game.Server.State.Requests.Any (r => r.Path.StartsWith ("customdb/log_access"));
 
 	[Fact]
-	public void TitleLeadsAReturningPlayerToMyPage ()
+	public void TitleLeadsAReturningPlayerToMyPageAfterTheGameAndTheServerAreRelaunched ()
 	{
 		using var game = new GameHarness ();
 		ReturningPlayer (game);
+		game.Open ("Title");
+		Assert.True (game.RunUntil (() => Synced (game)));
+		game.RestartServer ();
+		game.Restart ();
 		game.Open ("Title");
 		Assert.True (game.RunUntil (() => Synced (game)));
 		game.RunFrames (10);

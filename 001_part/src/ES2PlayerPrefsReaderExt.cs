@@ -1,4 +1,4 @@
-// The game's own class, not a stand-in: PlayerPrefs-style calls over the tags of an Easy Save 2 entry.
+// PlayerPrefs-style calls over the tags of an Easy Save 2 entry.
 // The Get methods give the stored value when the tag exists and the default otherwise; the Set methods
 // write the tag (stored when the writer saves).
 

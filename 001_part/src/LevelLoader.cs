@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Loads the next scene. The fade/loading screen of the original is presentation only: this build
-/// has none, so the fade-out counts as finished at once and the level is loaded straight away.
+/// Loads the next scene. The fade/loading screen is presentation only: the fade-out counts as
+/// finished at once and the level is loaded straight away.
 /// </summary>
 public static class LevelLoader
 {

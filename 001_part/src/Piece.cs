@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A piece on the Sugoroku board. Only its enums are named outside the board scene, whose code is
-/// not part of this build.
+/// A piece on the Sugoroku board: the animations a board event plays on it and the directions it
+/// moves in.
 /// </summary>
 public class Piece : MonoBehaviour
 {

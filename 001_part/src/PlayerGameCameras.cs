@@ -56,7 +56,7 @@ public class PlayerGameCameras : MonoBehaviour
 
 	/// <summary>
 	/// The controller the rig obeys. Setting null hands the camera back to the player; reading
-	/// never gives null, but a stand-in that reports the follow mode.
+	/// never gives null, but the default controller that reports the follow mode.
 	/// </summary>
 	public PlayerGameCameraController cameraController
 	{

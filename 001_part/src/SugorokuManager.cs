@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Controller of the Sugoroku board scene. The board game itself is not part of this build; what
-/// the shared code reaches is the menu lock and the internal-error exit.
+/// Controller of the Sugoroku board scene: the menu lock and the internal-error exit that the
+/// shared code reaches.
 /// </summary>
 public class SugorokuManager : MonoBehaviour
 {

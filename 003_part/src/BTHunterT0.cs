@@ -1,9 +1,9 @@
 using Behave.Runtime;
 
 /// <summary>
-/// The "HuntingSet/HuntRunner" tree (BLHunter.TreeType.HuntingSet_HuntRunner). Its generated file is
-/// not in the sources and the game never selects it; it runs the nodes of its successor,
-/// HuntingSet/HuntRunner_new (BTHunterT1), under its own name.
+/// The "HuntingSet/HuntRunner" tree (BLHunter.TreeType.HuntingSet_HuntRunner), which the game never
+/// selects; it runs the nodes of its successor, HuntingSet/HuntRunner_new (BTHunterT1), under its
+/// own name.
 /// </summary>
 public class BTHunterT0 : BTHunterT1
 {

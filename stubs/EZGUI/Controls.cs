@@ -1,9 +1,9 @@
 // Stand-in for EZ GUI's controls and input records (global namespace), written for this project: POINTER_INFO,
-// the input and value-changed delegates, IUIObject / IUIListObject, ControlBase, AutoSpriteControlBase, UIButton,
-// UIRadioBtn, UIStateToggleBtn, UIProgressBar, UITextField, UISlider and UIListItemContainer. Controls hold their
-// text, data, state and value; a tap (SimulateTap, or EZGUIInput.Press) does what a touch does: the input
-// delegates get PRESS then TAP, and on TAP the value-changed delegates run and methodToInvoke is sent by message
-// (SendMessage with the control, DontRequireReceiver). Disabled, hidden or inactive controls and controls while
+// the input delegates, IUIObject / IUIListObject, ControlBase, AutoSpriteControlBase, UIButton, UIRadioBtn,
+// UIStateToggleBtn, UIProgressBar, UITextField, UISlider and UIListItemContainer. Controls hold their text, data,
+// state and value; a tap (SimulateTap, or EZGUIInput.Press) does what a touch does: the input delegates get
+// PRESS then TAP, and on TAP methodToInvoke is sent by message (SendMessage with the control,
+// DontRequireReceiver). Disabled, hidden or inactive controls and controls while
 // UIManager.blockInput is set ignore taps. Nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -35,7 +35,6 @@ public struct POINTER_INFO
 
 public delegate void EZInputDelegate(ref POINTER_INFO ptr);
 
-public delegate void EZValueChangedDelegate(IUIObject obj);
 
 public interface IUIObject
 {
@@ -108,7 +107,6 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 	protected bool m_controlIsEnabled = true;
 
 	protected EZInputDelegate inputDelegate;
-	protected EZValueChangedDelegate changeDelegate;
 	protected bool deleted;
 
 	[SerializeField]
@@ -169,16 +167,6 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		inputDelegate -= del;
 	}
 
-	public void AddValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate += del;
-	}
-
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate -= del;
-	}
-
 	// Each control handles its pointer events in its override (input delegates first); the base has no
 	// container to pass them on to.
 	public virtual void OnInput(ref POINTER_INFO ptr)
@@ -227,11 +215,9 @@ public abstract class AutoSpriteControlBase : AutoSpriteBase, IUIObject
 		return !deleted && m_controlIsEnabled && !IsHidden();
 	}
 
-	// What a control does when its value is taken: value-changed delegates, then methodToInvoke by message.
+	// What a control does when its value is taken: methodToInvoke is sent by message.
 	internal void RunInvocation(MonoBehaviour script, string method)
 	{
-		if (changeDelegate != null)
-			changeDelegate(this);
 		if (script != null && !string.IsNullOrEmpty(method))
 			script.SendMessage(method, this, SendMessageOptions.DontRequireReceiver);
 	}
@@ -415,8 +401,8 @@ public class UIProgressBar : AutoSpriteControlBase
 	}
 }
 
-// A text entry field; its label shows what was typed. Typing (EZGUIInput.Type) runs the value-changed
-// delegates and sends methodToInvoke, as committing the entry does.
+// A text entry field; its label shows what was typed. Typing (EZGUIInput.Type) sends methodToInvoke, as
+// committing the entry does.
 public class UITextField : AutoSpriteControlBase
 {
 	public MonoBehaviour scriptWithMethodToInvoke;

@@ -1,7 +1,7 @@
 // Stand-in for a user's touches on EZ GUI controls (global namespace), written for this project and not EZ GUI
 // API: the way the start program and the tests act as the user. Press taps the control on an active object of
-// that name; Type enters text into the text field on an active object of that name (its value-changed delegates
-// run and its methodToInvoke is sent, as when the entry is committed); Hold puts a finger on the control of an
+// that name; Type enters text into the text field on an active object of that name (its methodToInvoke is
+// sent, as when the entry is committed); Hold puts a finger on the control of an
 // active object of that name and drags it by an offset in screen pixels, and the finger stays there (the control
 // gets PRESS and DRAG, then NO_CHANGE every frame, as a held touch does) until Release lifts it (RELEASE).
 using System.Collections.Generic;

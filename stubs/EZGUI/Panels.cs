@@ -66,7 +66,6 @@ public abstract class UIPanelBase : MonoBehaviour, IUIObject
 	});
 
 	bool transitioning;
-	TransitionCompleteDelegate tempTransitionDelegate;
 
 	public bool IsTransitioning
 	{
@@ -81,12 +80,6 @@ public abstract class UIPanelBase : MonoBehaviour, IUIObject
 	public virtual void Dismiss()
 	{
 		StartTransition(UIPanelManager.SHOW_MODE.DismissForward);
-	}
-
-	// Runs once, when the next transition has ended.
-	public void AddTempTransitionDelegate(TransitionCompleteDelegate del)
-	{
-		tempTransitionDelegate += del;
 	}
 
 	internal EZTransition TransitionFor(UIPanelManager.SHOW_MODE mode)
@@ -107,10 +100,6 @@ public abstract class UIPanelBase : MonoBehaviour, IUIObject
 		transitioning = false;
 		if (!bringIn)
 			gameObject.SetActive(false);
-		TransitionCompleteDelegate del = tempTransitionDelegate;
-		tempTransitionDelegate = null;
-		if (del != null)
-			del(this, TransitionFor(mode));
 	}
 }
 

@@ -193,25 +193,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		return item;
 	}
 
-	public void RemoveItem(int index, bool destroy)
-	{
-		if (index < 0 || index >= items.Count)
-			return;
-		IUIListObject item = items[index];
-		items.RemoveAt(index);
-		newItems.Remove(item);
-		if (destroy && item.gameObject != null)
-			Destroy(item.gameObject);
-		doItemEasing = positionEaseDuration > 0f || positionEaseDelay > 0f;
-		PositionItems();
-		doItemEasing = false;
-	}
-
-	public void RemoveItem(IUIListObject item, bool destroy)
-	{
-		RemoveItem(items.IndexOf(item), destroy);
-	}
-
 	// Empties the list (destroying the items' objects when asked; otherwise they stay where they are, for
 	// their owner to reuse) and goes back to the start.
 	public void ClearList(bool destroy)

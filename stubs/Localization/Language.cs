@@ -11,8 +11,7 @@
 // A key that no sheet holds (or a sheet that has no file): Has answers false and Get returns the key itself, so
 // it shows on screen as the key and callers that test with Has use their own fallback text.
 //
-// Current language: the setting GAME_LANGUAGE (environment variable, "JA" or "EN"; English when unset), or
-// SetCurrentLanguage from code.
+// Current language: the setting GAME_LANGUAGE (environment variable, "JA" or "EN"; English when unset).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,12 +33,6 @@ public static class Language
 	public static CultureInfo CurrentCulture()
 	{
 		return CultureInfo.GetCultureInfo(current == LanguageCode.JA ? "ja-JP" : "en-US");
-	}
-
-	// Not part of the plug-in's calls from the game: lets a start program or a test choose the language.
-	public static void SetCurrentLanguage(LanguageCode language)
-	{
-		current = language;
 	}
 
 	public static bool Has(string key, string sheet)

@@ -1,29 +1,30 @@
 // Stand-in for the game's server, written for this project: one small HTTP server (System.Net.HttpListener,
 // on 127.0.0.1 only) that answers every request the game's code makes, in the shape that the code parses
-// (jobs.md §0 lists them: E1..E36, R1..R9):
+// (the paths below, the Roar calls and the fixed download hosts):
 //   <base>/user/..., /customdb/..., /promocodes/...   the CustomDB account server (form POST, JSON {error, return_value})
 //   <base>/info/ping/                                  "ok", or a body holding "error" while Maintenance is set
-//   <base>/customdb/sync_pb/index.php                  multipart protobuf upload (E21)
-//   <base>/roar/...                                    what the Roar SDK stand-in (stubs/Roar) calls for R1..R9
+//   <base>/customdb/sync_pb/index.php                  multipart protobuf upload
+//   <base>/roar/...                                    what the Roar SDK stand-in (stubs/Roar) calls: scripts, tasks, items, boards
 //   <base>/<host>.example/<path>                       the fixed download hosts, which StandInSettings.MapUrl maps here
 //   anything else                                      a file of data/www (ticker.js, denwa.js, shop data, news, images...)
-// It keeps what it is sent in memory (GameServerState: accounts, e-mail registrations, saves, scores, used codes,
-// admin command queues, uploads) and answers the code's own error cases with the strings the code tests for.
+// It keeps what it is sent (GameServerState: accounts, e-mail registrations, saves, scores, used codes, admin
+// command queues, uploads), in the state file when Start is given one, and answers the code's own error cases with the strings the code tests for.
 //
 // Data: plain files in stubs/Server/data, read from disk at each request (not embedded): the folder is found by
 // walking up from the working folder or the program's folder, or given by env GAME_SERVER_DATA or Start's second
 // argument. Dates in those files are written as placeholders and filled at request time (see ServerData.cs), so
 // news, ticker lines, shop entries, login bonuses, promo codes and ranking events are current "today".
-//   data/dbversion.txt            DB version (R1/R2)
-//   data/catalog/tasks.json       tasks (R6)          data/catalog/items.json   item catalogue (R7)
-//   data/leaderboards.json        event texts per board and a few rival rows (R8)
-//   data/promocodes.json          promo codes: the E22 list fields plus "reward" (admin commands queued on use), "message", "hidden"
-//   data/preorder.json            pre-order serial codes with their rewards per sex (E33/E34)
-//   data/bundles/bundle.txt       text of the generated level zips (E30) and clothing bundles (E31)
+//   data/dbversion.txt            DB version (scripts CurrentVersion, CurrentVersionNoAuth)
+//   data/catalog/tasks.json       tasks               data/catalog/items.json   item catalogue
+//   data/leaderboards.json        event texts per board and a few rival rows
+//   data/promocodes.json          promo codes: the /promocodes/list/ fields plus "reward" (admin commands queued on use), "message", "hidden"
+//   data/preorder.json            pre-order serial codes with their rewards per sex
+//   data/bundles/bundle.txt       text of the generated level zips and clothing bundles
 //   data/www/...                  files served as they are (text ones with placeholders filled)
 //
 // Public API (start program and tests):
-//   GameServer.Start(string url, string dataPath = null)  url null = StandInSettings.ServerUrl; port 0 picks a free port
+//   GameServer.Start(string url, string dataPath = null, string stateFile = null)
+//       url null = StandInSettings.ServerUrl; port 0 picks a free port; stateFile null keeps the state in memory
 //   server.Url, server.Maintenance, server.State (GameServerState), server.DataPath, server.Dispose()
 using System;
 using System.Collections.Generic;
@@ -58,7 +59,7 @@ namespace ServerStandIn
 		/// <summary>Base URL of the server, e.g. "http://127.0.0.1:8765" (the real port when 0 was asked).</summary>
 		public string Url { get; private set; }
 
-		/// <summary>While set, the ping (E20) answers with a body holding "error", which the game reads as maintenance.</summary>
+		/// <summary>While set, the ping (/info/ping/) answers with a body holding "error", which the game reads as maintenance.</summary>
 		public bool Maintenance
 		{
 			get { return maintenance; }
@@ -69,13 +70,13 @@ namespace ServerStandIn
 
 		public string DataPath { get { return data.Root; } }
 
-		GameServer(HttpListener listener, string url, string basePath, ServerData data)
+		GameServer(HttpListener listener, string url, string basePath, ServerData data, string stateFile)
 		{
 			this.listener = listener;
 			this.basePath = basePath;
 			this.data = data;
 			Url = url;
-			State = new GameServerState();
+			State = new GameServerState(stateFile);
 			string version = data.ReadText("dbversion.txt", DateTime.Now);
 			State.DBVersion = version == null ? "1.0.0.0.0" : version.Trim();
 			loop = Task.Run(AcceptLoop);
@@ -84,8 +85,9 @@ namespace ServerStandIn
 		/// <summary>
 		/// Starts the server at the URL (null: UnityEngine.StandInSettings.ServerUrl). The host must be 127.0.0.1 or
 		/// localhost; port 0 picks a free port. A path in the URL becomes the base that every request path is under.
+		/// The state is read from stateFile when it exists and written to it after each POST.
 		/// </summary>
-		public static GameServer Start(string url, string dataPath = null)
+		public static GameServer Start(string url, string dataPath = null, string stateFile = null)
 		{
 			if (string.IsNullOrEmpty(url))
 				url = UnityEngine.StandInSettings.ServerUrl;
@@ -113,7 +115,7 @@ namespace ServerStandIn
 						continue;
 					throw;
 				}
-				return new GameServer(listener, root + path, path, serverData);
+				return new GameServer(listener, root + path, path, serverData, stateFile);
 			}
 		}
 
@@ -179,6 +181,8 @@ namespace ServerStandIn
 					Time = DateTime.Now
 				});
 				response = Route(request);
+				if (request.Method == "POST")
+					State.Save();
 			}
 			catch (Exception e)
 			{
@@ -210,7 +214,7 @@ namespace ServerStandIn
 			string key = path.TrimEnd('/').ToLowerInvariant();
 			switch (key)
 			{
-				// E1..E19: the CustomDB account server
+				// the CustomDB account server
 				case "user/create": return CreateUser(request);
 				case "user/login": return Login(request);
 				case "customdb/log_create": return LogEvent(request, "create");
@@ -219,10 +223,10 @@ namespace ServerStandIn
 				case "customdb/admin_cmd_queue": return AdminQueue(request);
 				case "customdb/admin_cmd_confirm": return AdminConfirm(request);
 				case "customdb/save_data": return SaveData(request);
-				case "customdb/log_ingame_trans": return LogTo(State.ShopLogList, request);
+				case "customdb/log_ingame_trans": return Db(string.Empty);
 				case "customdb/log_iap_android": return LogIap(request, request["order_id"]);
 				case "customdb/log_iap_ios": return LogIap(request, request["transaction_id"]);
-				case "customdb/log_crash_report": return LogTo(State.CrashLogList, request);
+				case "customdb/log_crash_report": return Db(string.Empty);
 				case "customdb/restore_account": return RestoreAccount(request);
 				case "customdb/register/is_email_exist.php": return IsEmailExist(request);
 				case "customdb/register": return Register(request);
@@ -230,30 +234,26 @@ namespace ServerStandIn
 				case "customdb/change_question": return ChangeQuestion(request);
 				case "customdb/forgot_password": return ForgotPassword(request);
 				case "promocodes/usedirect": return UsePromoCode(request);
-				// E20..E22
 				case "info/ping": return ServerResponse.Text(200, maintenance ? "{\"error\":\"maintenance\"}" : "ok");
 				case "customdb/sync_pb/index.php": return SyncProtobuf(request);
 				case "promocodes/list": return PromoList();
-				// R1..R9: the Roar SDK stand-in
+				// the Roar SDK stand-in
 				case "roar/scripts/run": return RunScript(request);
 				case "roar/tasks/list": return Catalogue("catalog/tasks.json", "tasks");
 				case "roar/items/view_all": return Catalogue("catalog/items.json", "items");
 				case "roar/leaderboards/view": return Leaderboard(request);
 				case "roar/user/create": return RoarCreateUser(request);
-				// E33/E34: pre-order codes
+				// pre-order codes
 				case "game-server.example/zizen/apif/getkzsmt3ewem.php": return PreorderInfo(request);
 				case "game-server.example/zizen/apif/up2ff6ttb7xg.php": return PreorderUpdate(request);
 			}
 
-			var served = State.GetFile(path);
-			if (served != null)
-				return ServeBytes(request, served.Content, served.LastModifiedUtc, ContentTypeOf(path));
-			// E30: level zips, E31: clothing bundles (and the unused AssetBundle_Android folder)
+			// level zips, clothing bundles (and the unused AssetBundle_Android folder)
 			if (key.StartsWith("levels.example/", StringComparison.Ordinal) && key.EndsWith(".unity3d.zip", StringComparison.Ordinal))
 				return ServeBytes(request, data.LevelZip(Path.GetFileName(path)), ServerData.BundleTimeUtc, "application/zip");
 			if (key.StartsWith("assets.example/", StringComparison.Ordinal) && data.FilePath("www/" + path) == null)
 				return ServeBytes(request, data.Bundle(Path.GetFileName(path)), ServerData.BundleTimeUtc, "application/octet-stream");
-			// E32: a Sugoroku map per seed, else the default map
+			// a Sugoroku map per seed, else the default map
 			if (key.StartsWith("casino-data.example/casino/sugroku/", StringComparison.Ordinal) && key.EndsWith(".json", StringComparison.Ordinal)
 				&& data.FilePath("www/" + path) == null)
 				path = Path.GetDirectoryName(path).Replace('\\', '/') + "/default.json";
@@ -341,7 +341,7 @@ namespace ServerStandIn
 		}
 		#endregion
 
-		#region CustomDB accounts (E1..E8, E13..E18)
+		#region CustomDB accounts
 		static ServerResponse Db(string error, string returnValue = "")
 		{
 			var body = new Dictionary<string, string> { { "error", error ?? string.Empty }, { "return_value", returnValue ?? string.Empty } };
@@ -544,16 +544,9 @@ namespace ServerStandIn
 		}
 		#endregion
 
-		#region logs and receipts (E9..E12)
-		ServerResponse LogTo(List<Dictionary<string, string>> log, ServerRequest request)
-		{
-			State.Log(log, request.Fields);
-			return Db(string.Empty);
-		}
-
+		#region logs and receipts
 		ServerResponse LogIap(ServerRequest request, string receiptKey)
 		{
-			State.Log(State.IapLogList, request.Fields);
 			if (Authorize(request, null) == null)
 				return Db("invalid_token");
 			// no store here: a receipt is valid only when a test marked it so (State.MarkReceiptValid)
@@ -561,7 +554,7 @@ namespace ServerStandIn
 		}
 		#endregion
 
-		#region promo and pre-order codes (E19, E22, E33, E34)
+		#region promo and pre-order codes
 		static readonly string[] PromoListFields = { "promoid", "promoimage", "promoimageen", "promoimageja", "promotexten", "promotextja", "promodate1", "promodate2", "promoreason", "promocode" };
 
 		ServerResponse PromoList()
@@ -599,7 +592,7 @@ namespace ServerStandIn
 			{
 				if (!account.UsedPromoCodes.Add(code))
 					return Db("This promo code has already been used.");
-				// the reward arrives with the next admin command sync (E6)
+				// the reward arrives with the next admin command sync (/customdb/admin_cmd_queue/)
 				string reward = promo["reward"] == null ? string.Empty : promo["reward"].ToString();
 				foreach (string command in reward.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
 					account.AdminQueue.Add(command.Trim());
@@ -634,7 +627,6 @@ namespace ServerStandIn
 
 		ServerResponse PreorderInfo(ServerRequest request)
 		{
-			State.Log(State.PreorderLogList, request.Fields);
 			var body = new JsonObject();
 			string code = (request["serialcode"] ?? string.Empty).Trim();
 			var codes = ReadJson("preorder.json").AsObject();
@@ -655,7 +647,6 @@ namespace ServerStandIn
 
 		ServerResponse PreorderUpdate(ServerRequest request)
 		{
-			State.Log(State.PreorderLogList, request.Fields);
 			string code = (request["serialcode"] ?? string.Empty).Trim();
 			var codes = ReadJson("preorder.json").AsObject();
 			string status;
@@ -669,7 +660,7 @@ namespace ServerStandIn
 		}
 		#endregion
 
-		#region protobuf upload (E21)
+		#region protobuf upload
 		ServerResponse SyncProtobuf(ServerRequest request)
 		{
 			var account = Authorize(request, "id");
@@ -707,7 +698,7 @@ namespace ServerStandIn
 		}
 		#endregion
 
-		#region Roar (R1..R9)
+		#region Roar
 		static ServerResponse Roar(int code, string msg, string name = null, JsonNode value = null)
 		{
 			var body = new JsonObject { ["code"] = code, ["msg"] = msg ?? string.Empty };

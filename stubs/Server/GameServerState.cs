@@ -1,13 +1,19 @@
 // Stand-in for the game's server (account server, catalogue and ranking service), written for this
-// project: the state that the server stand-in keeps in memory while it runs. Accounts with their
-// DB name, password, token and user id; e-mail registrations with password and secret question;
-// uploaded saves (E8); protobuf uploads (E21) kept raw and read back into attributes, stats and
-// inventory; ranking scores (R4); used promo codes; the admin command queue per user (E6/E7); the
-// receipts that a test marks valid; and a log of every request. Every member locks `Sync`, so a
-// test may read and change the state while the server runs.
+// project: the state that the server stand-in keeps. Accounts with their DB name, password, token
+// and user id; e-mail registrations with password and secret question; uploaded saves
+// (/customdb/save_data/); protobuf uploads (/customdb/sync_pb/) kept raw and read back into
+// attributes, stats and inventory; ranking scores; used promo codes; the admin command queue per
+// user; used receipts and pre-order codes; the receipts that a test marks valid; and a log of every
+// request. A server keeps its data: given a file, the state (less the request log and the test's
+// valid receipts) is read from it when the server starts and written to it after each POST, so a
+// relaunch of the start meets the same players. Every member locks `Sync`, so a test may read and
+// change the state while the server runs.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace ServerStandIn
 {
@@ -15,22 +21,53 @@ namespace ServerStandIn
 	{
 		public readonly object Sync = new object();
 
-		readonly List<Account> accounts = new List<Account>();
 		readonly List<RequestRecord> requests = new List<RequestRecord>();
-		readonly List<Dictionary<string, string>> shopLog = new List<Dictionary<string, string>>();
-		readonly List<Dictionary<string, string>> iapLog = new List<Dictionary<string, string>>();
-		readonly List<Dictionary<string, string>> crashLog = new List<Dictionary<string, string>>();
-		readonly List<Dictionary<string, string>> preorderLog = new List<Dictionary<string, string>>();
 		readonly HashSet<string> validReceipts = new HashSet<string>();
-		readonly HashSet<string> usedReceipts = new HashSet<string>();
-		readonly HashSet<string> usedPreorderCodes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-		readonly Dictionary<string, ServedFile> files = new Dictionary<string, ServedFile>(StringComparer.Ordinal);
-		int nextUserId = 1001;
+		readonly Kept kept = new Kept();
+		readonly string file;
 
-		/// <summary>DB version answered by CurrentVersion / CurrentVersionNoAuth (R1/R2); read from data/dbversion.txt.</summary>
+		// What the file holds.
+		sealed class Kept
+		{
+			public List<Account> Accounts { get; set; } = new List<Account>();
+			public HashSet<string> UsedReceipts { get; set; } = new HashSet<string>();
+			public HashSet<string> UsedPreorderCodes { get; set; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			public int NextUserId { get; set; } = 1001;
+		}
+
+		static readonly JsonSerializerOptions FileOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+
+		List<Account> accounts { get { return kept.Accounts; } }
+
+		/// <summary>file: where the state is kept (read now if it exists); null keeps it in memory only.</summary>
+		public GameServerState(string file = null)
+		{
+			this.file = file;
+			if (file != null && File.Exists(file))
+			{
+				kept = JsonSerializer.Deserialize<Kept>(File.ReadAllText(file), FileOptions);
+				kept.UsedPreorderCodes = new HashSet<string>(kept.UsedPreorderCodes, StringComparer.OrdinalIgnoreCase);
+			}
+		}
+
+		internal void Save()
+		{
+			if (file == null)
+				return;
+			lock (Sync)
+			{
+				string dir = Path.GetDirectoryName(Path.GetFullPath(file));
+				Directory.CreateDirectory(dir);
+				string temp = file + ".tmp";
+				File.WriteAllText(temp, JsonSerializer.Serialize(kept, FileOptions));
+				File.Move(temp, file, true);
+			}
+		}
+
+		/// <summary>DB version answered by CurrentVersion / CurrentVersionNoAuth ; read from data/dbversion.txt.</summary>
 		public string DBVersion { get; set; }
 
-		/// <summary>Time answered by get_server_datetime (R3); null = the machine's local time.</summary>
+		/// <summary>Time answered by get_server_datetime; null = the machine's local time.</summary>
 		public DateTime? ServerTime { get; set; }
 
 		public DateTime Now { get { return ServerTime ?? DateTime.Now; } }
@@ -41,7 +78,7 @@ namespace ServerStandIn
 			lock (Sync)
 			{
 				var account = new Account();
-				account.UserId = (nextUserId++).ToString();
+				account.UserId = (kept.NextUserId++).ToString();
 				account.Name = name;
 				account.Password = password;
 				accounts.Add(account);
@@ -78,7 +115,7 @@ namespace ServerStandIn
 			lock (Sync) return accounts.FirstOrDefault(a => a.Email != null && string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
 		}
 
-		/// <summary>A login or a restore hands out a new token; the old one stops working (R2 then answers code 1).</summary>
+		/// <summary>A login or a restore hands out a new token; the old one stops working (CurrentVersion then answers code 1).</summary>
 		public string IssueToken(Account account)
 		{
 			lock (Sync)
@@ -88,7 +125,7 @@ namespace ServerStandIn
 			}
 		}
 
-		/// <summary>Queues one admin command (syntax of adminsyntax.md, e.g. "grant_currency:Terra:5") for the user; E6 hands it out.</summary>
+		/// <summary>Queues one admin command (e.g. "grant_currency:Terra:5", README gives the verbs) for the user; /customdb/admin_cmd_queue/ hands it out.</summary>
 		public void QueueAdminCommand(string userId, string command)
 		{
 			lock (Sync)
@@ -100,17 +137,6 @@ namespace ServerStandIn
 			}
 		}
 
-		/// <summary>Sets the commands that E5 (data recovery) answers for the user; they are not cleared by the server.</summary>
-		public void SetRecoveryCommands(string userId, string commands)
-		{
-			lock (Sync)
-			{
-				var account = FindById(userId);
-				if (account == null)
-					throw new ArgumentException("no account with user id " + userId);
-				account.RecoveryCommands = commands;
-			}
-		}
 		#endregion
 
 		#region receipts
@@ -127,38 +153,21 @@ namespace ServerStandIn
 		{
 			lock (Sync)
 			{
-				if (string.IsNullOrEmpty(key) || !validReceipts.Contains(key) || usedReceipts.Contains(key))
+				if (string.IsNullOrEmpty(key) || !validReceipts.Contains(key) || kept.UsedReceipts.Contains(key))
 					return false;
-				usedReceipts.Add(key);
+				kept.UsedReceipts.Add(key);
 				return true;
 			}
 		}
 
 		internal bool UsePreorderCode(string code)
 		{
-			lock (Sync) return usedPreorderCodes.Add(code);
+			lock (Sync) return kept.UsedPreorderCodes.Add(code);
 		}
 
 		public bool IsPreorderCodeUsed(string code)
 		{
-			lock (Sync) return usedPreorderCodes.Contains(code);
-		}
-		#endregion
-
-		#region served files
-		/// <summary>Serves these bytes at the path (relative to the server root, e.g. "levels.example/levels_Android/City_3.unity3d.zip") instead of the data files.</summary>
-		public void PutFile(string path, byte[] content, DateTime lastModifiedUtc)
-		{
-			lock (Sync) files[path.TrimStart('/')] = new ServedFile(content, lastModifiedUtc);
-		}
-
-		internal ServedFile GetFile(string path)
-		{
-			lock (Sync)
-			{
-				ServedFile file;
-				return files.TryGetValue(path, out file) ? file : null;
-			}
+			lock (Sync) return kept.UsedPreorderCodes.Contains(code);
 		}
 		#endregion
 
@@ -168,40 +177,10 @@ namespace ServerStandIn
 			get { lock (Sync) return requests.ToList(); }
 		}
 
-		public List<Dictionary<string, string>> ShopLog
-		{
-			get { lock (Sync) return shopLog.ToList(); }
-		}
-
-		public List<Dictionary<string, string>> IapLog
-		{
-			get { lock (Sync) return iapLog.ToList(); }
-		}
-
-		public List<Dictionary<string, string>> CrashLog
-		{
-			get { lock (Sync) return crashLog.ToList(); }
-		}
-
-		public List<Dictionary<string, string>> PreorderLog
-		{
-			get { lock (Sync) return preorderLog.ToList(); }
-		}
-
 		internal void LogRequest(RequestRecord record)
 		{
 			lock (Sync) requests.Add(record);
 		}
-
-		internal void Log(List<Dictionary<string, string>> log, Dictionary<string, string> fields)
-		{
-			lock (Sync) log.Add(new Dictionary<string, string>(fields));
-		}
-
-		internal List<Dictionary<string, string>> ShopLogList { get { return shopLog; } }
-		internal List<Dictionary<string, string>> IapLogList { get { return iapLog; } }
-		internal List<Dictionary<string, string>> CrashLogList { get { return crashLog; } }
-		internal List<Dictionary<string, string>> PreorderLogList { get { return preorderLog; } }
 		#endregion
 	}
 
@@ -213,29 +192,30 @@ namespace ServerStandIn
 		public string Password;
 		public string Token;
 
-		// e-mail registration (E15..E18, E13)
+		// e-mail registration (register, change and forgot password, change question, restore)
 		public string Email;
 		public string EmailPassword;
 		public string SecretQuestionId;
 		public string SecretAnswer;
 		/// <summary>What the server would have mailed (forgot password sends a new password).</summary>
-		public readonly List<string> Mails = new List<string>();
+		public List<string> Mails = new List<string>();
 
-		/// <summary>Raw bytes of the ES2 PlayerData entry uploaded by E8; E13 hands them back as base64.</summary>
+		/// <summary>Raw bytes of the ES2 PlayerData entry uploaded by save_data; restore_account hands them back as base64.</summary>
 		public byte[] SaveData;
 
-		public readonly List<string> AdminQueue = new List<string>();
+		public List<string> AdminQueue = new List<string>();
+		[JsonInclude]
 		internal int AdminDelivered;
 		public string RecoveryCommands = string.Empty;
-		/// <summary>The account figures that the last E5 request reported (has_pass, sl, st, ...).</summary>
+		/// <summary>The account figures that the last recover_lost_data_admin request reported (has_pass, sl, st, ...).</summary>
 		public Dictionary<string, string> RecoveryReport = new Dictionary<string, string>();
 
-		public readonly HashSet<string> UsedPromoCodes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+		public HashSet<string> UsedPromoCodes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>Ranking scores by board name (Normal, NormalEvent, Challenge, ChallengeEvent).</summary>
-		public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
+		public Dictionary<string, long> Scores = new Dictionary<string, long>();
 
-		// E21 uploads, raw and read back
+		// sync_pb uploads, raw and read back
 		public byte[] InventoryPb;
 		public byte[] PlayerCustomAttributesPb;
 		public byte[] PlayerStatsPb;
@@ -244,8 +224,8 @@ namespace ServerStandIn
 		public Dictionary<uint, int> Stats = new Dictionary<uint, int>();
 		public List<InventoryEntry> Inventory = new List<InventoryEntry>();
 
-		/// <summary>Dated account events: "create" (E3), "access" (E4), "sync", "task_reset:..."</summary>
-		public readonly List<string> Events = new List<string>();
+		/// <summary>Dated account events: "create" (log_create), "access" (log_access), "sync", "task_reset:..."</summary>
+		public List<string> Events = new List<string>();
 	}
 
 	public sealed class InventoryEntry
@@ -266,18 +246,6 @@ namespace ServerStandIn
 		public override string ToString()
 		{
 			return Method + " " + Path;
-		}
-	}
-
-	internal sealed class ServedFile
-	{
-		public readonly byte[] Content;
-		public readonly DateTime LastModifiedUtc;
-
-		public ServedFile(byte[] content, DateTime lastModifiedUtc)
-		{
-			Content = content;
-			LastModifiedUtc = lastModifiedUtc;
 		}
 	}
 }

@@ -5,7 +5,7 @@
 //   {{date}}            today, as yyyy-MM-dd
 //   {{date+N}} {{date-N}}  today plus or minus N days
 //   {{date-1|yyyy-MM-dd H:m}}  any of these with a .NET date format after '|'
-// Level bundles (E30) and clothing bundles (E31) are built from data/bundles/bundle.txt: a level zip holds
+// Level bundles and clothing bundles are built from data/bundles/bundle.txt: a level zip holds
 // one entry, "<bundle>_<version>.unity3d", whose text names the bundle.
 using System;
 using System.Collections.Generic;
@@ -93,7 +93,7 @@ namespace ServerStandIn
 			});
 		}
 
-		/// <summary>A level zip (E30): one entry named after the file less ".zip", holding bundle.txt with the name filled in.</summary>
+		/// <summary>A level zip (levels.example): one entry named after the file less ".zip", holding bundle.txt with the name filled in.</summary>
 		public byte[] LevelZip(string fileName)
 		{
 			lock (bundles)
@@ -121,7 +121,7 @@ namespace ServerStandIn
 			}
 		}
 
-		/// <summary>An asset bundle (E31 clothing, or the entry of a level zip): the text of bundles/bundle.txt naming it.</summary>
+		/// <summary>An asset bundle (clothing from assets.example, or the entry of a level zip): the text of bundles/bundle.txt naming it.</summary>
 		public byte[] Bundle(string name)
 		{
 			string template = ReadText("bundles/bundle.txt", BundleTimeUtc) ?? "asset bundle stand-in: {{name}}\n";

@@ -1,7 +1,7 @@
 // Stand-in for the game's server, written for this project: one request as the server stand-in reads it.
 // Form fields come from the query string and from the body, which is either
 // application/x-www-form-urlencoded (also when no content type is sent, as with WWW(url, form.data,
-// headers)) or multipart/form-data (WWWForm with binary data: E8, E21).
+// headers)) or multipart/form-data (WWWForm with binary data: save_data, sync_pb).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -27,17 +27,6 @@ namespace UnityEngine
 			}
 		}
 
-		// StandInSettings.DataPath/cache (created on first use).
-		public static string temporaryCachePath
-		{
-			get
-			{
-				string path = Path.Combine(StandInSettings.DataPath, "cache");
-				Directory.CreateDirectory(path);
-				return path;
-			}
-		}
-
 		// Logged only: nothing is opened.
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
@@ -46,7 +35,6 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
 
-		public static void Quit() { EngineLoop.quitRequested = true; }
 	}
 
 	public enum NetworkReachability

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's player loop (UnityEngine), written for this project (not Unity API): it
 // keeps the live objects and scripts, runs one frame per RunFrame call in Unity's order (Start, FixedUpdate,
-// trigger messages, Update, Invoke timers, coroutines, LateUpdate, end of frame, Destroy queue), loads scenes
-// through builders that the start program registers, and logs script exceptions without stopping.
+// trigger messages, Update, Invoke timers, coroutines, LateUpdate, one OnGUI pass, end of frame, Destroy
+// queue), loads scenes through builders that the start program registers, and logs script exceptions without
+// stopping.
 // Single-threaded: everything runs on the caller's thread; only Post may be called from other threads.
 using System;
 using System.Collections;
@@ -38,7 +39,8 @@ namespace UnityEngine
 		internal static int creatingTemplate;
 		internal static int suspendActivation;
 
-		public static bool quitRequested { get; internal set; }
+		// A scene load was asked for and runs at the next frame.
+		public static bool loadPending { get { return pendingLevel != null || pendingAdditive.Count > 0; } }
 
 		public static List<Exception> exceptions { get { return m_exceptions; } }
 
@@ -64,8 +66,6 @@ namespace UnityEngine
 			if (name == null) throw new ArgumentNullException("name");
 			sceneBuilders[name] = build;
 		}
-
-		public static bool HasScene(string name) { return name != null && sceneBuilders.ContainsKey(name); }
 
 		internal static void RequestLoad(string name, bool additive)
 		{
@@ -164,6 +164,11 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in behaviours.ToArray())
 					if (Updatable(mb)) CallCached(mb, ref mb.cachedLateUpdate);
 
+				GUI.BeginPass();
+				foreach (MonoBehaviour mb in behaviours.ToArray())
+					if (Updatable(mb)) CallCached(mb, ref mb.cachedOnGUI);
+				GUI.EndPass();
+
 				ResumeCoroutines(CoroutineWait.EndOfFrame);
 				RunDestroyQueue();
 				Sweep();
@@ -209,7 +214,6 @@ namespace UnityEngine
 			Time.Reset();
 			Resources.ClearCache();
 			Application.SetLoadedLevel("");
-			quitRequested = false;
 			m_exceptions.Clear();
 		}
 
@@ -490,6 +494,7 @@ namespace UnityEngine
 				mb.cachedUpdate = MakeAction(mb, "Update");
 				mb.cachedLateUpdate = MakeAction(mb, "LateUpdate");
 				mb.cachedFixedUpdate = MakeAction(mb, "FixedUpdate");
+				mb.cachedOnGUI = MakeAction(mb, "OnGUI");
 			}
 			if (cached == null) return;
 			try

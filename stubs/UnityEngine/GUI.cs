@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine's immediate-mode GUI and input (UnityEngine), written for this project: GUI,
-// GUILayout, GUIStyle, GUIUtility, Event, Input and Handheld. Nothing is drawn and there is no user input:
-// buttons are never pressed, axes are 0, no mouse button goes down.
+// GUILayout, GUIStyle, GUIUtility, Event, Input and Handheld. Nothing is drawn and there is no pointer: axes
+// are 0, no mouse button goes down. The frame loop runs one OnGUI pass a frame; a button label that the last
+// pass drew can be pressed (Press), and its button answers true in the next pass.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
@@ -15,9 +18,37 @@ namespace UnityEngine
 		public static int depth { get; set; }
 		internal static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
-		public static bool Button(Rect position, string text) { return false; }
+		static HashSet<string> drawn = new HashSet<string>();
+		static readonly HashSet<string> drawing = new HashSet<string>();
+		static string pressing;
+
+		public static bool Button(Rect position, string text) { return Clicked(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
+
+		// API of this project, not Unity's: the start's and the tests' press of a GUI button by its label.
+		public static bool Press(string label)
+		{
+			if (!drawn.Contains(label)) return false;
+			pressing = label;
+			return true;
+		}
+
+		internal static bool Clicked(string text)
+		{
+			drawing.Add(text);
+			if (text != pressing) return false;
+			pressing = null;
+			return true;
+		}
+
+		internal static void BeginPass() { drawing.Clear(); }
+
+		internal static void EndPass()
+		{
+			drawn = new HashSet<string>(drawing);
+			pressing = null;
+		}
 	}
 
 	public sealed class GUILayoutOption
@@ -29,7 +60,7 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
 		public static void Space(float pixels) { }
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
@@ -61,7 +92,7 @@ namespace UnityEngine
 	{
 		public EventType type { get; private set; } = EventType.Layout;
 
-		// The event being processed: no OnGUI pass runs here, so it is a layout event.
+		// The event being processed: the one OnGUI pass a frame counts as a layout event.
 		public static Event current { get { return new Event(); } }
 	}
 

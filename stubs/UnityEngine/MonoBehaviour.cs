@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's MonoBehaviour, Coroutine and yield instructions (UnityEngine), written for
-// this project: coroutines (by IEnumerator or by method name), Invoke / InvokeRepeating / CancelInvoke /
-// IsInvoking. The engine messages (Awake, Start, Update...) are called by EngineLoop.
+// this project: coroutines (by IEnumerator or by method name), Invoke / InvokeRepeating / IsInvoking.
+// The engine messages (Awake, Start, Update...) are called by EngineLoop.
 using System;
 using System.Collections;
 
@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal bool awoken;
 		internal bool started;
 		internal bool enableCalled;
-		internal Action cachedUpdate, cachedLateUpdate, cachedFixedUpdate;
+		internal Action cachedUpdate, cachedLateUpdate, cachedFixedUpdate, cachedOnGUI;
 		internal bool messagesCached;
 
 		// ---- coroutines ----
@@ -46,8 +46,6 @@ namespace UnityEngine
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
 
-		public void CancelInvoke() { EngineLoop.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { EngineLoop.CancelInvokes(this, methodName); }
 		public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 	}

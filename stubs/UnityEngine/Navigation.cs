@@ -101,8 +101,6 @@ namespace UnityEngine
 			m_velocity = Vector3.zero;
 		}
 
-		public void Resume() { m_stopped = false; }
-
 
 		// Moves the object at once to the point and drops the path.
 		public bool Warp(Vector3 newPosition)

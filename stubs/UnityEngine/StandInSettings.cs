@@ -1,5 +1,5 @@
-// Settings of this project's Unity stand-in (UnityEngine; not Unity API): where the game server, the data
-// folder (persistentDataPath) and the Resources folder are. Each comes from an environment variable and can be
+// Settings of this project's Unity stand-in (UnityEngine; not Unity API): where the game server and the file
+// of its state, the data folder (persistentDataPath) and the Resources folder are. Each comes from an environment variable and can be
 // set in code before use.
 using System;
 using System.IO;
@@ -13,6 +13,12 @@ namespace UnityEngine
 
 		// env GAME_DATA_PATH, default <current dir>/gamedata; Application.persistentDataPath (cache: DataPath/cache)
 		public static string DataPath = Env("GAME_DATA_PATH") ?? Path.Combine(Directory.GetCurrentDirectory(), "gamedata");
+
+		// env GAME_SERVER_STATE, default gameserver.json beside the data folder: the server stand-in's state file
+		public static string ServerStatePath
+		{
+			get { return Env("GAME_SERVER_STATE") ?? Path.Combine(Path.GetDirectoryName(Path.GetFullPath(DataPath).TrimEnd('/', '\\')), "gameserver.json"); }
+		}
 
 		// env GAME_RESOURCES_PATH, default the first "001_part/Resources" found walking up from the current
 		// directory, then from the program's folder
