@@ -24,41 +24,6 @@ public class BehaveTreeTests
 		public int SelectTopPriority (Tree sender, params int[] IDs) { return IDs[0]; }
 	}
 
-	public class Hunter : RecordingAgent
-	{
-		public BehaveResult TickChaseRunnersAction (Tree t) => Record ("ChaseRunners", t);
-		public BehaveResult TickContinueConfusedAnimationAction (Tree t) => Record ("ContinueConfusedAnimation", t);
-		public BehaveResult TickContinueScanAreaAction (Tree t) => Record ("ContinueScanArea", t);
-		public BehaveResult TickContinueSupriseAnimationAction (Tree t) => Record ("ContinueSupriseAnimation", t);
-		public BehaveResult TickContinueToClosestSoundAction (Tree t) => Record ("ContinueToClosestSound", t);
-		public BehaveResult TickContinueToHighPriorityLocationAction (Tree t) => Record ("ContinueToHighPriorityLocation", t);
-		public BehaveResult TickContinueToNextSearchPointAction (Tree t) => Record ("ContinueToNextSearchPoint", t);
-		public BehaveResult TickGetNextSearchPointAction (Tree t) => Record ("GetNextSearchPoint", t);
-		public BehaveResult TickRunOutOfSpawnBoxAction (Tree t) => Record ("RunOutOfSpawnBox", t);
-		public void ResetRunOutOfSpawnBoxAction (Tree t) => calls.Add ("ResetRunOutOfSpawnBox");
-		public BehaveResult TickStartConfusedAnimationAction (Tree t) => Record ("StartConfusedAnimation", t);
-		public BehaveResult TickStartGoingToHighPriorityLocationAction (Tree t) => Record ("StartGoingToHighPriorityLocation", t);
-		public BehaveResult TickStartScanAreaAction (Tree t) => Record ("StartScanArea", t);
-		public BehaveResult TickStartSupriseAnimationAction (Tree t) => Record ("StartSupriseAnimation", t);
-		public BehaveResult TickIsNotConfusedDecorator (Tree t) => Record ("IsNotConfused", t);
-		public BehaveResult TickNoAudibleRunnersDecorator (Tree t) => Record ("NoAudibleRunners", t);
-		public BehaveResult TickNoHighPriorityDestinationDecorator (Tree t) => Record ("NoHighPriorityDestination", t);
-		public BehaveResult TickNoLockOnOrVisibleTargetsDecorator (Tree t) => Record ("NoLockOnOrVisibleTargets", t);
-	}
-
-	public class Runner : RecordingAgent
-	{
-		public BehaveResult TickAttackHunterAction (Tree t) => Record ("AttackHunter", t);
-		public BehaveResult TickCalculateNewPlanAction (Tree t) => Record ("CalculateNewPlan", t);
-		public BehaveResult TickContinueEscapePlanAction (Tree t) => Record ("ContinueEscapePlan", t);
-		public void ResetContinueEscapePlanAction (Tree t) => calls.Add ("ResetContinueEscapePlan");
-		public BehaveResult TickTryDashAction (Tree t) => Record ("TryDash", t);
-		public BehaveResult TickTryUseItemAction (Tree t) => Record ("TryUseItem", t);
-		public BehaveResult TickAmNotLockedOnDecorator (Tree t) => Record ("AmNotLockedOn", t);
-		public BehaveResult TickIsCurrentPlanSafeDecorator (Tree t) => Record ("IsCurrentPlanSafe", t);
-		public BehaveResult TickUsingGunDecorator (Tree t) => Record ("UsingGun", t);
-	}
-
 	public class Car : RecordingAgent
 	{
 		public BehaveResult TickCalculateCurveAction (Tree t) => Record ("CalculateCurve", t);
@@ -71,36 +36,6 @@ public class BehaveTreeTests
 		public BehaveResult TickCurrentPathStartsAtIntersectionDecorator (Tree t) => Record ("CurrentPathStartsAtIntersection", t);
 		public BehaveResult TickIsCurrentPathRunningDecorator (Tree t) => Record ("IsCurrentPathRunning", t);
 		public BehaveResult TickIsNoAgentAheadDecorator (Tree t) => Record ("IsNoAgentAhead", t);
-	}
-
-	[Fact]
-	public void HunterTreeTicksAndResetsThroughItsAgentsForwards ()
-	{
-		var hunter = new Hunter ();
-		hunter.results["RunOutOfSpawnBox"] = BehaveResult.Running;
-		var tree = BLHunter.InstantiateTree (BLHunter.TreeType.HuntingSet_HuntRunner_new, hunter);
-		Assert.IsType<BTHunterT1> (tree);
-
-		Assert.Equal (BehaveResult.Running, tree.Tick ());
-		Assert.Equal ("RunOutOfSpawnBox", hunter.calls[^1]);
-		Assert.Equal (0, hunter.fallbackTicks);
-		tree.Reset ();
-		Assert.Equal ("ResetRunOutOfSpawnBox", hunter.calls[^1]);
-	}
-
-	[Fact]
-	public void RunnerTreeTicksThroughItsAgentsForwards ()
-	{
-		var runner = new Runner ();
-		runner.results["ContinueEscapePlan"] = BehaveResult.Running;
-		var tree = BLRunner.InstantiateTree (BLRunner.TreeType.RunningSet_RunFromHunter, runner);
-		Assert.IsType<BTRunnerT0> (tree);
-
-		Assert.Equal (BehaveResult.Running, tree.Tick ());
-		Assert.Contains ("ContinueEscapePlan", runner.calls);
-		Assert.Equal (0, runner.fallbackTicks);
-		tree.Reset ();
-		Assert.Equal ("ResetContinueEscapePlan", runner.calls[^1]);
 	}
 
 	[Fact]

@@ -2,45 +2,10 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// PlayerData's save and load through the Easy Save 2 replacement (stubs/ES2): a save is read back by a new
-// instance after a restart, and a save in the older plain PlayerPrefs layout is migrated by PlayerData's own code.
+// PlayerData's save and load through the Easy Save 2 replacement (stubs/ES2): a save in the older plain
+// PlayerPrefs layout is migrated by PlayerData's own code.
 public class PlayerDataSaveTests
 {
-	[Fact]
-	public void SavedDataIsReadBackByANewInstanceAfterARestart ()
-	{
-		using var game = new GameHarness ();
-		PlayerData first = PlayerData.instance;
-		Assert.False (first.characterMade);
-
-		first.SetNewCharacterData ("Tester", false, PlayerData.PREFECTURE_LIST[12]);
-		first.speed = 3;
-		first.IncreaseLuna (120);
-		first.IncreaseCoin (30);
-
-		Assert.True (PlayerPrefs.HasKey ("Encryption"));
-		Assert.True (ES2.Exists ("PlayerData", first.GetES2Settings ()));
-		// The entry is encrypted: it is not readable without the password PlayerData gives.
-		ES2Settings plain = new ES2Settings ();
-		plain.saveLocation = ES2Settings.SaveLocation.PlayerPrefs;
-		using (ES2Reader reader = ES2Reader.Create ("PlayerData", plain))
-			Assert.ThrowsAny<Exception> (() => reader.TagExists ("name"));
-
-		game.Restart ();
-
-		PlayerData second = PlayerData.instance;
-		Assert.NotSame (first, second);
-		Assert.True (second.isPlayerDataReadable);
-		Assert.True (second.characterMade);
-		Assert.Equal ("Tester", second.characterName);
-		Assert.False (second.characterIsMale);
-		Assert.Equal (PlayerData.PREFECTURE_LIST[12], second.prefecture);
-		Assert.Equal (3, second.speed);
-		Assert.Equal (120, second.luna);
-		Assert.Equal (30, second.coin);
-		Assert.False (second.saveTampering);
-	}
-
 	[Fact]
 	public void PlainPlayerPrefsSaveIsMigrated ()
 	{

@@ -180,8 +180,16 @@ public class StageRunTests
 		Assert.Equal (1f, Time.timeScale);
 		Assert.Equal (1, stage.terraConsumedButNotYetSaved);
 
+		// The hunter that caught the player stays still for 10 s after the continue, then chases and catches again.
+		AgentHunter hunter = GameHarness.Find<AgentHunter> ();
+		Vector3 held = hunter.transform.position;
+		StageHarness.MoveTo (game, player, new Vector3 (3, 0, 0));
+		StageHarness.RunSeconds (9.5f);
+		Assert.False (player.IsDead);
+		Assert.Equal (held, hunter.transform.position);
+		Assert.True (game.RunUntil (() => player.IsDead, 300));
+
 		// Caught again, the player quits: the retire dialog's Yes pays what the stage held and goes to My Page.
-		player.Catch ();
 		game.RunFrames (120);
 		game.Press ("GameOver_Quit");
 		Assert.True (game.RunUntil (() => EZGUIInput.Press ("DialogButton1"), 60));

@@ -8,7 +8,7 @@ using Xunit;
 public class TitleSyncTests
 {
 	// A player who made a character earlier on this device; the game knows the account's DB name and password.
-	static Account ReturningPlayer (GameHarness game, string email = null)
+	public static Account ReturningPlayer (GameHarness game, string email = null)
 	{
 		Account account = game.Server.State.CreateAccount ("Kenji0a1b2c3d", "5e6f7a8b");
 		PlayerData.instance.SetDbUserNameAndPassword (account.Name, account.Password);

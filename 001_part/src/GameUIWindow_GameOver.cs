@@ -217,8 +217,9 @@ public class GameUIWindow_GameOver : GameUIWindow
 			}
 		}
 		foreach( AgentHunter hunter in Agent.GetAllAgents(Agent.AgentType.Hunter) ){
-			// Hunters get a 10-second behaviour delay after a continue.
+			// Hunters get a 10-second behaviour delay after a continue; those that were out then resume.
 			hunter.SetBehaviorDelay(10f);
+			if( hunter.wasReleasedFromSpawner ) hunter.ActivateBehavior();
 		}
 		Finish();
 		Stage.instance.playerCameraGroup.cameraController	= null;

@@ -238,6 +238,7 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
     }
     private static SybeDor.PBItem Read(SybeDor.PBItem instance, ProtoBuf.ProtoReader reader)
     {
+        if(instance == null) instance = (SybeDor.PBItem)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SybeDor.PBItem));
         int num;
         while((num = reader.ReadFieldHeader()) > 0) { switch(num)
             {
@@ -390,6 +391,7 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
     }
     private static SybeDor.PBPlayerCustomAttribute Read(SybeDor.PBPlayerCustomAttribute instance, ProtoBuf.ProtoReader reader)
     {
+        if(instance == null) instance = (SybeDor.PBPlayerCustomAttribute)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SybeDor.PBPlayerCustomAttribute));
         int num;
         while((num = reader.ReadFieldHeader()) > 0) { switch(num)
             {
@@ -493,6 +495,7 @@ public sealed class CymeLix : ProtoBuf.Meta.TypeModel
     }
     private static SybeDor.PBPlayerStatEntry Read(SybeDor.PBPlayerStatEntry instance, ProtoBuf.ProtoReader reader)
     {
+        if(instance == null) instance = (SybeDor.PBPlayerStatEntry)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(SybeDor.PBPlayerStatEntry));
         int num;
         while((num = reader.ReadFieldHeader()) > 0) { switch(num)
             {
