@@ -8,7 +8,7 @@ using Xunit;
 public class TitleSyncTests
 {
 	// A player who made a character earlier on this device; the game knows the account's DB name and password.
-	static Account ReturningPlayer (GameHarness game, string email = null)
+	public static Account ReturningPlayer (GameHarness game, string email = null)
 	{
 		Account account = game.Server.State.CreateAccount ("Kenji0a1b2c3d", "5e6f7a8b");
 		PlayerData.instance.SetDbUserNameAndPassword (account.Name, account.Password);
@@ -26,10 +26,14 @@ public class TitleSyncTests
 	static bool Synced (GameHarness game) => game.Server.State.Requests.Any (r => r.Path.StartsWith ("customdb/log_access"));
 
 	[Fact]
-	public void TitleLeadsAReturningPlayerToMyPage ()
+	public void TitleLeadsAReturningPlayerToMyPageAfterTheGameAndTheServerAreRelaunched ()
 	{
 		using var game = new GameHarness ();
 		ReturningPlayer (game);
+		game.Open ("Title");
+		Assert.True (game.RunUntil (() => Synced (game)));
+		game.RestartServer ();
+		game.Restart ();
 		game.Open ("Title");
 		Assert.True (game.RunUntil (() => Synced (game)));
 		game.RunFrames (10);
