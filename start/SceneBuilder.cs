@@ -40,6 +40,15 @@ namespace GameStart
 		/// </summary>
 		public static readonly Dictionary<string, string> SceneObjects = new Dictionary<string, string> ();
 
+		/// <summary>
+		/// GameObject fields that the scene wires to a panel hidden until shown, keyed "Type.field": the scene's
+		/// own controllers that it holds (none for a plain panel), built on it instead of on objects of their own.
+		/// </summary>
+		public static readonly Dictionary<string, Type[]> Panels = new Dictionary<string, Type[]> ();
+
+		/// <summary>Values that the scene sets on plain fields (numbers), keyed "Type.field".</summary>
+		public static readonly Dictionary<string, object> Values = new Dictionary<string, object> ();
+
 		// The controllers of the scene being built: a field of one of their types (a list cell's link back to
 		// the screen, say) refers to the scene's own controller, not to a second placeholder one.
 		static readonly List<Component> s_Controllers = new List<Component> ();
@@ -51,7 +60,8 @@ namespace GameStart
 				s_Controllers.Clear ();
 				s_ControllerTypes = controllers;
 				foreach (Type type in controllers)
-					Add (type);
+					if (!s_Controllers.Exists (c => c.GetType () == type))
+						Add (type);
 				s_ControllerTypes = Type.EmptyTypes;
 			};
 		}
@@ -65,11 +75,27 @@ namespace GameStart
 		{
 			var go = new GameObject (name);
 			go.SetActive (false);
+			Component component = AddTo (go, type);
+			go.SetActive (active);
+			return component;
+		}
+
+		static Component AddTo (GameObject go, Type type)
+		{
 			Component component = go.AddComponent (type);
 			s_Controllers.Add (component);
 			Wire (component, go.transform, -ExtraDepth.GetValueOrDefault (type.Name));
-			go.SetActive (active);
 			return component;
+		}
+
+		static GameObject Panel (Type[] controllers, string name, Transform parent)
+		{
+			var go = new GameObject (name);
+			go.SetActive (false);
+			go.transform.parent = parent;
+			foreach (Type type in controllers)
+				AddTo (go, type);
+			return go;
 		}
 
 		/// <summary>
@@ -128,11 +154,15 @@ namespace GameStart
 					// An object reference hidden from the inspector is the scripts' own to set, not the scene's.
 					if (field.IsDefined (typeof(HideInInspector), true) && typeof(UnityEngine.Object).IsAssignableFrom (field.FieldType))
 						continue;
+					string key = t.Name + "." + field.Name;
 					object value = field.GetValue (target);
+					if (Values.TryGetValue (key, out object set))
+						field.SetValue (target, set);
 					if (value is UnityEngine.Object obj ? obj != null : value != null)
 						continue;
-					string key = t.Name + "." + field.Name;
-					object filled = Prefabs.TryGetValue (key, out string prefab)
+					object filled = Panels.TryGetValue (key, out Type[] parts)
+						? Panel (parts, field.Name, parent)
+						: Prefabs.TryGetValue (key, out string prefab)
 						? (field.FieldType.IsArray ? PrefabArray (prefab, field.FieldType.GetElementType ()) : Resources.Load (prefab, field.FieldType))
 						: SceneObjects.TryGetValue (key, out string laidOut)
 						? SceneObject (laidOut, field.FieldType, parent)

@@ -64,6 +64,7 @@ namespace GameStart
 			SceneBuilder.Prefabs["MyPageManager.characterPrefab"] = "Menu/MenuCharacter";
 			SceneBuilder.Prefabs["MyPageManager.eventBannerDefaultMaterial"] = "Menu/EventBanner";
 			SceneBuilder.Prefabs["LoginBonusManager.bonusCellViewPrefab"] = "Menu/LoginBonusCell";
+			SceneBuilder.Panels["LoginBonusManager.panel"] = Type.EmptyTypes;
 			SceneBuilder.ArraySizes["LoginBonusManager.bonusEntryPosTransforms"] = 7;
 			SceneBuilder.Prefabs["LoginBonusManager.walkAnimation"] = "Animations/walk";
 			SceneBuilder.Prefabs["LoginBonusManager.winAnimation"] = "Animations/win";
@@ -99,6 +100,10 @@ namespace GameStart
 			SceneBuilder.Prefabs["ChallengeWorldSelectManager.stageListCellPrefab"] = "Menu/ChallengeStageScrollListCell";
 			foreach (string stageInfo in new[] { "cuurent", "prev", "next" })
 				SceneBuilder.SceneObjects["SugorokuSelectManager." + stageInfo] = "Casino/SugorokuStageInfo";
+			// The casino select panel holds the select manager, its bet (100 coins up to 1,000) and its time.
+			SceneBuilder.Panels["CasinoEntranceManager.casinoSelectPanel"] = new[] { typeof(BetUICtrl), typeof(TimeUICtrl), typeof(SugorokuSelectManager) };
+			SceneBuilder.Values["BetUICtrl.minBetCoin"] = 100;
+			SceneBuilder.Values["BetUICtrl.maxBetCoin"] = 1000;
 			SceneBuilder.SceneObjects["BetUICtrl.text"] = SceneBuilder.SceneObjects["BetUICtrl.coin"] = "Casino/NumbersPanel";
 			SceneBuilder.SceneObjects["TimeUICtrl.text"] = "Casino/NumbersPanel";
 			SceneBuilder.Prefabs["PromoCodesUIManager.cellRowPrefab"] = "Menu/PromoCodeCell";

@@ -24,12 +24,17 @@ public class CasinoTests
 		// A new player stands on the first round of the table, with its first-clear bonus.
 		Assert.Equal (1, SugorokuGameData.instance.mapData.no);
 		Assert.Equal (100, SugorokuGameData.instance.mapData.firstClearBonus);
+		// The bet starts at 100 coins and its buttons move it by their step.
+		game.Press ("UpBet 100");
+		game.Press ("UpBet 100");
+		game.Press ("DownBet 100");
+		Assert.Equal (200, SugorokuGameData.instance.coin);
 
 		game.Press ("SugorokuStart");
 
 		Assert.True (game.RunUntil (() => Application.loadedLevelName == "Sugoroku"));
-		Assert.Equal (200, PlayerData.instance.coin);
-		Assert.Equal (100, SugorokuGameData.instance.coin);
+		Assert.Equal (100, PlayerData.instance.coin);
+		Assert.Equal (200, SugorokuGameData.instance.coin);
 		Assert.Equal ("SugorokuRandom", SugorokuGameData.instance.casinoName + SugorokuGameData.instance.stageName);
 		game.AssertNoExceptions ();
 	}
@@ -57,6 +62,14 @@ public class CasinoTests
 		Assert.Equal ("MyPage", Application.loadedLevelName);
 		Assert.Equal (coins, PlayerData.instance.coin);
 		Assert.True (select.coinErrorPanel.activeSelf);
+
+		// Back on MyPage, a second visit with enough coins starts the game.
+		game.Press ("ReturnMyPage");
+		PlayerData.instance.IncreaseCoin (100);
+		OpenCasinoSelectPanel (game);
+		game.Press ("SugorokuStart");
+		Assert.True (game.RunUntil (() => Application.loadedLevelName == "Sugoroku"));
+		Assert.Equal (coins, PlayerData.instance.coin);
 		game.AssertNoExceptions ();
 	}
 }

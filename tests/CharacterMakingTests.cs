@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -28,11 +29,13 @@ public class CharacterMakingTests
 	public void ANewPlayerMakesACharacterAndReachesTheTutorialStage ()
 	{
 		using var game = new GameHarness ();
-		Language.SetCurrentLanguage (LanguageCode.JA);
+		// As with GAME_LANGUAGE=JA, read once at launch.
+		FieldInfo language = typeof(Language).GetField ("current", BindingFlags.NonPublic | BindingFlags.Static);
+		language.SetValue (null, LanguageCode.JA);
 		try {
 			MakeCharacter (game);
 		} finally {
-			Language.SetCurrentLanguage (LanguageCode.EN);
+			language.SetValue (null, LanguageCode.EN);
 		}
 	}
 

@@ -41,7 +41,7 @@ public class GashaponTests
 		// No Luna left for a second bronze draw.
 		game.Press ("PlayGashaponTapped");
 		game.RunFrames (2);
-		Assert.Equal ("NotEnoughLuna_Title", gashapon.dialogBox.title.Text);
+		Assert.Equal ("Not enough Luna", gashapon.dialogBox.title.Text);
 		game.Press ("DialogButton0");
 		game.RunFrames (2);
 		Assert.Equal (presents + 1, pd.equipment.presentBoxes.Count);

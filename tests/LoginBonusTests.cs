@@ -66,6 +66,7 @@ public class LoginBonusTests
 		Assert.True (game.RunUntil (() => MyPageManager.instance != null));
 		game.RunFrames (30);
 		Assert.Equal (presents, PlayerData.instance.currencyPresents.Count + PlayerData.instance.equipment.presentBoxes.Count);
+		Assert.False (GameHarness.Find<LoginBonusManager> ().panel.activeSelf);
 
 		// Once 30 days have passed since the tutorial, only the monthly table's next day is given.
 		bonus = ComeBackNextDay (game, true);

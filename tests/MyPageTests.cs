@@ -63,6 +63,12 @@ public class MyPageTests
 
 		game.Press ("ShopButtonTap");
 		Assert.True (game.RunUntil (() => Application.loadedLevelName == "Shop"));
+		// With 35 try points (level 2 from 30 in the level table) the player comes back to MyPage.
+		PlayerData.instance.trypoints = 35;
+		game.Press ("BackButtonTapped");
+		Assert.True (game.RunUntil (() => MyPageManager.instance != null));
+		game.RunFrames (1);
+		Assert.Equal ("2", MyPageManager.instance.currentLevelLabel.Text);
 		game.AssertNoExceptions ();
 	}
 

@@ -61,7 +61,7 @@ public class ShopTests
 
 		// Boots for 1,500 Luna: not enough money, nothing changes.
 		TapRow (game, "shop_shoes010bootsbrown");
-		Assert.Equal ("NotEnoughMoneyDlgTitle", shop.dialogBox.title.Text);
+		Assert.Equal ("Not enough money", shop.dialogBox.title.Text);
 		game.Press ("DialogButton0");
 		Assert.Equal (700, pd.luna);
 		Assert.Equal (0, pd.equipment.GetNumberOfItemByIKey ("shoes010bootsbrown"));
@@ -94,13 +94,13 @@ public class ShopTests
 		game.RunFrames (2);
 		TapRow (game, "terra6");
 		game.RunFrames (2);
-		Assert.Contains (EtceteraAndroid.openAlerts, a => a.title == "InAppPurchaseFailedDlgTitle");
+		Assert.Contains (EtceteraAndroid.openAlerts, a => a.title == "Purchase failed");
 		Assert.Equal (5, pd.terra);
 		Assert.DoesNotContain (game.Server.State.Requests, r => r.Path.Contains ("log_iap_android"));
 
 		// A paid purchase whose receipt the server does not accept stays uncredited.
 		GoogleIAB.TestReportPurchase (new GooglePurchase { productId = "6tera_a", orderId = "GPA.0001", purchaseToken = "t1" });
-		Assert.True (game.RunUntil (() => EtceteraAndroid.openAlerts.Any (a => a.title == "ReceiptValidationFailTitle")));
+		Assert.True (game.RunUntil (() => EtceteraAndroid.openAlerts.Any (a => a.title == "Purchase not accepted")));
 		Assert.Equal (5, pd.terra);
 
 		// Once the server accepts it, the queue's next retry credits the 6 Terra, once.
