@@ -42,7 +42,7 @@ public class CharacterMakingTests
 		Assert.Equal ("Stage_01", Game.instance.activeStageName);
 		PlayerData player = PlayerData.instance;
 		Assert.Equal (("Hana", false, true), (player.characterName, player.characterIsMale, player.tutorialInProgress));
-		// the account made for the player (E1, E2) and the female starter pack of the task catalogue, worn
+		// the account made for the player (user/create, user/login) and the female starter pack of the task catalogue, worn
 		Assert.StartsWith ("Hana", game.Server.State.Accounts.Single ().Name);
 		Assert.Equal (game.Server.State.Accounts.Single ().UserId, player.db_User_id);
 		Assert.NotEmpty (player.equipment.inventoryRaw);

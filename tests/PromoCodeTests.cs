@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 25 and 26: promo codes entered on the Settings screen (list E22, use E19, the reward delivered by
-// the admin command queue E6/E7), and pre-order codes (E33/E34).
+// Jobs 25 and 26: promo codes entered on the Settings screen (promocodes/list, promocodes/usedirect, the
+// reward delivered by the admin command queue), and pre-order codes.
 public class PromoCodeTests
 {
 	static bool HasPromoPresent (CurrencyType type, int amount)
@@ -32,7 +32,7 @@ public class PromoCodeTests
 		game.Press ("OnSubmitButtonTap");
 		Assert.True (game.RunUntil (() => manager.codeInputResultLabel.Text == "OK!"));
 		Assert.True (game.RunUntil (() => HasPromoPresent (CurrencyType.Terra, 5)));
-		Assert.Contains (game.Server.State.Requests, r => r.Path.Contains ("admin_cmd_confirm"));
+		Assert.True (game.RunUntil (() => game.Server.State.Requests.Any (r => r.Path.Contains ("admin_cmd_confirm"))));
 
 		// The same code again: the server's answer is shown and nothing more is given.
 		game.Press ("OnSubmitButtonTap");

@@ -283,7 +283,7 @@ public class StageRunTests
 	{
 		using var game = new GameHarness ();
 		Stage stage = StageHarness.Open (game);
-		// A bubble the level links to the server's chat lines (E24), where the player walks later.
+		// A bubble the level links to the server's chat lines (denwa.js), where the player walks later.
 		var bubble = new GameObject ("ChatBubble").AddComponent<WorldChatBubble> ();
 		bubble.gameObject.SetActive (false);
 		bubble.bubbleText = new GameObject ("Text").AddComponent<SpriteText> ();
@@ -296,7 +296,7 @@ public class StageRunTests
 		});
 		StageHarness.SpawnPlayer (game);
 
-		// A minute after the stage starts, the ticker runs a line of the server's list (E23) that is in date.
+		// A minute after the stage starts, the ticker runs a line of the server's list (ticker.js) that is in date.
 		SpriteText ticker = GameUI.instance.hud.hudTicker.tickerText;
 		string[] lines = { "The ranking event is on!", "New clothes in the shop.", "Log in every day for a bonus." };
 		Assert.True (game.RunUntil (() => lines.Any (l => ticker.Text == "[#ffffff]" + l), 30 * 90), ticker.Text);

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 20 and 21: choosing a stage on the stage select screens over MyPage, fetching and unpacking its level
-// zip from the server (E30), and loading the level.
+// zip from the server (levels.example), and loading the level.
 public class StageSelectTests
 {
 	/// <summary>A new player on MyPage (MyPageTests' path through the game), its first login bonus closed.</summary>

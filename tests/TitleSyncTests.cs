@@ -59,7 +59,7 @@ public class TitleSyncTests
 		Assert.Equal ((300, 7), (PlayerData.instance.luna, PlayerData.instance.terra));
 		Assert.Empty (account.AdminQueue);
 		Assert.Equal (1, PlayerData.instance.totalDailyLogin);
-		// the linked account's save (E8) and the protobuf snapshot (E21)
+		// the linked account's save (save_data) and the protobuf snapshot (sync_pb)
 		Assert.NotNull (account.SaveData);
 		Assert.Equal ((300, 7), (account.Stats[4539], account.Stats[4000]));
 		Assert.Equal ("Kenji", account.CustomAttributes["player_name"]);

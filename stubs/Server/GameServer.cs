@@ -180,9 +180,15 @@ namespace ServerStandIn
 					Fields = new Dictionary<string, string>(request.Fields),
 					Time = DateTime.Now
 				});
-				response = Route(request);
+				// A POST may change the state: it is answered and the state file written under the state's lock.
 				if (request.Method == "POST")
-					State.Save();
+					lock (State.Sync)
+					{
+						response = Route(request);
+						State.Save();
+					}
+				else
+					response = Route(request);
 			}
 			catch (Exception e)
 			{
