@@ -100,10 +100,13 @@ namespace GameStart
 			SceneBuilder.Prefabs["ChallengeWorldSelectManager.stageListCellPrefab"] = "Menu/ChallengeStageScrollListCell";
 			foreach (string stageInfo in new[] { "cuurent", "prev", "next" })
 				SceneBuilder.SceneObjects["SugorokuSelectManager." + stageInfo] = "Casino/SugorokuStageInfo";
-			// The casino select panel holds the select manager, its bet (100 coins up to 1,000) and its time.
+			// The casino select panel holds the select manager, its bet (100 coins up to 1,000) and its time (15 to
+			// 30 minutes, the test menu's choices).
 			SceneBuilder.Panels["CasinoEntranceManager.casinoSelectPanel"] = new[] { typeof(BetUICtrl), typeof(TimeUICtrl), typeof(SugorokuSelectManager) };
 			SceneBuilder.Values["BetUICtrl.minBetCoin"] = 100;
 			SceneBuilder.Values["BetUICtrl.maxBetCoin"] = 1000;
+			SceneBuilder.Values["TimeUICtrl.minTime"] = 15;
+			SceneBuilder.Values["TimeUICtrl.maxTime"] = 30;
 			SceneBuilder.SceneObjects["BetUICtrl.text"] = SceneBuilder.SceneObjects["BetUICtrl.coin"] = "Casino/NumbersPanel";
 			SceneBuilder.SceneObjects["TimeUICtrl.text"] = "Casino/NumbersPanel";
 			SceneBuilder.Prefabs["PromoCodesUIManager.cellRowPrefab"] = "Menu/PromoCodeCell";

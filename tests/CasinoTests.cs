@@ -29,6 +29,11 @@ public class CasinoTests
 		game.Press ("UpBet 100");
 		game.Press ("DownBet 100");
 		Assert.Equal (200, SugorokuGameData.instance.coin);
+		// The escape time starts at 15 minutes and stays within 15 to 30.
+		game.Press ("UpTime 10");
+		game.Press ("UpTime 10");
+		game.Press ("DownTime 5");
+		Assert.Equal (25, SugorokuGameData.instance.time);
 
 		game.Press ("SugorokuStart");
 

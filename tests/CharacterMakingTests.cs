@@ -1,5 +1,5 @@
+using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,7 +21,7 @@ public class CharacterMakingTests
 	/// <summary>The buttons of the rows in the open dropdown list.</summary>
 	public static UIButton[] ListRows ()
 	{
-		UIScrollList list = Object.FindObjectsOfType<UIScrollList> ().Single (l => l.Count > 0);
+		UIScrollList list = UnityEngine.Object.FindObjectsOfType<UIScrollList> ().Single (l => l.Count > 0);
 		return Enumerable.Range (0, list.Count).Select (i => list.GetItem (i).gameObject.GetComponent<UIButton> ()).ToArray ();
 	}
 
@@ -29,13 +29,11 @@ public class CharacterMakingTests
 	public void ANewPlayerMakesACharacterAndReachesTheTutorialStage ()
 	{
 		using var game = new GameHarness ();
-		// As with GAME_LANGUAGE=JA, read once at launch.
-		FieldInfo language = typeof(Language).GetField ("current", BindingFlags.NonPublic | BindingFlags.Static);
-		language.SetValue (null, LanguageCode.JA);
+		Environment.SetEnvironmentVariable ("GAME_LANGUAGE", "JA");
 		try {
 			MakeCharacter (game);
 		} finally {
-			language.SetValue (null, LanguageCode.EN);
+			Environment.SetEnvironmentVariable ("GAME_LANGUAGE", null);
 		}
 	}
 

@@ -23,7 +23,7 @@ public static class Language
 {
 	static readonly object sync = new object();
 	static readonly Dictionary<string, Dictionary<string, string[]>> sheets = new Dictionary<string, Dictionary<string, string[]>>();
-	static LanguageCode current = LanguageFromSetting();
+	static LanguageCode current { get { return LanguageFromSetting(); } }
 
 	public static LanguageCode CurrentLanguage()
 	{
