@@ -156,8 +156,10 @@ namespace GameStart
 						continue;
 					string key = t.Name + "." + field.Name;
 					object value = field.GetValue (target);
-					if (Values.TryGetValue (key, out object set))
+					if (Values.TryGetValue (key, out object set)) {
 						field.SetValue (target, set);
+						continue;
+					}
 					if (value is UnityEngine.Object obj ? obj != null : value != null)
 						continue;
 					object filled = Panels.TryGetValue (key, out Type[] parts)

@@ -101,6 +101,20 @@ public sealed class GameHarness : IDisposable
 		return UnityEngine.Object.FindObjectOfType<T> ();
 	}
 
+	/// <summary>What the game prints while act runs.</summary>
+	public static string ConsoleOutput (System.Action act)
+	{
+		TextWriter console = Console.Out;
+		var log = new StringWriter ();
+		Console.SetOut (log);
+		try {
+			act ();
+		} finally {
+			Console.SetOut (console);
+		}
+		return log.ToString ();
+	}
+
 	public void AssertNoExceptions ()
 	{
 		Assert.True (EngineLoop.exceptions.Count == 0, string.Join ("\n\n", EngineLoop.exceptions));

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -28,17 +26,12 @@ public class NewsRankingTests
 		Assert.Equal (new[] { "Ranking event" }, Titles ());
 		Assert.True (PlayerPrefs.HasKey ("LastNewsSeenInTab3"));
 		// The event's Details button opens its page, then syncs the admin commands.
-		TextWriter console = Console.Out;
-		var log = new StringWriter ();
-		Console.SetOut (log);
 		int requests = game.Server.State.Requests.Count;
-		try {
+		string log = GameHarness.ConsoleOutput (() => {
 			game.Press ("UrlButton");
 			game.RunFrames (45);
-		} finally {
-			Console.SetOut (console);
-		}
-		Assert.Contains ("web view: http://events.example/sp/event/event_1.html?lang=en&lang=en&userid=Hana", log.ToString ());
+		});
+		Assert.Contains ("web view: http://events.example/sp/event/event_1.html?lang=en&lang=en&userid=Hana", log);
 		Assert.True (game.RunUntil (() => game.Server.State.Requests.Skip (requests).Any (r => r.Path.Contains ("admin_cmd_queue"))));
 		// The event banner shows the downloaded image.
 		Assert.True (MyPageManager.instance.eventBanner.activeSelf);

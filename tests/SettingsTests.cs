@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -96,19 +94,13 @@ public class SettingsTests
 	[Fact]
 	public void AnalyticsAndSnsCallsReachTheirStandIns ()
 	{
-		TextWriter console = Console.Out;
-		var log = new StringWriter ();
-		Console.SetOut (log);
-		try {
+		string text = GameHarness.ConsoleOutput (() => {
 			using var game = new GameHarness ();
 			OpenSettings (game);
 			game.Press ("FacebookTest");
 			game.Press ("TwitterTest");
 			game.AssertNoExceptions ();
-		} finally {
-			Console.SetOut (console);
-		}
-		string text = log.ToString ();
+		});
 		Assert.Contains ("GANBinding.InitializeGAN", text);
 		Assert.Contains ("GANBinding.TrackEvent アカウント / 作成 / Hana", text);
 		Assert.Contains ("FacebookAndroid.loginWithPublishPermissions publish_actions", text);

@@ -8,7 +8,8 @@
 //   <base>/<host>.example/<path>                       the fixed download hosts, which StandInSettings.MapUrl maps here
 //   anything else                                      a file of data/www (ticker.js, denwa.js, shop data, news, images...)
 // It keeps what it is sent (GameServerState: accounts, e-mail registrations, saves, scores, used codes, admin
-// command queues, uploads), in the state file when Start is given one, and answers the code's own error cases with the strings the code tests for.
+// command queues, uploads), in the state file when Start is given one, and answers the code's own error cases
+// with the strings the code tests for.
 //
 // Data: plain files in stubs/Server/data, read from disk at each request (not embedded): the folder is found by
 // walking up from the working folder or the program's folder, or given by env GAME_SERVER_DATA or Start's second

@@ -37,12 +37,12 @@ namespace ServerStandIn
 
 		static readonly JsonSerializerOptions FileOptions = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
 
-		List<Account> accounts { get { return kept.Accounts; } }
-
 		/// <summary>file: where the state is kept (read now if it exists); null keeps it in memory only.</summary>
 		public GameServerState(string file = null)
 		{
 			this.file = file;
+			if (file != null)
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
 			if (file != null && File.Exists(file))
 			{
 				kept = JsonSerializer.Deserialize<Kept>(File.ReadAllText(file), FileOptions);
@@ -56,15 +56,13 @@ namespace ServerStandIn
 				return;
 			lock (Sync)
 			{
-				string dir = Path.GetDirectoryName(Path.GetFullPath(file));
-				Directory.CreateDirectory(dir);
 				string temp = file + ".tmp";
 				File.WriteAllText(temp, JsonSerializer.Serialize(kept, FileOptions));
 				File.Move(temp, file, true);
 			}
 		}
 
-		/// <summary>DB version answered by CurrentVersion / CurrentVersionNoAuth ; read from data/dbversion.txt.</summary>
+		/// <summary>DB version answered by CurrentVersion / CurrentVersionNoAuth; read from data/dbversion.txt.</summary>
 		public string DBVersion { get; set; }
 
 		/// <summary>Time answered by get_server_datetime; null = the machine's local time.</summary>
@@ -81,29 +79,29 @@ namespace ServerStandIn
 				account.UserId = (kept.NextUserId++).ToString();
 				account.Name = name;
 				account.Password = password;
-				accounts.Add(account);
+				kept.Accounts.Add(account);
 				return account;
 			}
 		}
 
 		public List<Account> Accounts
 		{
-			get { lock (Sync) return accounts.ToList(); }
+			get { lock (Sync) return kept.Accounts.ToList(); }
 		}
 
 		public Account FindByName(string name)
 		{
-			lock (Sync) return string.IsNullOrEmpty(name) ? null : accounts.FirstOrDefault(a => a.Name == name);
+			lock (Sync) return string.IsNullOrEmpty(name) ? null : kept.Accounts.FirstOrDefault(a => a.Name == name);
 		}
 
 		public Account FindById(string userId)
 		{
-			lock (Sync) return string.IsNullOrEmpty(userId) ? null : accounts.FirstOrDefault(a => a.UserId == userId);
+			lock (Sync) return string.IsNullOrEmpty(userId) ? null : kept.Accounts.FirstOrDefault(a => a.UserId == userId);
 		}
 
 		public Account FindByToken(string token)
 		{
-			lock (Sync) return string.IsNullOrEmpty(token) ? null : accounts.FirstOrDefault(a => a.Token == token);
+			lock (Sync) return string.IsNullOrEmpty(token) ? null : kept.Accounts.FirstOrDefault(a => a.Token == token);
 		}
 
 		/// <summary>E-mails are compared without case: the register screen sends them lower-case, the change-question screen as typed.</summary>
@@ -112,7 +110,7 @@ namespace ServerStandIn
 			if (string.IsNullOrWhiteSpace(email))
 				return null;
 			email = email.Trim();
-			lock (Sync) return accounts.FirstOrDefault(a => a.Email != null && string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
+			lock (Sync) return kept.Accounts.FirstOrDefault(a => a.Email != null && string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>A login or a restore hands out a new token; the old one stops working (CurrentVersion then answers code 1).</summary>

@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
 		static HashSet<string> drawn = new HashSet<string>();
-		static readonly HashSet<string> drawing = new HashSet<string>();
+		static HashSet<string> drawing = new HashSet<string>();
 		static string pressing;
 
 		public static bool Button(Rect position, string text) { return Clicked(text); }
@@ -46,7 +46,7 @@ namespace UnityEngine
 
 		internal static void EndPass()
 		{
-			drawn = new HashSet<string>(drawing);
+			(drawn, drawing) = (drawing, drawn);
 			pressing = null;
 		}
 	}
