@@ -39,11 +39,19 @@ public class StartTests
 			game.Restart ();
 			Console.SetIn (new StringReader ("press > sugoroku\npress 100枚追加\npress START\nquit\n"));
 			Program.Main (new[] { "--scene", "ScnDiveTest", "--fps", "0", "--frames", "100" });
+			Assert.Equal ("Sugoroku", Application.loadedLevelName);
+			Assert.Equal (100, PlayerData.instance.coin);
+
+			// A debug stage button opens its level with that stage selected.
+			game.Restart ();
+			Console.SetIn (new StringReader ("press Edo Story\npress Stage_3\nquit\n"));
+			Program.Main (new[] { "--scene", "ScnDiveTest", "--fps", "0", "--frames", "100" });
 		} finally {
 			Console.SetIn (input);
 		}
-		Assert.Equal ("Sugoroku", Application.loadedLevelName);
-		Assert.Equal (100, PlayerData.instance.coin);
+		Assert.Equal ("EdoVillageStory1", Application.loadedLevelName);
+		Assert.Equal ("Stage_3", StageManager.GetCurrentStageObject ().name);
+		game.AssertNoExceptions ();
 	}
 
 	[Fact]
