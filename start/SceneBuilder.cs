@@ -41,8 +41,9 @@ namespace GameStart
 		public static readonly Dictionary<string, string> SceneObjects = new Dictionary<string, string> ();
 
 		/// <summary>
-		/// GameObject fields that the scene wires to a panel hidden until shown, keyed "Type.field": the scene's
-		/// own controllers that it holds (none for a plain panel), built on it instead of on objects of their own.
+		/// Fields that the scene wires to a panel hidden until shown, keyed "Type.field": the components it holds
+		/// (the scene's own controllers, built on it instead of on objects of their own, or the panel component a
+		/// field of that type points at; none for a plain panel).
 		/// </summary>
 		public static readonly Dictionary<string, Type[]> Panels = new Dictionary<string, Type[]> ();
 
@@ -88,14 +89,14 @@ namespace GameStart
 			return component;
 		}
 
-		static GameObject Panel (Type[] controllers, string name, Transform parent)
+		static object Panel (Type[] controllers, Type fieldType, string name, Transform parent)
 		{
 			var go = new GameObject (name);
 			go.SetActive (false);
 			go.transform.parent = parent;
 			foreach (Type type in controllers)
 				AddTo (go, type);
-			return go;
+			return fieldType == typeof(GameObject) ? go : go.GetComponent (fieldType);
 		}
 
 		/// <summary>
@@ -163,7 +164,7 @@ namespace GameStart
 					if (value is UnityEngine.Object obj ? obj != null : value != null)
 						continue;
 					object filled = Panels.TryGetValue (key, out Type[] parts)
-						? Panel (parts, field.Name, parent)
+						? Panel (parts, field.FieldType, field.Name, parent)
 						: Prefabs.TryGetValue (key, out string prefab)
 						? (field.FieldType.IsArray ? PrefabArray (prefab, field.FieldType.GetElementType ()) : Resources.Load (prefab, field.FieldType))
 						: SceneObjects.TryGetValue (key, out string laidOut)

@@ -85,6 +85,7 @@ namespace GameStart
 			SceneBuilder.Prefabs["AchievementsTitlesManager.titlesScrollListItemPrefab"] = "Menu/TitleRow";
 			// The chain game: five chains (one of them bad), a prize slot for each, six prize labels.
 			SceneBuilder.SceneObjects["DokiDokiGameManager.panelManager"] = "Menu/DokiDokiPanels";
+			SceneBuilder.Panels["DokiDokiGameManager.alertContinuePanel"] = SceneBuilder.Panels["DokiDokiGameManager.alertDonePanel"] = new[] { typeof(UIPanel) };
 			foreach (string field in new[] { "chains", "rewardGetIcons", "rewardGameObjects", "rewardThumbnailTransforms" })
 				SceneBuilder.ArraySizes["DokiDokiGameManager." + field] = 5;
 			SceneBuilder.ArraySizes["DokiDokiGameManager.rewardStaticLabels"] = SceneBuilder.ArraySizes["DokiDokiGameManager.rewardValueLabels"] = 6;
