@@ -31,21 +31,23 @@ public class StartTests
 	{
 		using var game = new GameHarness ();
 		TextReader input = Console.In;
-		try {
-			Console.SetIn (new StringReader ("press > MyPage\nquit\n"));
+		void RunStart (string lines)
+		{
+			Console.SetIn (new StringReader (lines));
 			Program.Main (new[] { "--scene", "ScnDiveTest", "--fps", "0", "--frames", "100" });
+		}
+		try {
+			RunStart ("press > MyPage\nquit\n");
 			Assert.Equal ("MyPage", Application.loadedLevelName);
 
 			game.Restart ();
-			Console.SetIn (new StringReader ("press > sugoroku\npress 100枚追加\npress START\nquit\n"));
-			Program.Main (new[] { "--scene", "ScnDiveTest", "--fps", "0", "--frames", "100" });
+			RunStart ("press > sugoroku\npress 100枚追加\npress START\nquit\n");
 			Assert.Equal ("Sugoroku", Application.loadedLevelName);
 			Assert.Equal (100, PlayerData.instance.coin);
 
 			// A debug stage button opens its level with that stage selected.
 			game.Restart ();
-			Console.SetIn (new StringReader ("press Edo Story\npress Stage_3\nquit\n"));
-			Program.Main (new[] { "--scene", "ScnDiveTest", "--fps", "0", "--frames", "100" });
+			RunStart ("press Edo Story\npress Stage_3\nquit\n");
 		} finally {
 			Console.SetIn (input);
 		}
