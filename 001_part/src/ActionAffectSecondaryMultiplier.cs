@@ -8,10 +8,12 @@ public class ActionAffectSecondaryMultiplier : Action {
 		public bool showMessage;
 		public float delayTime; // (Delay before message)
 		public bool setInsteadOfAdding = true;
+		private float appliedValue;
 
     public override void Act (Agent subject)
     {
-				// With showMessage false nothing happens at all, not even the multiplier change.
+				// The multiplier changes at once; the message shows only when showMessage is on.
+				appliedValue = Stage.instance.AffectSecondaryTPMultiplier(multiplierValueMod, setInsteadOfAdding);
 				if(showMessage)
 				{
 					if(delayTime <= 0)
@@ -23,8 +25,8 @@ public class ActionAffectSecondaryMultiplier : Action {
 	
 	void ShowMessage()
 	{
-			// The multiplier changes only here, when the message shows, and after any delay.
-			float newValue = Stage.instance.AffectSecondaryTPMultiplier(multiplierValueMod, setInsteadOfAdding);
+			// The message shows the value set in Act, after any delay.
+			float newValue = appliedValue;
 						
             // In Japanese the value is shown without the "x" suffix.
             string formatX = Language.CurrentLanguage() == LanguageCode.JA ? newValue.ToString() : newValue.ToString()  + "x";
