@@ -14,11 +14,11 @@ public class ActionContinuousMovePlayerCameras : ActionContinuous
         camMover.transform.parent = transform;
 
 
-			// A null first slot is prepended to the path, so path has one more entry than was set
+			// This action's own transform is prepended to the path, so path has one more entry than was set
 			// in the inspector.
 			Transform[] pathCopy = path;
 			path = new Transform[path.Length + 1];
-			path[0] = null;
+			path[0] = transform;
 			pathCopy.CopyTo(path, 1);
 		}
 
