@@ -13,7 +13,7 @@ public class ActionPlaySound3d : Action
 		if(soundClip == null) return;
 		
 		// With no position given, plays here; an AudioSource is added only the first time, so
-		// later changes to the settings do not apply after that.
+		// later changes to the volume and distance settings do not apply after that.
 		if(playAtPosition == null) playAtPosition = transform;
 		if(playAtPosition.gameObject.audio == null)
 		{
@@ -26,6 +26,7 @@ public class ActionPlaySound3d : Action
 			playAtPosition.gameObject.AddComponent<AudioSourceMuter>();
 		}
 		
+		playAtPosition.gameObject.audio.clip = soundClip;
 		playAtPosition.gameObject.audio.Play();
 	}
 }
