@@ -139,19 +139,23 @@ public class AgentClothes : MonoBehaviour
 		{
 			switch (type)
 			{
-				// Removing hair, face or shoes changes no visuals here. Only the top and bottom
-				// body parts are hidden.
+				// Removing a slot hides its meshes. The top and bottom body parts are hidden as well.
 				case ItemType.Hair:
+					HideMeshes(hairMeshCollection);
 					break;
 				case ItemType.Face:
+					HideMeshes(faceMeshCollection);
 					break;
 				case ItemType.Tops:
 					topGO.SetActive(false);
+					HideMeshes(topMeshCollection);
 					break;
 				case ItemType.Shoes:
+					HideMeshes(shoesMeshCollection);
 					break;
 				case ItemType.Bottoms:
 					bottomGO.SetActive(false);
+					HideMeshes(legMeshCollection);
 					break;
 				default:
 					break;
@@ -239,9 +243,9 @@ public class AgentClothes : MonoBehaviour
 						go.gameObject.SetActive(false);
 				}
 
-			if (replaced == false)
+			if (replaced == false && meshName != DEFAULT_HAIR_MESH)
 			{
-				// If DEFAULT_HAIR_MESH is absent from the collection, this recursion never ends.
+				// Falls back to DEFAULT_HAIR_MESH once; if it is absent too, nothing is shown.
 				// The same applies to the face below.
 				ReplaceClothesMesh(type, DEFAULT_HAIR_MESH);
 			}
@@ -260,7 +264,7 @@ public class AgentClothes : MonoBehaviour
 						go.gameObject.SetActive(false);
 				}
 
-			if (replaced == false)
+			if (replaced == false && meshName != DEFAULT_FACE_MESH)
 			{
 				ReplaceClothesMesh(type, DEFAULT_FACE_MESH);
 			}
@@ -322,6 +326,14 @@ public class AgentClothes : MonoBehaviour
 			break;
 			default:
 				break;
+		}
+	}
+
+	private void HideMeshes (List<GameObject> meshes)
+	{
+		foreach (GameObject go in meshes)
+		{
+			go.SetActive(false);
 		}
 	}
 
