@@ -461,7 +461,7 @@ public class AgentHunter : Agent, IAgent, IInfluenceMapPropagator
             if (!String.IsNullOrEmpty(transformGUID))
             {
                 Entity transformEntity = Entity.EntityWithGUID(transformGUID);
-                overrideActiveSearchPtTransform = transformEntity.transform;
+                overrideActiveSearchPtTransform = transformEntity == null ? null : transformEntity.transform;
             }
             if (overrideBehavior == OverrideBehaviorType.dashToTransform ||
                 overrideBehavior == OverrideBehaviorType.moveToTransform)
@@ -808,6 +808,10 @@ public class AgentHunter : Agent, IAgent, IInfluenceMapPropagator
         // This walks back up the parent chain to the first step away from the start, so the hunter
         // moves one edge toward the chosen point, not straight to it. If the chosen point is the
         // start itself, its parent is null and the loop stops there.
+        if (possibleChoice == null)
+        {
+            return -1;
+        }
         for (; possibleChoice.parent != start; possibleChoice = possibleChoice.parent)
         {
             if (possibleChoice.parent == null)
@@ -815,8 +819,8 @@ public class AgentHunter : Agent, IAgent, IInfluenceMapPropagator
                 break;
             }
         }
-        // If no candidate was found, possibleChoice is still null here, so the -1 check in the
-        // caller is never reached by this path.
+        // If no candidate was found, -1 was returned above, so the caller falls back to its
+        // unfiltered pick.
         return possibleChoice.dataIx;
     }
 
