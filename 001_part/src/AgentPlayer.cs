@@ -72,10 +72,11 @@ public class AgentPlayer : Agent , PlayerGameCameras.PlayerGameCameraController 
     {
         get { return base.hidingPlace; }
         set {
+            EntityHidingPlace previousPlace = base.hidingPlace;
             base.hidingPlace = value;
-            // Clears the context button only if it still points at the place just left. The getter
-            // is read after the base setter runs, so it reflects the new value.
-            if(value == null && GameUI.instance.IsContextTarget(hidingPlace)) {
+            // Clears the context button only if it still points at the place just left. The place
+            // left is read before the base setter runs.
+            if(value == null && GameUI.instance.IsContextTarget(previousPlace)) {
                 GameUI.instance.ConfigureDefaultContextButton();
             }
         }
