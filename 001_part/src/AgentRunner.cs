@@ -436,18 +436,22 @@ public class AgentRunner : Agent, IAgent, IInfluenceMapPropagator {
 
 			SearchLink chosen = null;
 			if (allowSubOptimalPath == true) {
+				SearchLink fallback = null;
 				for (int iPotentialPath = potentialPaths.Count-1; iPotentialPath >= 0; iPotentialPath--) {
 					SearchLink s = potentialPaths[iPotentialPath] as SearchLink;
 					if (s.linkLength < avgPathLength) {
 						potentialPaths.RemoveAt(iPotentialPath);
 					}
 					else if (s.safety < minSafety && potentialPaths.Count > 0) {
+						if (fallback == null || s.safety > fallback.safety) {
+							fallback = s;
+						}
 						potentialPaths.RemoveAt(iPotentialPath);
 					}
 				}
 				// Suboptimal mode picks at random among the remaining ends, so runners do not all
 				// take the same route.
-				chosen = potentialPaths[UnityEngine.Random.Range(0, potentialPaths.Count)] as SearchLink;
+				chosen = potentialPaths.Count > 0 ? potentialPaths[UnityEngine.Random.Range(0, potentialPaths.Count)] as SearchLink : fallback;
 			}
 			else {
 				SearchLink best = null;
@@ -563,7 +567,7 @@ public class AgentRunner : Agent, IAgent, IInfluenceMapPropagator {
 				for (int i = 0; i < maxSearchPointHistory-1; i++) {
 					searchPointHistory[i] = searchPointHistory[i+1];
 				}
-				searchPointHistory[maxSearchPointHistory-1] = activeSearchPoint;
+				searchPointHistory[maxSearchPointHistory-1] = nextStep;
 
 				if (currentPath.Count > 1) {
 					currentPath.RemoveAt(0);
