@@ -143,6 +143,7 @@ public class AssetData {
 			if(this.unzipThread == prevThread)
 			{
 				//Decompression failed
+				try { File.Delete(DstFile); } catch {}
 				if(onProgress != null)
 					onProgress(-1f, true);
 			}
@@ -199,10 +200,9 @@ public class AssetData {
 					if(done)
 					{
 						// Clearing unzipping ends the wait loop below on the next frame.
+						this.unzippingProgress = code < 0 ? -1f : 1f;
 						this.unzipThread = null;
 						this.unzipping = false;
-						if(onUnzipProgress != null)
-							onUnzipProgress(1f);
 					}
 					else
 					{
@@ -218,6 +218,8 @@ public class AssetData {
 					onUnzipProgress(this.unzippingProgress);
 				yield return null;
 			}
+			if(onUnzipProgress != null)
+				onUnzipProgress(this.unzippingProgress);
 		}
 		yield return null;
 	}
