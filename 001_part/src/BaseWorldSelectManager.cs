@@ -47,7 +47,13 @@ public class BaseWorldSelectManager : MonoBehaviour {
 	        {
 				//cancel
 				if (unzipThread != cachedUnzipThread)
-					break;
+				{
+					zipStream.Close();
+					streamWriter.Close();
+					fs.Close();
+					File.Delete(DstFile);
+					return;
+				}
 					
 				// A read of 0 ends the loop after a zero-length write.
 				size = zipStream.Read(data, 0, data.Length);
