@@ -33,9 +33,8 @@ public class BetUICtrl : MonoBehaviour
 	//ベット額アップ
 	public void UpBet (int coin)
 	{
-		// The max check runs before the add, so one step can carry the bet past maxBetCoin by up
-		// to the step size.
-		if (SugorokuGameData.instance.coin >= maxBetCoin) {
+		// A step that would carry the bet past maxBetCoin is refused.
+		if (SugorokuGameData.instance.coin + coin > maxBetCoin) {
 			return;
 		}
 
@@ -53,8 +52,9 @@ public class BetUICtrl : MonoBehaviour
 			return;
 		}
 		SugorokuGameData.instance.coin -= coin;
-		// Clamps the bet at minBetCoin. When clamped, the step is not refunded to localCoin.
+		// Clamps the bet at minBetCoin. When clamped, only the part actually removed is refunded to localCoin.
 		if (SugorokuGameData.instance.coin < minBetCoin) {
+			localCoin += Mathf.Max (0, SugorokuGameData.instance.coin + coin - minBetCoin);
 			SugorokuGameData.instance.coin = minBetCoin;
 		} else {
 			localCoin += coin;
