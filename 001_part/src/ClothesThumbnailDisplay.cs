@@ -122,6 +122,8 @@ public class ClothesThumbnailDisplay : MonoBehaviour {
 		
 		loadingMeshiKey = item.iKey;
 		
+		thumbnailShown = false;
+		
 		GetDefaultScale(item.type, mode);
 		
 		// Old preview children are removed at once, before the new mesh finishes loading.
