@@ -497,7 +497,15 @@ public class CustomDB : MonoBehaviour {
 		{
 			// A body that does not map to CustomDBResponse lands in the catch below and is
 			// reported as a failure.
-			CustomDBResponse response = JsonMapper.ToObject<CustomDBResponse>(www.text, true);
+			string text = www.text;
+			JsonData json = JsonMapper.ToObject(text);
+			if(json != null && json.IsObject && ((IDictionary)json).Contains("return_value") &&
+			   json["return_value"] != null && (json["return_value"].IsObject || json["return_value"].IsArray))
+			{
+				json["return_value"] = json["return_value"].ToJson();
+				text = json.ToJson();
+			}
+			CustomDBResponse response = JsonMapper.ToObject<CustomDBResponse>(text, true);
 			if(OnComplete != null)
 				OnComplete(true, response);
 		}
