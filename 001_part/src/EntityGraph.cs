@@ -72,6 +72,7 @@ public class EntityGraph : Entity {
 		point.edges = new GraphEdge[0];		 
 		point.on = true;
 		point.position = position;
+		AddNewPoint_SetDefaultProperties(point);
 
 		// Throws if the GUID is already in the dictionary; a stale dictionary can hold GUIDs that
 		// are no longer in the array.
