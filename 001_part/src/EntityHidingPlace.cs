@@ -73,9 +73,8 @@ public class EntityHidingPlace : Entity, IAgentInteractTarget, IInfluenceMapProp
 			if (hidingAgent == sender) {
 				doingCutscene = true;
 				if (sender.agentType != Agent.AgentType.Player) {
-					// This is evaluated before ExitHiding clears hidingAgent, so it is always
-					// false here. Non-player agents stay off until something turns them back on.
-					sender.on = hidingAgent == null;
+					// Non-player agents are switched back on as they leave.
+					sender.on = true;
 				}
 				ExitHiding(sender);
 			}
