@@ -127,6 +127,12 @@ public class StageScriptingTests
 			h.triggerOnAgentReleased = new Action[] { Count (released) };
 		});
 		var runnerSpawner = StageHarness.Build<EntitySpawnNPCRunner> (new Vector3 (-10, 0, 0), r => r.secondsUntilSpawn = 3);
+		// A talk trigger that follows the runner this spawner makes.
+		var talk = StageHarness.Build<EntityTriggerNPCDialogInterface> (new Vector3 (-10, 0, 0), d => {
+			d.gameObject.AddComponent<BoxCollider> ().isTrigger = true;
+			d.attachToSpawner = runnerSpawner;
+			d.dialogParts = new[] { new DialogManager.DialogPart ("Runner", "ShibuyaShop1", "ShibuyaShopName") };
+		});
 		// A continuous spawner: a hunter after 10 s, then one each 20 s, three at most.
 		StageHarness.Build<EntitySpawnContinuousHunter> (new Vector3 (20, 0, 20), c => {
 			c.initialSecondsToSpawn = 10;
@@ -143,6 +149,8 @@ public class StageScriptingTests
 		Assert.Contains (runner, Agent.GetAllAgents (Agent.AgentType.Runner));
 		StageHarness.RunSeconds (4, 0.25f);
 		Assert.True (runner.on);
+		Assert.True (talk.on);
+		Assert.Same (runner.transform, talk.transform.parent);
 		Assert.Contains (runner.characterName, RunnerDatabase.Instance.Items.Select (r => Language.Get ("RunnerName_" + r.id, "InGameGUI")));
 
 		// An action brings the hunter spawner's release forward.

@@ -20,7 +20,7 @@ public class EntitySpawn : Entity {
 	
 	public GameObject GetSpawnedGameObject() {
 		
-		return spawnedAgent.gameObject;
+		return spawnedAgent == null ? null : spawnedAgent.gameObject;
 		
 	}
 	

@@ -88,10 +88,10 @@ public class EntityTriggerNPCDialogInterface : Entity, IAgentNPCDialogResultTarg
 			}
 		}
 
-    // Clears every part's camera angle, so cameraViewAngle alone decides between the plain zoom
-    // and the cutscene.
+    // Parts without their own angle inherit cameraViewAngle, as on a tap.
     for (int i = 0; i < dialogParts.Length; i++)
-      dialogParts[i].cameraAngle = null;
+      if (dialogParts[i].cameraAngle == null)
+        dialogParts[i].cameraAngle = cameraViewAngle;
 
 		currentDialogIx = 0;
 
@@ -273,7 +273,8 @@ public class EntityTriggerNPCDialogInterface : Entity, IAgentNPCDialogResultTarg
 
 	IEnumerator DoWatchAttachedSpawner()
 	{
-		// Held off while waiting; this coroutine never switches it back on, even after attaching.
+		// Held off while waiting; restored to its previous state once attached.
+		bool wasOn = on;
 		on = false;
 
 		// Polls every half second until the spawner has produced an object.
@@ -286,6 +287,8 @@ public class EntityTriggerNPCDialogInterface : Entity, IAgentNPCDialogResultTarg
 			}
 			yield return new WaitForSeconds(0.5f);
 		}
+
+		on = wasOn;
 	}
 
 	#endregion
