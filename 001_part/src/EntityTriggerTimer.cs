@@ -92,7 +92,7 @@ public class EntityTriggerTimer : EntityTrigger {
 
       if (timerDisplay != null)
       {
-        timerDisplay.Text = timer.formattedTimeRemainingString;
+        timerDisplay.Text = showTimeElapsed ? timer.formattedElapsedTimeString : timer.formattedTimeRemainingString;
       }
 
       // Fires once per whole second: with 10 s and 2.3 s elapsed this gives 7.
