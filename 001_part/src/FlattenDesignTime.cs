@@ -19,6 +19,7 @@ public class FlattenDesignTime : MonoBehaviour {
 	public bool 								FlattenStatic		= true;
 
 	void OnEnable(){
+        oldFlattenStaticVal = FlattenStatic;
         DoIt();
 	}
 
@@ -92,15 +93,17 @@ public class FlattenDesignTime : MonoBehaviour {
 
 	private void FlattenSkinnedRenderers () {
 		float time = Time.realtimeSinceStartup;
+		List<Renderer> merged = new List<Renderer>();
 		
 		foreach (KeyValuePair<Material, List<SkinnedMeshRenderer>> kvp in skinnedGroups) {
+			int groupStart = merged.Count;
 			
 			List<CombineInstance> skinnedInstances 	= new List<CombineInstance>();
 			List<Transform> bones 					= new List<Transform>();
 			
 			Debug.Log("Merging skins associated with: " + kvp.Key.name );
 			foreach (SkinnedMeshRenderer skinnedMeshRenderer in kvp.Value) {
-				if (skinnedMeshRenderer.enabled) {
+				if (skinnedMeshRenderer.enabled && merged.IndexOf(skinnedMeshRenderer, groupStart) < 0) {
 					for (int index = 0; index < skinnedMeshRenderer.sharedMesh.subMeshCount; index++) {
 						// Maps a submesh to its material; submeshes past the end of
 						// sharedMaterials use the last material. With 3 submeshes and 2 materials,
@@ -120,7 +123,7 @@ public class FlattenDesignTime : MonoBehaviour {
 						Debug.Log("Adding bone "+t.name);
 					}
 					
-					skinnedMeshRenderer.enabled = false;
+					merged.Add(skinnedMeshRenderer);
 				}
 			}
 			
@@ -150,6 +153,7 @@ public class FlattenDesignTime : MonoBehaviour {
 				
 				if(staticGroups.ContainsKey(kvp.Key)){
 					foreach(MeshRenderer meshRenderer in staticGroups[kvp.Key]){
+						if(merged.IndexOf(meshRenderer, groupStart) >= 0) continue;
 						MeshFilter meshFilter = meshRenderer.gameObject.GetComponent<MeshFilter>();
 						
 						if(meshRenderer.enabled && meshFilter != null){
@@ -185,13 +189,17 @@ public class FlattenDesignTime : MonoBehaviour {
 									
 								}
 								
-								for(int index=0; index<meshTriangles.Length; index++){
-									// With 500 vertices already merged, static triangle (0,1,2)
-									// becomes (500,501,502).
-									combineTriangles.Add(meshTriangles[index]+currentVertexCount);
+								for(int sub=0; sub<meshFilter.sharedMesh.subMeshCount; sub++){
+									if(meshRenderer.sharedMaterials[Mathf.Min(sub, meshRenderer.sharedMaterials.Length - 1)] != kvp.Key) continue;
+									meshTriangles = meshFilter.sharedMesh.GetTriangles(sub);
+									for(int index=0; index<meshTriangles.Length; index++){
+										// With 500 vertices already merged, static triangle (0,1,2)
+										// becomes (500,501,502).
+										combineTriangles.Add(meshTriangles[index]+currentVertexCount);
+									}
 								}
 								
-								meshRenderer.enabled = false;
+								merged.Add(meshRenderer);
 							}
 						}
 					}
@@ -207,6 +215,10 @@ public class FlattenDesignTime : MonoBehaviour {
 				skinnedTo.sharedMesh.tangents			= combineTangents.ToArray();
 			}
 			
+		}
+
+		foreach (Renderer mergedRenderer in merged) {
+			mergedRenderer.enabled = false;
 		}
 
 		// this is hacky...

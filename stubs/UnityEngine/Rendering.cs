@@ -398,6 +398,8 @@ namespace UnityEngine
 			}
 		}
 
+		public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
+
 		public int subMeshCount
 		{
 			get { return m_subMeshes.Count; }
