@@ -1368,7 +1368,7 @@ public class GameUI : MonoBehaviour
 		
 		// Let's suppose parallel missions co-exist in one stage. Un-roll parallel missions to see each individual mission
 		// The mission itself should not be player's but who obtains the mission should be
-		if (mission.GetCompletingAgent().agentType != Agent.AgentType.Player)
+		if (byAgent == null || byAgent.agentType != Agent.AgentType.Player)
 		{
 			AudioManager.OneShot("Ring");
 			hud.keitaiButtonIcon.PlayAnim("Ring");
