@@ -23,6 +23,8 @@ public class GameUIWindow_GameOver : GameUIWindow
 	[NonSerialized]
 	private	bool					_hideContinueBtn;
 
+	private	Vector3?				_retireHomePosition;
+
 	public void ConfigureDialog( bool hideContinueBtn )
 	{
 		_hideContinueBtn = hideContinueBtn;
@@ -48,10 +50,17 @@ public class GameUIWindow_GameOver : GameUIWindow
 			terraContinueButton.gameObject.SetActive(false);
 			retireButton.gameObject.SetActive(true);
 			Vector3 retirePosition = retireButton.gameObject.transform.localPosition;
+			if( !_retireHomePosition.HasValue ){
+				_retireHomePosition = retirePosition;
+			}
 			retirePosition.x = 0f;
 			retireButton.gameObject.transform.localPosition = retirePosition;
 		}
 		else{
+			terraContinueButton.gameObject.SetActive(true);
+			if( _retireHomePosition.HasValue ){
+				retireButton.gameObject.transform.localPosition = _retireHomePosition.Value;
+			}
 			StageData stageData	= Stage.instance.GetStageData();
 			bool continueCosts	= true;
 			// This free-continue rule is repeated in GameOver_Continue, and the two must stay in
