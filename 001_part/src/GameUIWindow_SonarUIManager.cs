@@ -95,14 +95,15 @@ public class GameUIWindow_SonarUIManager : GameUIWindow {
 		}
 
 
-		Vector2 playerPosXZ = new Vector2(Stage.instance.playerAgent.transform.position.x, Stage.instance.playerAgent.transform.position.z);
+		bool hasPlayer = Stage.instance != null && Stage.instance.playerAgent != null;
+		Vector2 playerPosXZ = hasPlayer ? new Vector2(Stage.instance.playerAgent.transform.position.x, Stage.instance.playerAgent.transform.position.z) : Vector2.zero;
 
 		int indexdots = 0;
 		AgentRunner[] runners = (AgentRunner[])FindObjectsOfType(typeof(AgentRunner));
 		foreach (AgentRunner runner in runners) {
 			// Runners are filtered by flat xz distance only, and only while sonarDistance is
 			// positive.
-			if (Vector2.Distance(new Vector2(runner.transform.position.x, runner.transform.position.z), playerPosXZ) > sonarDistance && sonarDistance > 0) {
+			if (hasPlayer && Vector2.Distance(new Vector2(runner.transform.position.x, runner.transform.position.z), playerPosXZ) > sonarDistance && sonarDistance > 0) {
 				continue;
 			}
 
@@ -137,7 +138,7 @@ public class GameUIWindow_SonarUIManager : GameUIWindow {
 			if (!hunter.gameObject.activeInHierarchy) {
 				continue;
 			}
-			if (Vector2.Distance(new Vector2(hunter.transform.position.x, hunter.transform.position.z), playerPosXZ) > sonarDistance && sonarDistance > 0) {
+			if (hasPlayer && Vector2.Distance(new Vector2(hunter.transform.position.x, hunter.transform.position.z), playerPosXZ) > sonarDistance && sonarDistance > 0) {
 				continue;
 			}
 			
