@@ -925,6 +925,12 @@ public class GashaponManager : MonoBehaviour, IAdditiveSceneManager
                 // more is granted or charged, and the reveal coroutine is not started.
                 if (itemListToPickFrom.Count <= 0)
                 {
+                    PlayerData.instance.delayPlayerPrefsSave = false;
+                    PlayerData.instance.SavePlayerDataToPlayerPrefs();
+                    UpdateCurrencyText();
+                    _sfxRarity = 1;
+                    _numPlays = 0;
+                    _isRaffleInProgress = false;
                     return;
                 }
 
