@@ -146,6 +146,7 @@ public class GotNewItemCutsceneController : CutsceneController
                 yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(1.0f));
                 AudioManager.OneShot("GotItem");
                 ItemData itemData = ItemDatabase.Instance.GetItem(item.iKey);
+                waitingForPlayerInput = true;
                 
                 // An item missing from the database is shown with the generic mission item text.
                 if(itemData==null)
