@@ -67,7 +67,7 @@ public class GraphPoint : IComparable {
 	/// </summary>
 	public virtual void SyncEdge(GraphEdge otherEdge) {
 		GraphEdge edge = null;
-		foreach(var c in edges) {
+		foreach(var c in edges ?? new GraphEdge[0]) {
 			if (c.destination == otherEdge.owner) {
 				edge = c;
 				edge.Sync(otherEdge);
@@ -132,15 +132,15 @@ public class GraphPoint : IComparable {
 
 	public void DeleteEdgeAt(int edgeIx) {
 		if (edgeIx != -1) {
+			var otherEdges = edges;
 			if (edges[edgeIx] != null) {
 				// Clearing the destination also deletes the reverse edge on the other point.
 				edges[edgeIx].destination = null;
 			}
 
-			var otherEdges = edges;
 			// Rebuilt from the array read before the clear; the clear can already have changed the
 			// contents of edges.
-			edges = new GraphEdge[edges.Length - 1];
+			edges = new GraphEdge[otherEdges.Length - 1];
 			var j = 0;
 			for (var i = 0; i < otherEdges.Length; i++) {
 				if(i == edgeIx) {
