@@ -36,7 +36,7 @@ public class InGameTimeRemainingView : MonoBehaviour {
 				
 		InGameTimeRemainingView[] alerts = FindObjectsOfType(typeof(InGameTimeRemainingView)) as InGameTimeRemainingView[];
 		foreach(InGameTimeRemainingView a in alerts) {
-			if(a.transform.position.y < yPos) {
+			if(a != this && a.transform.position.y < yPos) {
 				yPos = a.transform.position.y-a.spriteHeight/2;
 			}
 		}
@@ -45,7 +45,10 @@ public class InGameTimeRemainingView : MonoBehaviour {
 		
 		firstPos = UIManager.instance.rayCamera.ViewportToWorldPoint(new Vector3(1.0f, 0.66f, 0f));
 		firstPos.x += spriteWidth/2;
-		// The new banner is centred half its height under the lowest banner found.
+		if(yPos == 999f) {
+			yPos = firstPos.y + spriteHeight/2;
+		}
+		// The new banner is centred half its height under the lowest banner found, or on the default row.
 		firstPos.y = yPos-spriteHeight/2;
 		firstPos.z = transform.position.z;
 		
