@@ -487,7 +487,7 @@ public class ItemDatabase : MonoBehaviour
         List<ItemData> filteredItems = new List<ItemData>();
         foreach(ItemData idata in idDict.Values)
         {
-            bool consumableCheck = isConsumable != null ? !idata.isConsumable : true;
+            bool consumableCheck = isConsumable != null ? idata.isConsumable == isConsumable.Value : true;
 
             if (idata.type == type && idata.count > 0 && consumableCheck )
                 filteredItems.Add(idata);
