@@ -30,7 +30,7 @@ public class LoadingWindow : MonoBehaviour {
 	}
   public void ShowText(string message, float time) {
     if (!gameObject.activeSelf) gameObject.SetActive(true);
-    this.Text = string.Empty;
+    this.Text = message;
     RepositionWindow();
     // Pending Disable calls are never cancelled, so an earlier timer can still hide the window.
     Invoke("Disable", time);
@@ -38,7 +38,7 @@ public class LoadingWindow : MonoBehaviour {
 
   public void ShowText(string message) {
     if (!gameObject.activeSelf) gameObject.SetActive(true);
-		this.Text = string.Empty;
+		this.Text = message;
     RepositionWindow();
   }
 
