@@ -42,9 +42,8 @@ public class LunaTerraExchanger : MonoBehaviour {
                     AudioManager.OneShot("GUICancel");
                 } else {
                     AudioManager.OneShot("GUIButtonPress");
-                    // Only checks that terra is positive, not that it covers the task's terra
-                    // cost.
-                    if (PlayerData.instance.terra > 0) {
+                    // Checks that terra covers the task's terra cost.
+                    if (PlayerData.instance.terra >= exchangeTask.terraCost) {
                     	DoExchange();
                     } else {
                         OpenNotEnoughTerraDialog();
