@@ -242,6 +242,9 @@ public class MyPageManager : MonoBehaviour
     {
     	DateTime currentDateTimeInGame = SyncManager.currentDateTimeInGame;
     	PlayerData.fullRecoveryLifeDateTime = currentDateTimeInGame;
+    	_fullRecoveryLifeDateTime = currentDateTimeInGame;
+    	SetRecoveryTimeSpan();
+    	PlayerData.instance.remainingLifePointToFullRecover = 0;
     }
 
     private void CountDownTimer()
