@@ -372,7 +372,7 @@ public class PlayerController3rdPersonAnnexed : PlayerController3rdPerson
             {
                 var jumpToPos = ((ForceMovePosEnd - ForceMovePosStart) * progress) + ForceMovePosStart;
                 transform.position = jumpToPos;
-                transform.rotation = Quaternion.LookRotation(jumpToPos);
+                transform.rotation = Quaternion.LookRotation(ForceMovePosEnd - ForceMovePosStart);
 
                 if (_animation)
                 {
