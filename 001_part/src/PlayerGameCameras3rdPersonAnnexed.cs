@@ -357,7 +357,7 @@ public class PlayerGameCameras3rdPersonAnnexed : PlayerGameCameras
 				if(targetAngleY < angy)
 					targetAngleY += 360f;
 
-				float dif = targetAngleY-angy;
+				float dif = Mathf.Repeat(targetAngleY-angy, 360f);
 
 				if(90f < dif && dif <= 270f)
 				{
