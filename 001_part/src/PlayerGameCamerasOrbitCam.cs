@@ -137,7 +137,7 @@ public class PlayerGameCamerasOrbitCam : PlayerGameCameras
     {
         KGFOrbitCam cam = gameObject.GetComponent<KGFOrbitCam>();
         if (cam != null)
-            cam.SetTargetRotationLeftRight(angles);
+            cam.SetTargetRotationLeftRight(cam.GetTargetRotationLeftRight() + angles);
     }
 	
 	public override void RotateTo(float angles)
