@@ -187,9 +187,9 @@ public class PlayerGameCamerasShoulder : PlayerGameCameras {
 		float targetAngle = originalTargetAngle;
 
 		// When the camera is more than 160 degrees from the target's yaw, it aims at the opposite
-		// side instead of swinging round behind. AngleDistance does not wrap, so 350 against 10
-		// counts as 340 and triggers this.
-		if (AngleDistance (currentAngle, targetAngle) > 160)
+		// side instead of swinging round behind. The distance wraps, so 350 against 10
+		// counts as 20 and does not trigger this.
+		if (Mathf.Abs (Mathf.DeltaAngle (currentAngle, targetAngle)) > 160)
 			targetAngle += 180;
 		
 		// Yaw change is limited to angularMaxSpeed3p degrees per second, with angularSmoothLag3p
