@@ -19,6 +19,8 @@ public class PromoCodeTests
 		game.Press ("SettingsButtonTap");
 		Assert.True (game.RunUntil (() => GameHarness.Find<PromoCodesUIManager> () != null));
 		game.RunFrames (5);
+		// A second tap while the list is still loading starts the load again.
+		game.Press ("PromoCodeListButtonTap");
 		game.Press ("PromoCodeListButtonTap");
 		PromoCodeCellView[] cells = null;
 		Assert.True (game.RunUntil (() => (cells = Object.FindObjectsOfType<PromoCodeCellView> ().Where (c => c.entryData != null).ToArray ()).Length > 0));

@@ -307,6 +307,7 @@ public class PromoCodesUIManager : MonoBehaviour {
 	/// </summary>
 	public void UpdateDisplay(){
 		StopAllCoroutines();
+		downloadingData = false;
 		StartCoroutine("DoUpdateDisplay");
 	}
 	
