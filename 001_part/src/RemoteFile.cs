@@ -432,6 +432,7 @@ public class RemoteFile
         mDownloadReq = null;
         HTTPReqIsRunning = false;
         onDownloadProgressDelegate = null;
+        mDownloadIsRunning = false;
 
     }
 
@@ -444,6 +445,12 @@ public class RemoteFile
         }
 
         HTTPReqIsRunning = false;
+
+        if (resp == null || !resp.IsSuccess || (resp.StatusCode != 206 && mTotalBytesDownloaded > 0))
+        {
+            mDownloadIsRunning = false;
+            return;
+        }
 
         // All streamed fragments are appended in order and the running total moves with every byte
         // written.
