@@ -68,8 +68,10 @@ public class ShopListItem_SellTab : MonoBehaviour, IShopListItem
 	}
 	
 	public void UpdateDisplay() {
-		// Every refresh clears the tick, but it does not remove the row from the shop's selected
+		// Every refresh clears the tick and removes the row from the shop's selected
 		// list.
+		if (isChecked)
+			ShopManager.instance.selectedSellItems.Remove(item.instanceId);
 		isChecked = false;
 		checkMarkSprite.SetActive(isChecked);
 		
