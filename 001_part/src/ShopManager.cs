@@ -761,7 +761,7 @@ public class ShopManager : MonoBehaviour
 		if (PlayerData.instance.equipment.RemoveItemFromInventory(sellingItem))
 		{
 			AudioManager.OneShot("GUIPay");
-			// Both the Luna and Terra prices are credited in full. This is the same priceLuna
+			// Both the Luna and Terra prices are credited in full. This is the same priceTerra
 			// value that SellItemConfirmButtonTapped adds up for its confirmation total.
 			PlayerData.instance.luna += sellingItem.itemDefinition.priceLuna;
 			PlayerData.instance.IncreaseTerra(sellingItem.itemDefinition.priceTerra, false);
@@ -1025,11 +1025,11 @@ public class ShopManager : MonoBehaviour
 	{
 		int totalAmount = 0;
 
-		// Only priceLuna is summed, so Terra sale prices do not appear in the confirmation total.
+		// Only priceTerra is summed, matching the Terra price tag used in the confirmation total.
 		foreach (DictionaryEntry eachItem in selectedSellItems)
 		{
 			ShopListItem_SellTab senderObj = (ShopListItem_SellTab)(eachItem.Value);
-			totalAmount += senderObj.item.itemDefinition.priceLuna;
+			totalAmount += senderObj.item.itemDefinition.priceTerra;
 		}
 
 		if (selectedSellItems.Count > 0)
