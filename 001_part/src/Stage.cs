@@ -780,19 +780,21 @@ public class Stage : MonoBehaviour {
         playerAgent.viewFrustumCamera = playerCameraGroup.mainCamera;
 
         // move the game camera over to the player to start the level, accoridng the the angle/pos of the camera when preview pre-spawn is playing
-        Camera preSpawnCam = stageStartPreSpawnCamera.GetComponentsInChildren<Camera>(true)[0];
-        playerCameraGroup.transform.position = preSpawnCam.transform.position;
-        playerCameraGroup.transform.rotation = preSpawnCam.transform.rotation;
+        Camera preSpawnCam = stageStartPreSpawnCamera != null ? stageStartPreSpawnCamera.GetComponentsInChildren<Camera>(true)[0] : null;
+        if (preSpawnCam != null) {
+            playerCameraGroup.transform.position = preSpawnCam.transform.position;
+            playerCameraGroup.transform.rotation = preSpawnCam.transform.rotation;
+        }
 
         if (isLoadingFromSave) {
             playerCameraGroup.transform.position = playerAgent.transform.position;
         }
 
-        if (playerCameraGroup.GetType() == typeof(PlayerGameCamerasOrbitCam)) {
+        if (preSpawnCam != null && playerCameraGroup.GetType() == typeof(PlayerGameCamerasOrbitCam)) {
             KGFOrbitCam gc = playerCameraGroup.GetComponent<KGFOrbitCam>();
-            // Angle measured from the zero vector is degenerate, so lr depends on how Unity
-            // handles a zero-length vector.
-            float lr = Vector3.Angle(Vector3.zero, new Vector3(preSpawnCam.transform.position.x, 0.0f, preSpawnCam.transform.position.z));
+            // Signed horizontal angle of the pre-spawn camera position, measured from the
+            // forward axis.
+            float lr = Mathf.Atan2(preSpawnCam.transform.position.x, preSpawnCam.transform.position.z) * Mathf.Rad2Deg;
             gc.SetTargetRotationLeftRight(lr);
             gc.SetRotationLeftRight(lr);
             gc.SetStartRotationLeftRight(lr);
