@@ -116,9 +116,9 @@ public class ChallengeStageScrollListCell : MonoBehaviour
 			SpriteText[] texts = gameObject.GetComponentsInChildren<SpriteText>();
 			foreach( SpriteText t in texts ) {
 				Color texColor = t.color;
-				// Halves the current alpha, so calling this repeatedly on a locked cell keeps
-				// fading the text; the unlocked branch resets alpha to 1.
-				texColor.a *= 0.5f;
+				// Sets alpha to half, so calling this repeatedly on a locked cell keeps the same
+				// fade; the unlocked branch resets alpha to 1.
+				texColor.a = 0.5f;
 				t.SetColor(texColor);
 			}
 		} else {

@@ -236,9 +236,9 @@ public class StageScrollListCell : MonoBehaviour
 			foreach(SpriteText label in textlabels)
 			{
 				var labelColor = label.color;
-				// Halves the current alpha, so repeated updates of a locked cell fade the text
-				// further until an unlocked update sets it back to 1.
-				labelColor.a *= 0.5f;
+				// Sets alpha to half, so repeated updates of a locked cell keep the same fade
+				// until an unlocked update sets it back to 1.
+				labelColor.a = 0.5f;
 				label.SetColor(labelColor);
 			}
 		}
