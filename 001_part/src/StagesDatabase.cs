@@ -105,7 +105,7 @@ public class StagesDatabase : MonoBehaviour {
             {
                 // "/UnityLevel" is 11 characters, so ".../UnityLevelCity.unity3d.zip" yields the
                 // bundle name "City".
-                int nameStart = f.LastIndexOf("/UnityLevel") + 11;
+                int nameStart = Math.Max(f.LastIndexOf("/UnityLevel"), f.LastIndexOf("\\UnityLevel")) + 11;
                 string assetBundleName = f.Substring(nameStart, f.Length - extension.Length - nameStart);
 
                 bool ok = false;
