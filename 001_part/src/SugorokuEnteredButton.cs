@@ -34,13 +34,14 @@ public class SugorokuEnteredButton : CasinoButton {
 
 		var diff = Time.realtimeSinceStartup - enterTime;
 		
-		// The step grows with hold time at about 1.5 stages per second. It is 0 for the first
+		// The stages moved grow with hold time at about 1.5 stages per second. It is 0 for the first
 		// 0.67s, so a press that is only tapped moves just the one stage from Enter.
-		int pos = Mathf.FloorToInt(diff * 1.5f);
+		int pos = Mathf.FloorToInt(diff * 1.5f) - (int)_updateTime;
 		
-		if (pos == 0) {
+		if (pos <= 0) {
 			return;
 		}
+		_updateTime += pos;
 
 		if (isPrev) {
 			mgr.PrevStage(pos);
