@@ -107,7 +107,7 @@ public class SugorokuStageTable : MasterTableBase< SugorokuStageTableData>
 			{
 				continue;
 			}
-			if (All.Count <= bonus.no)
+			if (All.Count < bonus.no)
 			{
 				break;
 			}
