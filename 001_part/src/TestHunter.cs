@@ -35,6 +35,7 @@ public class  TestHunter : MonoBehaviour
         if (moveCount > moveData.Count)
         {
             SetMoveCountTarget(moveCount);
+            moveCount = Mathf.Min(moveCount, moveData.Count);
         }
 
         // The first pass only updates visit bookkeeping for the planned steps. It stops early when
@@ -103,8 +104,8 @@ public class  TestHunter : MonoBehaviour
             int lastY = cellY;
             for(int i = 0 ; i < moveData.Count; ++i)
             {
-                lastX = moveData[i].cellX;
-                lastY = moveData[i].cellY;
+                lastX = cellX = moveData[i].cellX;
+                lastY = cellY = moveData[i].cellY;
                 TestMain.Instance.OnUseCell(lastX, lastY);
 
                 GameObject hitObj = TestMain.Instance.GetCell(lastX, lastY);
@@ -116,12 +117,13 @@ public class  TestHunter : MonoBehaviour
                     if(_moveHistory.Count == 0)
                     {
                         InitMoveHistory(TestMain.Instance.cellData);
-                        Move(moveCount);
+                        Move(moveCount - (i + 1));
                         return;
                     }
                 }
             }
 
+            moveCount -= moveData.Count;
             SetTargetCell();
             FindTagetRoot();
 
