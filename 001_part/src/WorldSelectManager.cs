@@ -368,6 +368,9 @@ public class WorldSelectManager : BaseWorldSelectManager,IAdditiveSceneManager
 	/// </summary>
 	bool DoDownloadOrUnzipFlowIfNeeded(StageData stageData, bool asWorldDownload)
 	{
+		if (stageData == null)
+			return false; // no stage shown for this world, nothing to prepare
+		
 		UnityLevelData unityLevelData = StagesDatabase.Instance.GetLevelData(stageData);
 		
 		// Checked in order: no download needed, bundle already loaded, then cache; only the last
