@@ -49,14 +49,14 @@ public class ZoomToCutsceneController : CutsceneController
 
         float t = 0.0f;
         // The first frame has a delta of about 0, so the camera starts exactly at the start pose;
-        // a zero duration makes t infinite, which clamps straight to the end pose.
+        // a zero duration sets t straight to the end pose.
         do
         {
             ltimeAtCurrentFrame = Time.realtimeSinceStartup;
             ldeltaTime = ltimeAtCurrentFrame - ltimeAtLastFrame;
             ltimeAtLastFrame = ltimeAtCurrentFrame;
 
-            t += ldeltaTime / _duration;
+            t = _duration != 0.0f ? t + ldeltaTime / _duration : 1.0f;
             t = Mathf.Clamp01(t);
 
             camTransform.position = Vector3.Lerp(_startPos, _finalPos, t);
