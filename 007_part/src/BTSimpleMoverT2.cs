@@ -185,8 +185,8 @@ public partial class BTSimpleMoverUntitled : Tree {
 						result = ( (BASimpleMover_NewAgentBlueprint1)sender.ActiveAgent ).InitContinueCurrentPathCurveAction( sender );
 					}
 					// In this tree a Running Init ends the call before the Tick step. A failed
-					// Init still goes on to the Tick step.
-					if ( result == BehaveResult.Running ) {
+					// Init also ends the call before the Tick step.
+					if ( result != BehaveResult.Success ) {
 						break;
 					}
 				}
