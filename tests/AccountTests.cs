@@ -3,7 +3,7 @@ using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// The account screens (jobs 3-7): register, restore, forgot password, change password, change secret question.
+// The account screens: register, restore, forgot password, change password, change secret question.
 public class AccountTests
 {
 	// A player whose game holds its server account and token (as after the sync at Title); with an e-mail the

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 19 of issue 11: an achievement earned pops up after the sync, and its title can be chosen on the
+// An achievement earned pops up after the sync, and its title can be chosen on the
 // achievements screen opened from MyPage.
 public class AchievementsTests
 {

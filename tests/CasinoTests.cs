@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 22: MyPage's play button, the casino select panel over the Sugoroku stage table (the CSV master tables
+// MyPage's play button, the casino select panel over the Sugoroku stage table (the CSV master tables
 // in Resources GameLand/Sugoroku), the bet and the start of the board game. The board game's own scene code
 // is not in the sources: the Sugoroku scene holds only its controller.
 public class CasinoTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 27: the change-clothes screen, opened from MyPage: the hair tab lists the player's hair items (rarest
+// The change-clothes screen, opened from MyPage: the hair tab lists the player's hair items (rarest
 // first), a tap opens the item's popup and its equip button puts the item on.
 public class ChangeClothesTests
 {

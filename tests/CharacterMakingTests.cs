@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 8: a new player makes a character, the account is created on the server, and the tutorial stage loads.
+// A new player makes a character, the account is created on the server, and the tutorial stage loads.
 public class CharacterMakingTests
 {
 	// Waits for the operator's next line and taps on until it has been read.

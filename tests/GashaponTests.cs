@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 13 of issue 11: the raffle opened from MyPage, a bronze (Luna) and a silver (Terra) draw; a draw
+// The raffle opened from MyPage, a bronze (Luna) and a silver (Terra) draw; a draw
 // without the money for it is refused.
 public class GashaponTests
 {

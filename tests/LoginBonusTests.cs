@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15 and 16 of issue 11: the new player's ten-day login bonus and the monthly daily one, shown on
+// The new player's ten-day login bonus and the monthly daily one, shown on
 // MyPage; the DokiDoki chain game that a daily bonus leads to.
 public class LoginBonusTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 28: the menu tutorial's steps (TutorialEntity) and actions (MenuAction*). Which steps each menu scene
+// The menu tutorial's steps (TutorialEntity) and actions (MenuAction*). Which steps each menu scene
 // holds is scene content that the sources do not have; the test places two steps on MyPage as a scene
 // would: the first waits for an earlier step's flag and grants Luna, the second waits for the first one's
 // flag and ends the tutorial.

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 9 of issue 11: MyPage shows the player's info, the gift badge and the life recovery timer, and its
+// MyPage shows the player's info, the gift badge and the life recovery timer, and its
 // buttons open the other screens.
 public class MyPageTests
 {

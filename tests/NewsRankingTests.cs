@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17 and 18 of issue 11: MyPage's news list by tab, an entry's link and the event banner, and its
+// MyPage's news list by tab, an entry's link and the event banner, and its
 // ticker; the ranking boards.
 public class NewsRankingTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 30: the anti-tamper copy in the save, and the item, task and stage databases the game loads at launch.
+// The anti-tamper copy in the save, and the item, task and stage databases the game loads at launch.
 public class PlayerDataTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 14 of issue 11: the present box opened from MyPage; a gift taken alone, then all the rest.
+// The present box opened from MyPage; a gift taken alone, then all the rest.
 public class PresentBoxTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 25 and 26: promo codes entered on the Settings screen (promocodes/list, promocodes/usedirect, the
+// Promo codes entered on the Settings screen (promocodes/list, promocodes/usedirect, the
 // reward delivered by the admin command queue), and pre-order codes.
 public class PromoCodeTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 23, 24 and 29: the Settings screen over MyPage (music and sound preferences, the parental lock PIN
+// The Settings screen over MyPage (music and sound preferences, the parental lock PIN
 // that blocks the Terra purchase panel, the SNS buttons) and the analytics calls reaching their stand-ins.
 public class SettingsTests
 {

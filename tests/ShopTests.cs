@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10-12 of issue 11: the shop's buy and sell with Luna and Terra, Terra purchases through the billing
+// The shop's buy and sell with Luna and Terra, Terra purchases through the billing
 // stand-in and the verification queue, and the Luna/Terra exchange.
 public class ShopTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18-21 of issue 12: the hunters, the runners and the doppelganger decoy, the traffic cars, and the
+// The hunters, the runners and the doppelganger decoy, the traffic cars, and the
 // player agent driven by the joystick. Each stage is Shibuya1 Stage_01 with an influence map (the hunters'
 // and runners' search graph) laid as scene content.
 public class StageAgentsTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 22-23 of issue 12: the camera rigs following the player, and the cutscenes that take the camera.
+// The camera rigs following the player, and the cutscenes that take the camera.
 public class StageCamerasTests
 {
 	static float Flat (Vector3 a, Vector3 b)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Stage job 11 of issue 12, the item kinds not covered in StageItemsTests: each picked up on Shibuya1 Stage_01
+// The item kinds not covered in StageItemsTests: each picked up on Shibuya1 Stage_01
 // (with the influence map the hunters search), equipped and used with its effect on the stage.
 public class StageItemKindsTests
 {

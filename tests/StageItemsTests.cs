@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Stage jobs 10–11 of issue 12: item boxes with the platinum-box bonus, and the items the player picks up,
+// Item boxes with the platinum-box bonus, and the items the player picks up,
 // equips and uses.
 public class StageItemsTests
 {

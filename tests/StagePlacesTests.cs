@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12-16 of issue 12: hiding places, warp spots, the runner cage, the influence map and road graphs,
+// Hiding places, warp spots, the runner cage, the influence map and road graphs,
 // and the NPCs' chat bubbles, dialogs and keypad, on Shibuya1 Stage_01 with scene content built by the test.
 public class StagePlacesTests
 {

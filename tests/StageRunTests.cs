@@ -3,7 +3,7 @@ using GameStart;
 using UnityEngine;
 using Xunit;
 
-// Stage jobs 1–6 of issue 12: a stage level opened through the start's table (StageHarness), its
+// A stage level opened through the start's table (StageHarness), its
 // content built by the test, frames run.
 public class StageRunTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Stage jobs 7–9 of issue 12: the level designer's triggers, actions and conditions, the spawners, and
+// The level designer's triggers, actions and conditions, the spawners, and
 // the missions, built as the level's content on Shibuya1 Stage_01.
 public class StageScriptingTests
 {

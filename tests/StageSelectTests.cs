@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 20 and 21: choosing a stage on the stage select screens over MyPage, fetching and unpacking its level
+// Choosing a stage on the stage select screens over MyPage, fetching and unpacking its level
 // zip from the server (levels.example), and loading the level.
 public class StageSelectTests
 {

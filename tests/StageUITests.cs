@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17 and 24 of issue 12: the in-game tutorial, and the in-game windows (HUD, pause, the phone and its
+// The in-game tutorial, and the in-game windows (HUD, pause, the phone and its
 // pages, the map, the sonar, mission success, stage clear).
 public class StageUITests
 {

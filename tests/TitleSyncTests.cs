@@ -4,7 +4,7 @@ using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// Job 1 (Title: connection check, kill-switch, start button, delete cache) and job 2 (the sync with the server).
+// Title (connection check, kill-switch, start button, delete cache) and the sync with the server.
 public class TitleSyncTests
 {
 	// A player who made a character earlier on this device; the game knows the account's DB name and password.
