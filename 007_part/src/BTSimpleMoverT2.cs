@@ -24,14 +24,12 @@ public class BTSimpleMoverT2 : Tree
 		ActiveContext = 7;
 		int lastId = 17;
 		LastTickedAction = lastId;
-		lastId = lastId;
 		LastTicked = lastId;
 		ActiveID = lastId;
 		LastTickedDecorator = 22;
 		ActiveComponent = -1;
-		bool init = false;
-		TickInit = init;
-		TickActive = init;
+		TickInit = false;
+		TickActive = false;
 		
 		// Register with Debugger!
 		Debugger.Debugging.Register(this, agent);
