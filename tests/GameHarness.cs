@@ -34,7 +34,7 @@ public sealed class GameHarness : IDisposable
 
 	public GameHarness ()
 	{
-		StandInSettings.ResourcesPath = Path.Combine (s_Root, "001_part", "Resources");
+		StandInSettings.ResourcesPath = Path.Combine (s_Root, "game", "Resources");
 		m_Folder = Path.Combine (Path.GetTempPath (), "game-test-" + Guid.NewGuid ().ToString ("N"));
 		DataPath = Path.Combine (m_Folder, "data");
 		Directory.CreateDirectory (DataPath);

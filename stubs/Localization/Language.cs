@@ -2,7 +2,7 @@
 // localised texts the game shows, looked up by key in named sheets, for the current language.
 //
 // Sheets: one UTF-8 text file per sheet in the project's Resources folder, Languages/<Sheet>.txt (for example
-// 001_part/Resources/Languages/CommonStrings.txt). One row per line:
+// game/Resources/Languages/CommonStrings.txt). One row per line:
 //     key<TAB>English text<TAB>Japanese text
 // Blank lines and lines starting with '#' are skipped. Inside a text, \n stands for a line break, \t for a tab
 // and \\ for a backslash. A row without a Japanese text shows its English text in Japanese as well. When a key

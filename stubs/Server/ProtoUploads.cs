@@ -1,5 +1,5 @@
 // Stand-in for the game's server, written for this project: reads back the protobuf uploads of /customdb/sync_pb/
-// (SybeDor.PBInventory, PBPlayerCustomAttributes, PBPlayerStats as the field numbers of 004_SybeDor
+// (SybeDor.PBInventory, PBPlayerCustomAttributes, PBPlayerStats as the field numbers of game/SybeDor
 // give them) with the plain protobuf wire format, so the server keeps the player's attributes, stats
 // and inventory and can show them on the ranking boards.
 using System;

@@ -20,7 +20,7 @@ namespace UnityEngine
 			get { return Env("GAME_SERVER_STATE") ?? Path.Combine(Path.GetDirectoryName(Path.GetFullPath(DataPath).TrimEnd('/', '\\')), "gameserver.json"); }
 		}
 
-		// env GAME_RESOURCES_PATH, default the first "001_part/Resources" found walking up from the current
+		// env GAME_RESOURCES_PATH, default the first "game/Resources" found walking up from the current
 		// directory, then from the program's folder
 		public static string ResourcesPath = Env("GAME_RESOURCES_PATH") ?? FindResources();
 
@@ -36,11 +36,11 @@ namespace UnityEngine
 			{
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string candidate = Path.Combine(d.FullName, "001_part", "Resources");
+					string candidate = Path.Combine(d.FullName, "game", "Resources");
 					if (Directory.Exists(candidate)) return candidate;
 				}
 			}
-			return Path.Combine(Directory.GetCurrentDirectory(), "001_part", "Resources");
+			return Path.Combine(Directory.GetCurrentDirectory(), "game", "Resources");
 		}
 
 		// http(s)://<host>.example/<rest> -> ServerUrl + "/" + <host>.example + "/" + <rest>; other urls unchanged.
