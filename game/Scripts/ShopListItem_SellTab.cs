@@ -119,7 +119,7 @@ public class ShopListItem_SellTab : MonoBehaviour, IShopListItem
 	}
 	
 	public void ShowOverSelectedAlertPopup(){
-		StartCoroutine(RunForMoneyDialogBox.instance.DoDialog(0, "選択数オーバー", "一度に売却できるのは"+ 8 +"個までです", new string[] {Language.Get("Yes", "CommonStrings")}, 
+		StartCoroutine(RunForMoneyDialogBox.instance.DoDialog(0, "選択数オーバー", "一度に売却できるのは"+ ShopManager.selectableItemCount +"個までです", new string[] {Language.Get("Yes", "CommonStrings")}, 
 			(int j) =>{ 
 				AudioManager.OneShot("GUICancel");
 				return; 
@@ -130,7 +130,7 @@ public class ShopListItem_SellTab : MonoBehaviour, IShopListItem
 	public bool IsPanelSelectable(bool isPanelSelected){
 		// At most 8 rows may be ticked. Unticking a ticked row is always allowed, even when the
 		// limit has been reached.
-		if (ShopManager.instance.selectedSellItems.Count >= 8 && !isPanelSelected == true){
+		if (ShopManager.instance.selectedSellItems.Count >= ShopManager.selectableItemCount && !isPanelSelected == true){
 			return false;
 		}
 		return true;
