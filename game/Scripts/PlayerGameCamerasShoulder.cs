@@ -168,12 +168,8 @@ public class PlayerGameCamerasShoulder : PlayerGameCameras {
 	
 	float AngleDistance (float a, float b)
 	{
-		// Both angles are brought into 0..360 before taking the difference; the result can reach
-		// nearly 360.
-		a = Mathf.Repeat(a, 360);
-		b = Mathf.Repeat(b, 360);
-		
-		return Mathf.Abs(b - a);
+		// The shorter way round, 0..180: 350 against 10 is 20.
+		return Mathf.Abs(Mathf.DeltaAngle(a, b));
 	}
 
     void Apply (Transform dummyTarget, Vector3 dummyCenter)
@@ -189,7 +185,7 @@ public class PlayerGameCamerasShoulder : PlayerGameCameras {
 		// When the camera is more than 160 degrees from the target's yaw, it aims at the opposite
 		// side instead of swinging round behind. The distance wraps, so 350 against 10
 		// counts as 20 and does not trigger this.
-		if (Mathf.Abs (Mathf.DeltaAngle (currentAngle, targetAngle)) > 160)
+		if (AngleDistance (currentAngle, targetAngle) > 160)
 			targetAngle += 180;
 		
 		// Yaw change is limited to angularMaxSpeed3p degrees per second, with angularSmoothLag3p
