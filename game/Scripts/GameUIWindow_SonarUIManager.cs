@@ -63,7 +63,8 @@ public class GameUIWindow_SonarUIManager : GameUIWindow {
 		// same ratio serves both axes, so a non-square map mapping would stretch the circle.
 		float distanceRatio = mapSprite.width / Mathf.Abs(mapTopLeftMapping.x - mapLowerRightMapping.x);
 
-		if (Stage.instance != null && Stage.instance.playerAgent != null) {
+		bool hasPlayer = Stage.instance != null && Stage.instance.playerAgent != null;
+		if (hasPlayer) {
 			Vector2 dotPos = Vector2.zero;
 			// World x and z are normalised against the minimap corners, then scaled to sprite
 			// pixels. A player at the top-left corner lands at 0,0 and one at the lower-right
@@ -95,7 +96,6 @@ public class GameUIWindow_SonarUIManager : GameUIWindow {
 		}
 
 
-		bool hasPlayer = Stage.instance != null && Stage.instance.playerAgent != null;
 		Vector2 playerPosXZ = hasPlayer ? new Vector2(Stage.instance.playerAgent.transform.position.x, Stage.instance.playerAgent.transform.position.z) : Vector2.zero;
 
 		int indexdots = 0;
