@@ -18,7 +18,6 @@ public class ActionPlaySound3d : Action
 		if(playAtPosition.gameObject.audio == null)
 		{
 			AudioSource audio = playAtPosition.gameObject.AddComponent<AudioSource>();
-			audio.clip = soundClip;
 			audio.loop = false;
 			audio.minDistance = minDistance;
 			audio.volume = volume;
