@@ -47,7 +47,7 @@ public class ItemDatabase : MonoBehaviour
 
 
 
-    static BinaryFormatter bf = new BinaryFormatter();
+    static BinaryFormatter bf = new BinaryFormatter { Binder = new PlayerPrefsExtend.SaveDataBinder() };
 
     //Timeout is in seconds
     public void Load(float timeout, string meshName, Action<GameObject, bool> onLoadComplete) {

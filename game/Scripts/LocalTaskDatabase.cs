@@ -15,7 +15,7 @@ public class LocalTaskDatabase : MonoBehaviour
     private static LocalTaskDatabase _instance;
     private Dictionary<String, LocalTask> idDict = new Dictionary<string, LocalTask>();
 
-    private static System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+    private static System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new PlayerPrefsExtend.SaveDataBinder() };
 
     public LocalTaskDatabase()
     {
