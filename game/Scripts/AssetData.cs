@@ -62,7 +62,7 @@ public class AssetData {
 		// "forest_3.unity3d.zip") while the cache name does not, so a new version overwrites the
 		// same cache slot.
 		string fileName = assetLocation + "_" + version + ".unity3d" + (isLevel ? ".zip" : "");			
-		return "http://assets.example/AssetBundle_Android/"+fileName;
+		return "https://assets.example/AssetBundle_Android/"+fileName;
 	}
 	public string GetAssetBundleCachePath(bool zipped = true)
 	{

@@ -128,7 +128,7 @@ public class ItemData
 
     public string GetAssetBundleRemotePath()
     {
-		string bundleUrl = string.Format("http://assets.example/playerParts_Android/{0}.unity3d", assetLocation);
+		string bundleUrl = string.Format("https://assets.example/playerParts_Android/{0}.unity3d", assetLocation);
 
         if (string.IsNullOrEmpty(assetLocation))
         {

@@ -247,7 +247,7 @@ public class UnityLevelData
         // url rules for http 
 
         // for windows/android
-        return "http://levels.example/levels_Android/" + assetBundleName + "_" + levelVersion.ToString() + ".unity3d.zip";
+        return "https://levels.example/levels_Android/" + assetBundleName + "_" + levelVersion.ToString() + ".unity3d.zip";
     }
     
     /// <summary>
