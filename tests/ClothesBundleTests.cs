@@ -38,4 +38,34 @@ public class ClothesBundleTests
 		Assert.Equal (requests, game.Server.State.Requests.Count (r => r.Path.StartsWith ("assets.example/")));
 		game.AssertNoExceptions ();
 	}
+
+	[Fact]
+	public void ALoadOutlivesAHiddenCharacterKeepsTheTimeScaleAndAnOutfitAskedBeforeStartIsWorn ()
+	{
+		using var game = new GameHarness ();
+		AgentClothesInstantiater character = MyPageTests.NewPlayerOnMyPage (game).characterAnchor.GetComponentInChildren<AgentClothesInstantiater> ();
+		Assert.True (character.isLoadingApperance);
+		// A copy that loads the player's clothes by itself (the field's default), asked for another outfit at
+		// once, before its Start runs and while the player's parts are still downloading, wears that one.
+		var copy = ((GameObject)UnityEngine.Object.Instantiate (character.gameObject)).GetComponent<AgentClothesInstantiater> ();
+		copy.autoLoadPlayerAppearance = true;
+		bool? worn = null;
+		copy.LoadCustomAppearance (new[] { "hair019bobmeshbrown" }, ok => worn = ok);
+		// Hidden while its parts are still downloading, the character drops that load and takes the next.
+		character.gameObject.SetActive (false);
+		character.gameObject.SetActive (true);
+		bool? loaded = null;
+		Time.timeScale = 0.5f;
+		character.LoadCurrentPlayerAppearance (ok => loaded = ok);
+
+		Assert.True (game.RunUntil (() => loaded != null && worn != null, 300));
+		Assert.True (loaded);
+		Assert.True (worn);
+		string hair = ItemDatabase.Instance.GetItem ("hair019bobmeshbrown").meshName;
+		Assert.Contains (game.Server.State.Requests, r => r.Method == "GET" && r.Path == "assets.example/playerParts_Android/" + hair + ".unity3d");
+		// Loads done in slow motion leave the slow motion on.
+		Assert.Equal (0.5f, Time.timeScale);
+		Time.timeScale = 1f;
+		game.AssertNoExceptions ();
+	}
 }

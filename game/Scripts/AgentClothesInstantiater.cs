@@ -97,6 +97,13 @@ public class AgentClothesInstantiater : MonoBehaviour
         destroyed = true;
     }
 
+    private void OnDisable()
+    {
+        // Deactivating the object stops the loading coroutine, which then never clears the flag.
+        if (!gameObject.activeInHierarchy)
+            isLoadingApperance = false;
+    }
+
     private void Start()
     {
         // Prevents entering in a loop.
@@ -198,7 +205,12 @@ public class AgentClothesInstantiater : MonoBehaviour
         // A caller may start loading before Unity has run Start. The containers must exist before
         // anything is hidden or replaced.
         if (!started)
+        {
+            // The requested appearance replaces the automatic load, which would otherwise take the
+            // busy flag first and refuse this one.
+            autoLoadPlayerAppearance = false;
             Start();
+        }
 
         // If the fields are left null, then the replacement code will 
         // just remove whatever prefab is there.
@@ -347,8 +359,9 @@ public class AgentClothesInstantiater : MonoBehaviour
         while (cc < 5)
             yield return null;
 
-        // Time is frozen while meshes are swapped and the pose is sampled. Afterwards it is set
-        // back to 1, not to whatever scale was in effect before.
+        // Time is frozen while meshes are swapped and the pose is sampled. Afterwards the scale in
+        // effect before is restored.
+        float timeScaleBefore = Time.timeScale;
         Time.timeScale = 0.0f;
 
         // first sample with current animation is necessary to have access
@@ -379,7 +392,7 @@ public class AgentClothesInstantiater : MonoBehaviour
         DoReplacement(instanceBottomsContainer, prefabsToInstantiate[4]);
         DoReplacement(instanceShoesContainer, prefabsToInstantiate[5]);
 
-        Time.timeScale = 1.0f;
+        Time.timeScale = timeScaleBefore;
 
         // The optional clip is sampled again so the new meshes take on that pose. AlwaysAnimate
         // keeps them updating when off screen.
