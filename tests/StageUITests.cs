@@ -115,6 +115,18 @@ public class StageUITests
 		game.Press ("SonarCloseButton");
 		Assert.Same (hud, ui.currentWindow);
 		Assert.Equal (1f, Time.timeScale);
+
+		// The item bar, as a tutorial's auto tap toggles it (the scene shows only its expand button at
+		// first): the first tap opens it and pauses, the next closes it.
+		hud.weaponPanelContractBtn.gameObject.SetActive (false);
+		var tapItemBar = new GameObject ("TapItemBar").AddComponent<ActionAutoTapHUDElement> ();
+		tapItemBar.element = HUDElements.ItemBar;
+		tapItemBar.Act (player);
+		Assert.True (hud.weaponPanelContractBtn.gameObject.activeSelf);
+		Assert.Equal (0f, Time.timeScale);
+		tapItemBar.Act (player);
+		Assert.True (hud.weaponPanelExpandBtn.gameObject.activeSelf);
+		Assert.Equal (1f, Time.timeScale);
 		game.AssertNoExceptions ();
 	}
 

@@ -157,10 +157,10 @@ public class GameUIWindow_HUD : GameUIWindow
 	public void ToggleWeaponPanel()
 	{
 		if( weaponPanelContractBtn.gameObject.activeSelf ){
-			BringInWeaponPanel(null);
+			DismissWeaponPanel(null);
 		}
 		else{
-			DismissWeaponPanel(null);
+			BringInWeaponPanel(null);
 		}
 	}
 
