@@ -31,6 +31,11 @@ public class MenuTutorialTests
 		Assert.True (PlayerData.instance.tutorialInProgress);
 		game.Open ("MyPage");
 		int luna = PlayerData.instance.luna;
+		// The action that shows the input blocker the scene keeps hidden.
+		var blocker = new GameObject ("InputBlocker") { tag = "TutorialNormalUIInputBlocker" };
+		blocker.SetActive (false);
+		new GameObject ("ShowBlocker").AddComponent<MenuActionSetGOActive> ().Act ();
+		Assert.True (blocker.activeSelf);
 
 		var addLuna = new GameObject ("AddLuna").AddComponent<MenuActionAddCurrency> ();
 		addLuna.currencyType = CurrencyType.Luna;

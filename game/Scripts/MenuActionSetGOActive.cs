@@ -7,8 +7,19 @@ public class MenuActionSetGOActive : MenuAction
 	
 	public override void Act()
 	{
-	    // FindWithTag only finds active objects, so it cannot reactivate a hidden object.
 	    GameObject go = GameObject.FindWithTag(this.objectTag);
+	    // FindWithTag only finds active objects, so a hidden object is looked for among all objects.
+	    if (go == null)
+	    {
+	        foreach (GameObject candidate in Resources.FindObjectsOfTypeAll(typeof(GameObject)))
+	        {
+	            if (candidate.tag == this.objectTag)
+	            {
+	                go = candidate;
+	                break;
+	            }
+	        }
+	    }
 		if (go != null)
 		{
 		    go.SetActive(this.setActive);
