@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -61,5 +62,23 @@ public class PlayerDataSaveTests
 		Assert.Equal (3, migrated.currentLevel);
 		Assert.Equal (new DateTime (2015, 5, 1), migrated.doneTutorialDateTime);
 		Assert.False (migrated.saveTampering);
+	}
+
+	[Fact]
+	public void TheTicketsAndTheInGameInventoryComeBackAfterARestart ()
+	{
+		using var game = new GameHarness ();
+		StageHarness.PreparePlayer ();
+		PlayerData data = PlayerData.instance;
+		// An item the player carries in a stage, kept with a stage save until the stage goes on.
+		data.equipment.AssignIngameInventoryData (new List<ItemDataInstance> { ItemDataInstance.CreateItemInstance (new ItemData { iKey = "energydrink" }) });
+		data.continueTickets = 2;
+		data.worldUnlockTickets = 1;
+
+		game.Restart ();
+
+		PlayerData loaded = PlayerData.instance;
+		Assert.Equal ((2, 1), (loaded.continueTickets, loaded.worldUnlockTickets));
+		Assert.Equal ("energydrink", Assert.Single (loaded.equipment.inventoryIngameRaw).iKey);
 	}
 }

@@ -2500,6 +2500,8 @@ public class PlayerData
                 this._lastLoginBonusPos = 0;
             }
             this._loginBonusTickets     =       reader.GetInt   ("loginBonusTickets", 0);
+            this._continueTickets       =       reader.GetInt   ("continueTickets", 0);
+            this._worldUnlockTickets    =       reader.GetInt   ("worldUnlockTickets", 0);
             this._lastDailyAwardDateTime=       DateTime.FromBinary(long.Parse(reader.GetString ("lastDailyAwardDateTime", string.Empty)));
             this._maxDateTimeSeen       =       DateTime.FromBinary(long.Parse(reader.GetString ("maxDateTimeSeen", string.Empty)));
 
@@ -2525,11 +2527,9 @@ public class PlayerData
             }
 
             List<ItemDataInstance> inGameInventory = null;
-            // The in-game inventory is read from plain PlayerPrefs in both readers, not from the
-            // encrypted reader.
-            if (PlayerPrefs.HasKey("inGameInventory"))
+            if (reader.HasKey("inGameInventory"))
             {
-                string inventory_data_v2 = PlayerPrefs.GetString("inGameInventory");
+                string inventory_data_v2 = reader.GetString("inGameInventory", string.Empty);
                 if (inventory_data_v2 != string.Empty)
                 {
                     inGameInventory = PlayerPrefsExtend.LoadFromBase64String<ItemDataInstance[]>(inventory_data_v2).ToList();
@@ -2815,6 +2815,8 @@ public class PlayerData
             writer.SetInt("lastLoginBonusPos", this._lastLoginBonusPos);
             writer.SetInt("lastLoginBonusMonth", this._lastLoginBonusMonth);
             writer.SetInt("loginBonusTickets", this._loginBonusTickets);
+            writer.SetInt("continueTickets", this._continueTickets);
+            writer.SetInt("worldUnlockTickets", this._worldUnlockTickets);
             writer.SetString("lastDailyAwardDateTime", this._lastDailyAwardDateTime.ToBinary().ToString());
             writer.SetString("maxDateTimeSeen", this._maxDateTimeSeen.ToBinary().ToString());
 
