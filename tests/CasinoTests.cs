@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +73,9 @@ public class CasinoTests
 		game.Press ("ReturnMyPage");
 		PlayerData.instance.IncreaseCoin (100);
 		OpenCasinoSelectPanel (game);
+		// The balance left after the 100-coin bet is 0, drawn as one 0 digit.
+		Assert.Equal (0, coins);
+		Assert.Contains (GameHarness.Find<BetUICtrl> ().coin.transform.Cast<Transform> (), digit => digit.name == "0(Clone)");
 		game.Press ("SugorokuStart");
 		Assert.True (game.RunUntil (() => Application.loadedLevelName == "Sugoroku"));
 		Assert.Equal (coins, PlayerData.instance.coin);

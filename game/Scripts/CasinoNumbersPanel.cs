@@ -123,10 +123,10 @@ public class CasinoNumbersPanel : MonoBehaviour {
 
 
 		// Least significant digit first, with -1 marking a comma after every three: 1234567 gives
-		// 7,6,5,-1,4,3,2,-1,1. Zero yields no digits; a negative num would index nums out of
+		// 7,6,5,-1,4,3,2,-1,1. Zero yields the one digit 0; a negative num would index nums out of
 		// range.
 		int count = 0;
-		while (num != 0) {
+		do {
 			if(count > 0 && count % 3 == 0) {
 				numElements.Add(-1);
 			}
@@ -134,7 +134,7 @@ public class CasinoNumbersPanel : MonoBehaviour {
 			numElements.Add(minimu);
 			num /= 10;
 			count++;
-		}
+		} while (num != 0);
 
 		// Right-aligned layout starts with the unit and grows leftward; left layout is reversed to
 		// most significant first and ends with the unit.

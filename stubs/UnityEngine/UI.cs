@@ -2,6 +2,7 @@
 // Toggle as the state the casino screens set and read. Nothing is drawn; a toggle is never clicked.
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public class Image : MonoBehaviour
 	{
 		public Sprite sprite { get; set; }
