@@ -18,6 +18,13 @@ public class FlattenDesignTime : MonoBehaviour {
 	
 	public bool 								FlattenStatic		= true;
 
+	/// <summary>
+	/// What the last merge made and hid. The next merge removes and shows them again first, so
+	/// merges do not pile up and a renderer left out of a merge is not left hidden.
+	/// </summary>
+	private List<GameObject>								flattenedObjects	= new List<GameObject>();
+	private List<Renderer>									hiddenRenderers		= new List<Renderer>();
+
 	void OnEnable(){
         oldFlattenStaticVal = FlattenStatic;
         DoIt();
@@ -71,6 +78,14 @@ public class FlattenDesignTime : MonoBehaviour {
 
 	private void DoIt() {
         Debug.Log("DoIt() ");
+		foreach (GameObject flattened in flattenedObjects) {
+			DestroyImmediate(flattened);
+		}
+		foreach (Renderer hidden in hiddenRenderers) {
+			if (hidden != null) hidden.enabled = true;
+		}
+		flattenedObjects.Clear();
+		hiddenRenderers.Clear();
 		// Initialization stuff
 		skinnedGroups			= new Dictionary<Material,List<SkinnedMeshRenderer>>();
 		staticGroups 			= new Dictionary<Material, List<MeshRenderer>>();
@@ -129,6 +144,7 @@ public class FlattenDesignTime : MonoBehaviour {
 			
 			// At this point we have keyvalue pair
 			GameObject go 				= new GameObject();
+			flattenedObjects.Add(go);
 			SkinnedMeshRenderer skinnedTo 	= go.AddComponent<SkinnedMeshRenderer>();
 			go.transform.parent 			= this.gameObject.transform;
 			go.transform.localScale 		= Vector3.one;
@@ -220,6 +236,7 @@ public class FlattenDesignTime : MonoBehaviour {
 		foreach (Renderer mergedRenderer in merged) {
 			mergedRenderer.enabled = false;
 		}
+		hiddenRenderers.AddRange(merged);
 
 		// this is hacky...
 		if (skinnedGroups.Count <= 0 && FlattenStatic && staticGroups.Count > 0) {
@@ -230,6 +247,7 @@ public class FlattenDesignTime : MonoBehaviour {
 				bones.Add(this.transform);
 
 				GameObject go 						= new GameObject();
+				flattenedObjects.Add(go);
 				SkinnedMeshRenderer skinnedTo 		= go.AddComponent<SkinnedMeshRenderer>();
 
 				// Only the first static group is merged. Dictionary enumeration has no defined
@@ -298,6 +316,7 @@ public class FlattenDesignTime : MonoBehaviour {
 									}
 									
 									meshRenderer.enabled = false;
+									hiddenRenderers.Add(meshRenderer);
 								}
 							}
 						}
