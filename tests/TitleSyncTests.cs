@@ -37,11 +37,15 @@ public class TitleSyncTests
 		game.Open ("Title");
 		Assert.True (game.RunUntil (() => Synced (game)));
 		game.RunFrames (10);
+		// The common bundle that the start button fetches, as the scene lists it.
+		AssetData common = new AssetData { assetLocation = "common" };
+		GameHarness.Find<TitleController> ().assetBundleLoader.assetBundles = new[] { common };
 
 		game.Press ("StartBtnTapped");
 
 		Assert.True (game.RunUntil (() => Application.loadedLevelName == "MyPage"));
 		Assert.Equal ("Kenji", PlayerData.instance.characterName);
+		Assert.True (common.HaveCachedAssetBundle ());
 	}
 
 	[Fact]

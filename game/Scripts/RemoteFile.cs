@@ -110,10 +110,8 @@ public class RemoteFile
         {
             mHadError = true;
             mMetaDataRecieved = false;
-            return;
         }
-
-        if (arg2.IsSuccess)
+        else if (arg2.IsSuccess)
         {
             // Absent headers leave empty strings, which fail to parse and leave size 0 and date
             // DateTime.MinValue; a size of 0 makes the chunk loop in Download skip at once.
@@ -134,9 +132,7 @@ public class RemoteFile
 
         if (onMetaDataRecieveCompleteDelegate != null)
         {
-            // Always passes false, whatever the outcome; callers must read IsMetadataReady
-            // instead.
-            onMetaDataRecieveCompleteDelegate.Invoke(false);
+            onMetaDataRecieveCompleteDelegate.Invoke(mMetaDataRecieved);
             onMetaDataRecieveCompleteDelegate = null;
         }
     }
