@@ -53,6 +53,8 @@ public class TitleSyncTests
 	{
 		using var game = new GameHarness ();
 		Account account = ReturningPlayer (game, "kenji@example.com");
+		// A server whose version script answers an empty result: the sync goes on with the version it has.
+		game.Server.State.DBVersion = "";
 		game.Server.State.QueueAdminCommand (account.UserId, "set_luna:300");
 		game.Server.State.QueueAdminCommand (account.UserId, "grant_currency:Terra:7");
 		game.Open ("Title");

@@ -205,10 +205,11 @@ public partial class SyncManager : MonoBehaviour
         {
             case 200:
 
-                // Unlike the no-auth check, an empty or missing result here is not guarded.
-                string resultString = ((XmlNode)info.data.result.resultNode).ChildNodes[0].InnerText as string;
+                // As in the no-auth check, an empty result leaves Game.DBVersion unchanged.
+                XmlNode versionNode = ((XmlNode)info.data.result.resultNode).ChildNodes[0];
 
-                Game.DBVersion = resultString;
+                if (versionNode != null)
+                    Game.DBVersion = versionNode.InnerText;
                 _authTokenValid = true;
 
                 break;

@@ -59,7 +59,10 @@ namespace Roar
 				}
 				var document = new XmlDocument();
 				XmlElement node = document.CreateElement("result");
-				node.AppendChild(document.CreateTextNode(RoarTransport.Str(body, "result")));
+				// An empty result is an element without children, as a real answer's XML parses.
+				string result = RoarTransport.Str(body, "result");
+				if (result.Length > 0)
+					node.AppendChild(document.CreateTextNode(result));
 				document.AppendChild(node);
 				var response = new RunResponse { result = new RunResult { resultNode = node } };
 				cb.OnSuccess(new CallbackInfo<RunResponse>(response, code, msg));
