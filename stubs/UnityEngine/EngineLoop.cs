@@ -241,12 +241,13 @@ namespace UnityEngine
 				if (!go.destroyed) yield return go;
 		}
 
-		// Active scene objects (GameObject or Object asked) or components on them of the asked type.
-		internal static IEnumerable<Object> FindLiveObjects(Type type)
+		// Active scene objects (GameObject or Object asked) or components on them of the asked type; inactive
+		// ones too when asked.
+		internal static IEnumerable<Object> FindLiveObjects(Type type, bool includeInactive = false)
 		{
 			foreach (GameObject go in LiveObjects())
 			{
-				if (!go.activeInHierarchy) continue;
+				if (!includeInactive && !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) yield return go;
 				foreach (Component c in go.GetComponentsRaw())
 					if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
